@@ -1,0 +1,9 @@
+#region Using Directives
+
+using System.Xml.Serialization;
+
+#endregion
+
+namespace Item.Ralvitia.ObjectService
+{
+}
