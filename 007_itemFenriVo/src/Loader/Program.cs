@@ -53,7 +53,7 @@ namespace item.FenriVo.Loader
         {
             string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
-            UpdaterDataPath = Path.Combine(Path.Combine(specialFolder, @"Sample Vendor Ltd\item FenriVo"), @"Updates\");
+            UpdaterDataPath = Path.Combine(specialFolder, "Sample Vendor Ltd", "item FenriVo", "Updates") + Path.DirectorySeparatorChar;
 
             CancelFile = Path.Combine(UpdaterDataPath, "Cancel");
         }
@@ -164,11 +164,11 @@ namespace item.FenriVo.Loader
 
         private static void CreateFolderStructure(string folderStructure)
         {
-            var folders = folderStructure.Split('\\');
+            var folders = folderStructure.Split(Path.DirectorySeparatorChar);
             string currentPath = "";
             foreach (var folder in folders)
             {
-                currentPath += folder + @"\";
+                currentPath += folder + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(currentPath))
                     Directory.CreateDirectory(currentPath);
             }
@@ -177,14 +177,14 @@ namespace item.FenriVo.Loader
         private static void MoveTemps()
         {
             var startPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            var tempPath = startPath + "\\TempFiles";
+            var tempPath = Path.Combine(startPath, "TempFiles");
             if (!Directory.Exists(tempPath))
                 return;
 
             foreach(var tmp in Directory.GetFiles(tempPath))
             {
                 string fileName = Path.GetFileName(tmp);
-                string newPath = startPath + "\\" + fileName;
+                string newPath = Path.Combine(startPath, fileName);
                 if (File.Exists(newPath))
                     File.Delete(newPath);
                 File.Move(tmp, newPath);
@@ -223,7 +223,7 @@ namespace item.FenriVo.Loader
 
             foreach (var updateZip in updateZips)
                 if (updateZip.Name.ToLower().Contains("Updater".ToLower()))
-                    ExtractUpdaterUpdateToDirectory(updateZip.Name, @".\");
+                    ExtractUpdaterUpdateToDirectory(updateZip.Name, "." + Path.DirectorySeparatorChar);
         }
         
 
@@ -287,7 +287,7 @@ namespace item.FenriVo.Loader
             }
 
             using (ZipFile zip = ZipFile.Read(Statics.UpdaterZipBackup))
-                zip.ExtractAll(@".\", ExtractExistingFileAction.OverwriteSilently);
+                zip.ExtractAll("." + Path.DirectorySeparatorChar, ExtractExistingFileAction.OverwriteSilently);
 
             File.Delete(Statics.UpdaterZipBackup);
         }

@@ -1,0 +1,9 @@
+namespace LanriRen.AFW.Shared
+{
+    /// <summary>
+    /// Marks an object mapper.
+    /// </summary>
+    public interface IObjectMapper
+    {
+    }
+}
