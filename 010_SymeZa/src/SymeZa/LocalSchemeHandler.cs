@@ -15,7 +15,7 @@ namespace SymeZa
 				using (callback)
 				{
 					var uri = new Uri(request.Url);
-					var fileName = uri.Authority + uri.AbsolutePath;
+					var fileName = Uri.UnescapeDataString(uri.Authority + uri.AbsolutePath);
 
 					if (File.Exists(fileName))
 					{

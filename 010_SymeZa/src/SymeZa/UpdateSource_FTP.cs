@@ -204,12 +204,16 @@ namespace SymeZa
                             var ObfuscationHeader = new byte[7];
                             memoryStream.Read( ObfuscationHeader, 0, 7 );
 
+                            // Decode before the local file is opened, so that a corrupt download leaves it as it is.
+                            var FileData = new byte[ memoryStream.Length - 15 ];
+                            var bytesRead = memoryStream.Read( FileData, 0, FileData.Length );
+
+                            var Result = Encryptor.DeobfuscateDataStream<AesManaged>( FileData, ObfuscationHeader );
+                            if ( Result == null )
+                                throw new InvalidDataException( "'" + file + "' could not be decoded." );
+
                             using ( var myFileStream = new FileStream( SymeZaApp.BaseDir + LocalFile, FileMode.Create, FileAccess.Write ) )
                             {
-                                var FileData = new byte[ memoryStream.Length - 15 ];
-                                var bytesRead = memoryStream.Read( FileData, 0, FileData.Length );
-                                
-                                var Result = Encryptor.DeobfuscateDataStream<AesManaged>( FileData, ObfuscationHeader );
                                 myFileStream.Write( Result, 0, Result.Length );
                             }
 

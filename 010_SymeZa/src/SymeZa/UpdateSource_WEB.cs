@@ -118,9 +118,13 @@ namespace SymeZa
 
                             string LocalFile = file.Replace( SymeZaApp.FakeFileEnding, "" );                            
 
+                            // Decode before the local file is opened, so that a corrupt download leaves it as it is.
+                            var Result = Encryptor.DeobfuscateDataStream<AesManaged>( EncryptedData, ObfuscationHeader );
+                            if ( Result == null )
+                                throw new InvalidDataException( "'" + file + "' could not be decoded." );
+
                             using ( var memoryStream = new FileStream( SymeZaApp.BaseDir + LocalFile, FileMode.Create, FileAccess.Write) )
                             {
-                                var Result = Encryptor.DeobfuscateDataStream<AesManaged>( EncryptedData, ObfuscationHeader );
                                 memoryStream.Write( Result, 0, Result.Length );
                             }
 

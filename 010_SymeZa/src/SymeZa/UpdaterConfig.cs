@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
+using System.ComponentModel;
 
 
 namespace SymeZa
@@ -53,17 +54,17 @@ namespace SymeZa
 
         public List<VersionStatus> Versions { get; set; } = new List<VersionStatus>();
 
-        // Update URLs
-        [XmlIgnore]
+        // Update URLs; Update_Primary ("web" or "ftp") and the hosts are read from the file when it holds them
+        [DefaultValue( "web" )]
         public string Update_Primary = "web";
-        [XmlIgnore]
+        [DefaultValue( "updates.example:79" )]
         public string Update_URL_FTP = "updates.example:79";
         [XmlIgnore]
         public string Update_Username_FTP = "FTP_USERNAME";
         [XmlIgnore]
         public string Update_Password_FTP = "FTP_PASSWORD";
 
-        [XmlIgnore]
+        [DefaultValue( "http://updater.example" )]
         public string Update_URL_WEB = "http://updater.example";
         [XmlIgnore]
         public string Update_URL_FOLDER = "stable";

@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
+using LanriRen.AFW.Shared;
 
 namespace item.Translation
 {
