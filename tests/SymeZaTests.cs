@@ -3,12 +3,14 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
+using CefSharp;
 using SymeZa;
 using Xunit;
 
 namespace item.FenriVo.Tests
 {
-    /// <summary>SymeZa's parts that run without WPF: the served-file and payload encryption, the updater configuration.</summary>
+    /// <summary>SymeZa's parts that run without WPF: the served-file and payload encryption, the updater configuration, the local: scheme.</summary>
     public class SymeZaTests : IDisposable
     {
         static readonly byte[] Password = Encoding.ASCII.GetBytes("K3y-007");
@@ -86,6 +88,36 @@ namespace item.FenriVo.Tests
             Assert.Empty(config.Versions);
             Assert.True(File.Exists(file));
             Assert.Equal("", UpdaterConfig.DeserializeFromXML(file).Name);
+        }
+
+        [Fact]
+        public void LocalSchemeServesFilesInFoldersWithSpaces()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "My News"));
+            File.WriteAllText(Path.Combine(dir, "My News", "index.html"), "news");
+            var handler = new LocalSchemeHandler();
+            var callback = new Callback();
+
+            handler.ProcessRequestAsync(new Request { Url = "local://" + dir + "/My News/index.html" }, callback);
+
+            Assert.True(callback.Done.Wait(5000));
+            Assert.True(callback.Continued);
+            Assert.Equal("text/html", handler.MimeType);
+            Assert.Equal("news", new StreamReader(handler.Stream).ReadToEnd());
+        }
+
+        class Request : IRequest
+        {
+            public string Url { get; set; }
+        }
+
+        class Callback : ICallback
+        {
+            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+            public bool Continued;
+            public void Continue() { Continued = true; Done.Set(); }
+            public void Cancel() { Done.Set(); }
+            public void Dispose() { }
         }
     }
 }
