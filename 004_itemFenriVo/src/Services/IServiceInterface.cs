@@ -52,6 +52,9 @@ namespace item.FenriVo.Services
         event Action<string> LoadingStarted;
         event Action LoadingEnded;
         event Action DataLoaded;
+        event Action Connected;
+        event Action Disconnected;
+        event Action<TelegramStructure> TelegramStructureChanged;
         #endregion
 
         #region Models
@@ -65,11 +68,11 @@ namespace item.FenriVo.Services
         LimitSwitchConfiguration      GetLimitSwitchConfiguration();
         ReferenceDriveSettings        GetReferenceDriveSettings();
         ControllerEnableSettings      GetControllerEnableSettings();
-        InitializationWizard          GetInitializationWizardNew();
-		Connection                    GetConnectionNew();
+        Models.InitialOperationNew.InitializationWizard GetInitializationWizardNew();
+		Models.InitialOperationNew.Connection GetConnectionNew();
 		DrivePrerequisites            GetDrivePrerequisites();
-		RegulatorCalibration          GetRegulatorCalibrationNew();
-        FinalizeWizard                GetFinalizeNew();
+		Models.InitialOperationNew.RegulatorCalibration GetRegulatorCalibrationNew();
+        Models.InitialOperationNew.FinalizeWizard GetFinalizeNew();
         SafetyParameters              GetSafetyParameters();
         SafetyModule                  GetSafetyModule();
         SafetyMonitoring              GetSafetyMonitoring();
@@ -103,6 +106,10 @@ namespace item.FenriVo.Services
         /// service cannot tell on its own.
         /// </summary>
         Task                          RefreshProfibus(bool AlsoProfinet);     // the service needs to know what the currently loaded software version supports
+        Task                          SetCANFeedConstant(double feedConstant);
+        IEnumerable<PNUDescription>   GetPossiblePNUs();
+        Task<TelegramStructure>       GetTelegramStructure(ProfiBusTelegramType telegramType);
+        Task                          EditTelegramStructure(ProfiBusTelegramType telegramType, int slot, ProfiBusPNU pnu, int subIndex);
         ReferenceDrive                GetReferenceDrive();
 		CourseProgram                 GetCourseProgram();
 		TestDrive                     GetTestDrive();
@@ -110,7 +117,7 @@ namespace item.FenriVo.Services
         /// Position, speed and acceleration default to zero, so modes that need them must have them
         /// passed explicitly.
         /// </summary>
-        Task                          SendMovementCommand(MovementMode Mode, double Position = 0, double Speed = 0, double Acceleration = 0);
+        Task                          SendMovementCommand(MovementMode Mode, double Position = 0, double Speed = 0, double Acceleration = 0, bool userCommand = false);
         Task                          SaveNullPointInEncoder();
         Task                          LoadNullPointFromEncoder();
         Task                          DeleteNullPointFromEncoder();        
@@ -119,6 +126,10 @@ namespace item.FenriVo.Services
         /// </summary>
         Task<PositionData>       GetPositionData(int index);
         Task                          SetPositionData(PositionData data);
+        Task<IEnumerable<PositionData>> GetModifiedPositions();
+        Task                          DeletePosition(int index);
+        Task                          ResetPosition(int index);
+        Task                          DeleteAllPositions();
         StatusModel                   GetStatusModel();
         ActualValues                  GetActualValues();
 		Oscilloscope                  GetOscilloscope();
@@ -148,6 +159,7 @@ namespace item.FenriVo.Services
         Task                          ApplyBasicConfiguration();
         Task                          ApplyLinearUnit(int linearUnitNumber, int gearBoxNumber);
         Task                          ApplyMotorData(int motorNumber);
+        Task                          ApplySelectedComponents(string imdFileName);
         /// <summary>
         /// Offset and the new referencing method are set together so the zero point matches the
         /// chosen method.
@@ -201,6 +213,7 @@ namespace item.FenriVo.Services
 
         string                        IdentMOKStatus { get; }
         string                        IdentMOKError { get; }
+        bool                          IsConnected { get; }
 
         #endregion
 

@@ -111,7 +111,7 @@ namespace item.FenriVo.Models.DataObjects
     /// </summary>
     /// <param name="sender">The source of the event.</param>
     /// <param name="e">The <see cref="System.ComponentModel.PropertyChangedEventArgs"/> instance containing the event data.</param>
-    private void OnObjectPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    private void OnObjectPropertyChanged(object sender, global::System.ComponentModel.PropertyChangedEventArgs e)
     {
       // Only these three properties are mirrored; a change to the wrapped object's own value is
       // not copied into any element.

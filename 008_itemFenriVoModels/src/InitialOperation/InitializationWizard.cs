@@ -38,7 +38,7 @@ namespace item.FenriVo.Models.InitialOperation
     /// <value>
     /// The error code.
     /// </value>
-    public IntData ErrorCode { get; set; }
+    public WordData ErrorCode { get; set; }
   }
   #endregion
   #region Connection

@@ -37,10 +37,10 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             ConnectionDevices = new ObservableCollection<ConnectionDevice>();
 
             ConnectionDevices.Add(new ConnectionDevice(new TranslatedString("Text_USB"),
-                                                       ComDeviceType.Usb,
+                                                       ComDeviceType.USB,
                                                        GetResource<object>("UsbGeometry")));
             ConnectionDevices.Add(new ConnectionDevice(new TranslatedString("Text_RS232"),
-                                                       ComDeviceType.Serial,
+                                                       ComDeviceType.RS232,
                                                        GetResource<object>("Rs232Geometry")));
 
             Model.ConnectionStatus.PropertyChanged += ConnectionStatusChanged;
@@ -100,7 +100,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         {
             foreach (ConnectionDevice device in ConnectionDevices)
             {
-                device.ConnectionStatus = ComStatus.NoConnection;
+                device.ConnectionStatus = ComStatus.OFFLINE;
                 device.IsConnected = false;
                 device.IsSelected = false;
 
@@ -110,11 +110,11 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
                 {
                     device.ConnectionStatus = (ComStatus)Model.ConnectionStatus.Value;
 
-                    if (device.ConnectionStatus == ComStatus.Pending)
+                    if (device.ConnectionStatus == ComStatus.TRYCONNECTION)
                     {
                         device.IsSelected = true;
                     }
-                    else if (device.ConnectionStatus == ComStatus.OK)
+                    else if (device.ConnectionStatus == ComStatus.CONNECTED)
                     {
                         device.IsConnected = true;
                         device.IsSelected = true;

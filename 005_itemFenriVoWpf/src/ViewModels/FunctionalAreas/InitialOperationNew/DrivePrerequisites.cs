@@ -114,7 +114,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             {
                 CurrentCheck = CheckState.IntermediateCircuitVoltage;
             }
-            else if (!Model.FsmStatus.Values[15] && Model.FsmType.Value == (int)FsmType.SafeOperationStop)
+            else if (!Model.FsmStatus.Values[15] && Model.FsmType.Value == (int)FsmType.STO)
             {
                 CurrentCheck = CheckState.SafetyCircuit;
             }

@@ -1,4 +1,5 @@
 using item.FenriVo.Models.InitialOperationNew;
+using item.FenriVo.Models.System;
 using item.FenriVo.Services;
 using item.FenriVo.Translation;
 using System.Collections.Generic;
@@ -370,9 +371,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         /// </summary>
         private bool CalculateIsPositive(ReferenceMethodType method)
         {
-            return (method == ReferenceMethodType.LimitStopPositive) || (method == ReferenceMethodType.EndSwitchPositive)
-                   || (method == ReferenceMethodType.LimitStopPositiveZero) || (method == ReferenceMethodType.EndSwitchPositiveZero)
-                   || (method == ReferenceMethodType.ReferenceSwitchMaxObject) || (method == ReferenceMethodType.ReferenceSwitchMaxObjectMod);
+            return (method == ReferenceMethodType.LimitStopPos) || (method == ReferenceMethodType.EndSwitchPos)
+                   || (method == ReferenceMethodType.LimitStopZeroPulsePos) || (method == ReferenceMethodType.EndSwitchZeroPulsePos)
+                   || (method == ReferenceMethodType.RefSwitchPos) || (method == ReferenceMethodType.RefSwitchZeroPulsePos);
         }
 
         /// <summary>
@@ -434,24 +435,24 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         {
             var method = Model.ReferenceMethod.Value;
 
-            if (method == (int)ReferenceMethodType.LimitStopNegative ||
-                method == (int)ReferenceMethodType.LimitStopPositive ||
-                method == (int)ReferenceMethodType.LimitStopNegativeZero ||
-                method == (int)ReferenceMethodType.LimitStopPositiveZero)
+            if (method == (int)ReferenceMethodType.LimitStopNeg ||
+                method == (int)ReferenceMethodType.LimitStopPos ||
+                method == (int)ReferenceMethodType.LimitStopZeroPulseNeg ||
+                method == (int)ReferenceMethodType.LimitStopZeroPulsePos)
             {
                 ReferenceMethod = new TranslatedString("Text_LimitStop");
             }
-            else if (method == (int)ReferenceMethodType.EndSwitchNegative
-                     || method == (int)ReferenceMethodType.EndSwitchPositive
-                     || method == (int)ReferenceMethodType.EndSwitchNegativeZero
-                     || method == (int)ReferenceMethodType.EndSwitchPositiveZero)
+            else if (method == (int)ReferenceMethodType.EndSwitchNeg
+                     || method == (int)ReferenceMethodType.EndSwitchPos
+                     || method == (int)ReferenceMethodType.EndSwitchZeroPulseNeg
+                     || method == (int)ReferenceMethodType.EndSwitchZeroPulsePos)
             {
                 ReferenceMethod = new TranslatedString("Text_EndSwitch");
             }
-            else if (method == (int)ReferenceMethodType.ReferenceSwitchMaxObject
-                     || method == (int)ReferenceMethodType.ReferenceSwitchPositive
-                     || method == (int)ReferenceMethodType.ReferenceSwitchMaxObjectMod
-                     || method == (int)ReferenceMethodType.ReferenceSwitchNegative)
+            else if (method == (int)ReferenceMethodType.RefSwitchPos
+                     || method == (int)ReferenceMethodType.RefSwitchNeg
+                     || method == (int)ReferenceMethodType.RefSwitchZeroPulsePos
+                     || method == (int)ReferenceMethodType.RefSwitchZeroPulseNeg)
             {
                 ReferenceMethod = new TranslatedString("Text_ReferenceSwitch");
             }
@@ -460,19 +461,19 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
                 ReferenceMethod = new TranslatedString("Text_NoDrive");
             }
 
-            IsZeroPulse = method == (int)ReferenceMethodType.LimitStopNegativeZero ||
-                          method == (int)ReferenceMethodType.LimitStopPositiveZero ||
-                          method == (int)ReferenceMethodType.EndSwitchPositiveZero ||
-                          method == (int)ReferenceMethodType.EndSwitchNegativeZero ||
-                          method == (int)ReferenceMethodType.ReferenceSwitchNegative ||
-                          method == (int)ReferenceMethodType.ReferenceSwitchMaxObjectMod;
+            IsZeroPulse = method == (int)ReferenceMethodType.LimitStopZeroPulseNeg ||
+                          method == (int)ReferenceMethodType.LimitStopZeroPulsePos ||
+                          method == (int)ReferenceMethodType.EndSwitchZeroPulsePos ||
+                          method == (int)ReferenceMethodType.EndSwitchZeroPulseNeg ||
+                          method == (int)ReferenceMethodType.RefSwitchZeroPulseNeg ||
+                          method == (int)ReferenceMethodType.RefSwitchZeroPulsePos;
 
-            if (method == (int)ReferenceMethodType.LimitStopPositive
-                || method == (int)ReferenceMethodType.LimitStopPositiveZero
-                || method == (int)ReferenceMethodType.EndSwitchPositive
-                || method == (int)ReferenceMethodType.EndSwitchPositiveZero
-                || method == (int)ReferenceMethodType.ReferenceSwitchMaxObject
-                || method == (int)ReferenceMethodType.ReferenceSwitchMaxObjectMod)
+            if (method == (int)ReferenceMethodType.LimitStopPos
+                || method == (int)ReferenceMethodType.LimitStopZeroPulsePos
+                || method == (int)ReferenceMethodType.EndSwitchPos
+                || method == (int)ReferenceMethodType.EndSwitchZeroPulsePos
+                || method == (int)ReferenceMethodType.RefSwitchPos
+                || method == (int)ReferenceMethodType.RefSwitchZeroPulsePos)
             {
                 Direction = new TranslatedString("Text_Positive");
             }
@@ -489,7 +490,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
 
         private void TestDriveJogBackward()
         {
-            _service.SendMovementCommand(MovementMode.JogBackward);
+            _service.SendMovementCommand(MovementMode.JogBackwards);
         }
 
         /// <summary>
@@ -497,7 +498,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         /// </summary>
         private void TestDriveStop()
         {
-            _service.SendMovementCommand(MovementMode.NoMovement);
+            _service.SendMovementCommand(MovementMode.NormalStop);
         }
     }
 }

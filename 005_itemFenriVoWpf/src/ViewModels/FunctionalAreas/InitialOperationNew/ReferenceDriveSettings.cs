@@ -191,33 +191,33 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
 
             // Same mapping as NullPointSelection.ApplyReferenceMethod. Keep both in step.
             bool wasHardwareReference =
-                method == ReferenceMethod.NegativeHardware ||
-                method == ReferenceMethod.PositiveHardware ||
-                method == ReferenceMethod.ActualPositionNegativeHardware ||
-                method == ReferenceMethod.ActualPositionPositiveHardware ||
-                method == ReferenceMethod.DirectionHardware ||
-                method == ReferenceMethod.SetZeroPoint;
+                method == ReferenceMethod.EndSwitchNeg ||
+                method == ReferenceMethod.EndSwitchPos ||
+                method == ReferenceMethod.LimitStopNeg ||
+                method == ReferenceMethod.LimitStopPos ||
+                method == ReferenceMethod.RefSwitchPos ||
+                method == ReferenceMethod.NoDrive;
 
             if (Model.CurrentLimitSwitch.Value != 0)
             {
                 if (wasHardwareReference)
                 {
-                    method = IsPositive ? ReferenceMethod.PositiveHardware : ReferenceMethod.NegativeHardware;
+                    method = IsPositive ? ReferenceMethod.EndSwitchPos : ReferenceMethod.EndSwitchNeg;
                 }
                 else
                 {
-                    method = IsPositive ? ReferenceMethod.PositiveHardwareReversed : ReferenceMethod.NegativeHardwareReversed;
+                    method = IsPositive ? ReferenceMethod.EndSwitchZeroPulsePos : ReferenceMethod.EndSwitchZeroPulseNeg;
                 }
             }
             else
             {
                 if (wasHardwareReference)
                 {
-                    method = IsPositive ? ReferenceMethod.ActualPositionPositiveHardware : ReferenceMethod.ActualPositionNegativeHardware;
+                    method = IsPositive ? ReferenceMethod.LimitStopPos : ReferenceMethod.LimitStopNeg;
                 }
                 else
                 {
-                    method = IsPositive ? ReferenceMethod.ActualPositionPositiveSoftware : ReferenceMethod.ActualPositionNegativeSoftware;
+                    method = IsPositive ? ReferenceMethod.LimitStopZeroPulsePos : ReferenceMethod.LimitStopZeroPulseNeg;
                 }
             }
 
@@ -231,12 +231,12 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             if (e.PropertyEquals(() => Model.ReferenceMethod.Value))
             {
                 var method = (ReferenceMethod)Model.ReferenceMethod.Value;
-                IsPositive = (method == ReferenceMethod.PositiveHardwareReversed) ||
-                            (method == ReferenceMethod.PositiveHardware) ||
-                            (method == ReferenceMethod.ActualPositionPositiveHardware) ||
-                            (method == ReferenceMethod.ActualPositionPositiveSoftware) ||
-                            (method == ReferenceMethod.DirectionSoftware) ||
-                            (method == ReferenceMethod.DirectionHardware);
+                IsPositive = (method == ReferenceMethod.EndSwitchZeroPulsePos) ||
+                            (method == ReferenceMethod.EndSwitchPos) ||
+                            (method == ReferenceMethod.LimitStopPos) ||
+                            (method == ReferenceMethod.LimitStopZeroPulsePos) ||
+                            (method == ReferenceMethod.RefSwitchZeroPulsePos) ||
+                            (method == ReferenceMethod.RefSwitchPos);
             }
         }
 

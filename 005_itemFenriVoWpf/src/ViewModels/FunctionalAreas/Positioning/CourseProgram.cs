@@ -118,15 +118,15 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 
          CommandHandler.Register(TestDriveStopCommand,
             () => _service.IsConnected,
-            () => _service.SendMovementCommand(MovementMode.Stop, 0, 0, 0, true));
+            () => _service.SendMovementCommand(MovementMode.NormalStop, 0, 0, 0, true));
 
          CommandHandler.Register(TestDriveJogForwardCommand,
             () => _service.IsConnected,
-            () => _service.SendMovementCommand(MovementMode.ForwardJog, 0, 0, 0, true));
+            () => _service.SendMovementCommand(MovementMode.JogForward, 0, 0, 0, true));
 
          CommandHandler.Register(TestDriveJogBackwardCommand,
             () => _service.IsConnected,
-            () => _service.SendMovementCommand(MovementMode.BackwardJog, 0, 0, 0, true));
+            () => _service.SendMovementCommand(MovementMode.JogBackwards, 0, 0, 0, true));
 
          CommandHandler.Register(AddRootNodeCommand,
             () => CreateTree());
@@ -1407,22 +1407,22 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
       {
          if (Model.IsMoving.Value)
          {
-            _service.SendMovementCommand(MovementMode.Stop, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.NormalStop, 0, 0, 0, true);
          }
          else
          {
-            _service.SendMovementCommand(MovementMode.PositionList, positionIndex, 0, 0);
+            _service.SendMovementCommand(MovementMode.MoveToWaypoint, positionIndex, 0, 0);
          }
       }
 
       private void StartProgram()
       {
-         _service.SendMovementCommand(MovementMode.PositionList, Model.ApproachPosition.Value, 0, 0);
+         _service.SendMovementCommand(MovementMode.MoveToWaypoint, Model.ApproachPosition.Value, 0, 0);
       }
 
       private void EndProgram()
       {
-         _service.SendMovementCommand(MovementMode.Stop, 0, 0, 0, true);
+         _service.SendMovementCommand(MovementMode.NormalStop, 0, 0, 0, true);
       }
 
       #endregion

@@ -690,12 +690,12 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 
         private void ReferenceDriveStart()
         {
-            _service.SendMovementCommand(MovementMode.RfKRMStart, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.StartReferencingProcess, 0, 0, 0, true);
         }
 
         private void ReferenceDriveStop()
         {
-            _service.SendMovementCommand(MovementMode.RfStop, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.NormalStop, 0, 0, 0, true);
         }
 
         #endregion Commands

@@ -492,7 +492,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 
             // The generator command takes no position, speed or acceleration arguments. The
             // profile it uses is the one just written into the model.
-            _service.SendMovementCommand(MovementMode.ReversionGenerator, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.StartReversingProcess, 0, 0, 0, true);
         }
 
         /// <summary>
@@ -500,59 +500,59 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
         /// </summary>
         private void RevGeneratorStop()
         {
-            _service.SendMovementCommand(MovementMode.RampDown, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.NormalStop, 0, 0, 0, true);
         }
 
         private void TestDriveStart()
         {
-            _service.SendMovementCommand(MovementMode.Test, TargetPosition, Speed, Acceleration, true);
+            _service.SendMovementCommand(MovementMode.MoveToPosition, TargetPosition, Speed, Acceleration, true);
         }
 
         private void TestDriveStop()
         {
-            _service.SendMovementCommand(MovementMode.RampDown, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.NormalStop, 0, 0, 0, true);
         }
 
         private void TestDriveJogForward()
         {
             // Jog moves and the speed and torque modes carry no target, speed or acceleration from
             // this page. Only the mode selects the motion.
-            _service.SendMovementCommand(MovementMode.Test360, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.JogForward, 0, 0, 0, true);
         }
 
         private void TestDriveJogBackward()
         {
-            _service.SendMovementCommand(MovementMode.TestM360, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.JogBackwards, 0, 0, 0, true);
         }
 
         private void TestDriveSpeedForward()
         {
-            _service.SendMovementCommand(MovementMode.SpeedForward, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.MoveRPMForward, 0, 0, 0, true);
         }
 
         private void TestDriveSpeedBackward()
         {
-            _service.SendMovementCommand(MovementMode.SpeedReverse, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.MoveRPMBackwards, 0, 0, 0, true);
         }
 
         private void TestDriveTorqueForward()
         {
-            _service.SendMovementCommand(MovementMode.TorqueForward, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.MoveTorqueForward, 0, 0, 0, true);
         }
 
         private void TestDriveTorqueBackward()
         {
-            _service.SendMovementCommand(MovementMode.TorqueReverse, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.MoveTorqueBackwards, 0, 0, 0, true);
         }
 
         private void TestDriveTorqueStartForward()
         {
-            _service.SendMovementCommand(MovementMode.TorqueForwardStart, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.MoveForward, 0, 0, 0, true);
         }
 
         private void TestDriveTorqueStartBackward()
         {
-            _service.SendMovementCommand(MovementMode.TorqueReverseStart, 0, 0, 0, true);
+            _service.SendMovementCommand(MovementMode.MoveBackwards, 0, 0, 0, true);
         }
 
         #endregion

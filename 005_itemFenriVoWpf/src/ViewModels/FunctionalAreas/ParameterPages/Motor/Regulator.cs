@@ -85,13 +85,13 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Motor
 			// Tuning moves the motor, so the command is sent only after the user accepts the
 			// movement warning.
 			if (Application.ShowMovementWarning() == MessageResult.Accept)
-				_service.SendMovementCommand(MovementMode.AutomaticRegulation);
+				_service.SendMovementCommand(MovementMode.CalibrateMotor);
 		}
 
 		private void CancelAutomaticRegulation()
 		{
 			// Cancelling sends the idle mode and does not ask for confirmation.
-			_service.SendMovementCommand(MovementMode.Idle);
+			_service.SendMovementCommand(MovementMode.NormalStop);
 		}
 
 		private void OnMovementStatusChanged(object sender, PropertyChangedEventArgs e)
