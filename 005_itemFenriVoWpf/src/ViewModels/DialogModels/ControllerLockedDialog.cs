@@ -12,7 +12,7 @@ namespace item.FenriVo.Wpf.ViewModels.DialogModels
 			get; private set;
 		}
 
-		public ControllerLockedDialog(UIntData status)
+		public ControllerLockedDialog(BitmaskData status)
 		{
 			Title = new TranslatedString("Title_Information");
 
@@ -21,7 +21,7 @@ namespace item.FenriVo.Wpf.ViewModels.DialogModels
 			Errors = CreateErrorsMessages(status).ToList();
 		}
 
-		private IEnumerable<string> CreateErrorsMessages(UIntData status)
+		private IEnumerable<string> CreateErrorsMessages(BitmaskData status)
 		{
 			// Only status bits 16 through 26 inclusive are lock reasons; each set bit maps to a
 			// translation key ending in its index, e.g. bit 18 gives "Error_ControllerLocked_18".
