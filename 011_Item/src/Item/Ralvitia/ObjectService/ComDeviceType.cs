@@ -7,6 +7,7 @@ namespace Item.Ralvitia.ObjectService
     public enum ComDeviceType
     {
         NO,
+        NONE = NO,
         RS232,
         UDP,
         USB,

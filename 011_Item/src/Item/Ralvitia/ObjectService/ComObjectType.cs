@@ -467,6 +467,14 @@ namespace Item.Ralvitia.ObjectService
         MAXPOSITIONS,
         REFERENZFLAGS,
         /// <summary>
+        /// Named by the write and event code only; no object of the table has these ids.
+        /// </summary>
+        OPERATINGMODE,
+        OPERATINGMODEII,
+        MOTIONTYPEII,
+        POSITIONDATA_AUX_1,
+        POSITIONDATA_AUX_15,
+        /// <summary>
         /// LASTKO comes last, so its value equals the number of objects declared before it. Keep it
         /// at the end.
         /// </summary>

@@ -6,6 +6,7 @@ namespace Item.Ralvitia.ObjectService
     public enum ComStatus
     {
         OFFLINE,
+        INITCOMPLETE = OFFLINE,
         CONNECTED,
         TRYCONNECTION
     }

@@ -3,12 +3,13 @@ using System;
 namespace Item.Ralvitia.ObjectService
 {
     /// <summary>
-    /// Every member is a single bit from 0 to 26, so any combination fits in an int and stays
-    /// positive. Test a bit with a mask or HasFlag, not with ==.
+    /// Apart from NONE (0), every member is a single bit from 0 to 28, so any combination fits in
+    /// an int and stays positive. Test a bit with a mask or HasFlag, not with ==.
     /// </summary>
     [Flags]
     public enum ComStatusFlags
     {
+        NONE=0,
         CHANGED=(1<<0),
         WRITE=(1<<1),
         READONLY=(1<<2),
@@ -38,6 +39,8 @@ namespace Item.Ralvitia.ObjectService
         OBSERVERALLOWED=(1<<23),
         CONTROLLERALLOWED=(1<<24),
         ISARRAY=(1<<25),
-        ISPART=(1<<26)
+        ISPART=(1<<26),
+        NOTARRIVED=(1<<27),
+        ERRORVALID=(1<<28)
     }
 }

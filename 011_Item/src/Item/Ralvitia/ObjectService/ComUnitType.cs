@@ -34,6 +34,7 @@ namespace Item.Ralvitia.ObjectService
         ROTORANGLE1000,
         FACTOR,
         TORQUEFEEDFORWARD,
-        IPADDRESS
+        IPADDRESS,
+        PURE = NONE
     }
 }

@@ -10,6 +10,7 @@ namespace Item.Ralvitia.ObjectService
     [Flags]
     public enum EncoderStatus
     {
+        Invalid = 0,
         VALID = 1 << 0,
         SOME_ERROR = 1 << 16,
         SOME_WARNING = 1 << 17,

@@ -203,6 +203,7 @@ namespace Item.Ralvitia.ObjectService
     {
         NotAus = -1,
         NormalStop = 0,
+        NoMovement = 0,
         CalibrateMotor = 1,
         CalibrateExtents = 2,
         MoveBackwards = 3,
@@ -235,7 +236,8 @@ namespace Item.Ralvitia.ObjectService
         NOREFERENCE = 6,
         NOENABLE = 7,
         NOSWITCH = 8,
-        EXCEPTION = 9
+        EXCEPTION = 9,
+        ABORTED = 10
     };
 
     /// <summary>
@@ -507,27 +509,6 @@ namespace Item.Ralvitia.ObjectService
         StopPositioningNoBrake = 41, 
         DisplayHelloWorld = 0x41
     };
-
-    public enum ObjectServiceMode
-    {
-        Parametrier_ReadWrite,
-        OnlyMovement_ReadWrite,
-        JustWatching_ReadOnly,
-    };
-
-    /// <summary>
-    /// Flags, so several levels can be combined. For example, Info | Warn = 10. This differs from
-    /// Logger.LogType, which is not a flags enum.
-    /// </summary>
-    [Flags]
-    public enum LoggingMode
-    {
-        None = 0,
-        Debug = 1,
-        Info = 2,
-        Success = 4,
-        Warn = 8
-    }
 
     /// <summary>
     /// Static process-wide state shared by all code. Only one App instance can be held, and the

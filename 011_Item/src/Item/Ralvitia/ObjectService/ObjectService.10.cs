@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Item.Ralvitia.ObjectService.DataHandler;
-using Item.Ralvitia.ObjectService.StatusEvents;
 using log4net;
 using System.IO;
-using AssemblyEvents;
 
 namespace Item.Ralvitia.ObjectService {
     public partial class ObjectService: IObjectService, IDisposable {
@@ -559,9 +556,9 @@ namespace Item.Ralvitia.ObjectService {
 
         private void InvalidatePositionData() {
             const int BIT_FLAG_OBJECT_VALID = 0x0100;
-            // Relies on the enum values from SMRPOSITIONINCREMENTS to CPINITIALMOD3 being
+            // Relies on the enum values from POSITIONCONTROLWORD to POSITIONTOLERANZZEIT being
             // contiguous; only the valid flag is cleared, other flags are kept.
-            for (int i = (int)ComObjectType.SMRPOSITIONINCREMENTS; i <= (int)ComObjectType.CPINITIALMOD3; i++) {
+            for (int i = (int)ComObjectType.POSITIONCONTROLWORD; i <= (int)ComObjectType.POSITIONTOLERANZZEIT; i++) {
                 ComObject co = ComObjects[(ComObjectType)i];
                 co.Flags &= ~(ComStatusFlags)BIT_FLAG_OBJECT_VALID;
             }

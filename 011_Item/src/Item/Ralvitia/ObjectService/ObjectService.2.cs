@@ -1,12 +1,4 @@
 using System;
-using Item.Ralvitia.Errors;
-using Item.Ralvitia.FeedbackCategory;
-using Item.Ralvitia.FSM;
-using Item.Ralvitia.Ident;
-using Item.Ralvitia.Position;
-using Item.Ralvitia.ObjectService.USB_IO_COM;
-using Item.Ralvitia.Errors.Log;
-using Item.Ralvitia.NetworkParameters;
 using System.Management;
 using log4net;
 using log4net.Config;

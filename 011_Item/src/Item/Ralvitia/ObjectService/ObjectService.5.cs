@@ -7,7 +7,6 @@ namespace Item.Ralvitia.ObjectService
     using System.Linq;
     using System.Reflection;
     using System.Text;
-    using System.Windows.Forms;
     using log4net;
 
     /// <summary>

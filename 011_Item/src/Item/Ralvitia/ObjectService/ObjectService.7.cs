@@ -348,6 +348,7 @@ namespace Item.Ralvitia.ObjectService
                 // A 1 ms sleep keeps the loop from spinning a core. All real pacing comes from the
                 // per-task interval checks below.
                 Thread.Sleep(1);
+                double ms;
 
                 // While a firmware download is active, all polling is paused so the controller is
                 // left alone. The connection branch does not run either, because the state is not
@@ -357,7 +358,7 @@ namespace Item.Ralvitia.ObjectService
                     //##################################
                     // Subscribed ComObjects 
                     // Free to Request any value
-                    double ms = (DateTime.UtcNow - this.LastSubscriptionUpdate).TotalMilliseconds;
+                    ms = (DateTime.UtcNow - this.LastSubscriptionUpdate).TotalMilliseconds;
 
                     if (ms >= this.SubscriptionInterval)
                     {

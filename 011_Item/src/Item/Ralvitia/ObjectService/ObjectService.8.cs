@@ -517,7 +517,7 @@ namespace Item.Ralvitia.ObjectService
                     // function, so it is updated on every read.
                     if (ObjectType == ComObjectType.FUNCTIONAOUT0 || ObjectType == ComObjectType.FUNCTIONAOUT1)
                     {
-                        ComObject FkObject = ComObjects[(ObjectType == ComObjectType.FUNCTIONAOUT0) ? ComObjectType.FUNCTIONAOUT0VT : ComObjectType.FUNCTIONAOUT1VT];
+                        ComObject FkObject = ComObjects[(ObjectType == ComObjectType.FUNCTIONAOUT0) ? ComObjectType.SCALEAOUT0 : ComObjectType.SCALEAOUT1];
                         FkObject.SetUnitType(Object.Value);
                         RaiseEvent(FkObject.ID);
                     }
@@ -720,7 +720,7 @@ namespace Item.Ralvitia.ObjectService
 
                 case ComObjectType.FUNCTIONAOUT0:
                 case ComObjectType.FUNCTIONAOUT1:
-                    ComObject FkObject = ComObjects[(ObjectNr == ComObjectType.FUNCTIONAOUT0) ? ComObjectType.FUNCTIONAOUT0VT : ComObjectType.FUNCTIONAOUT1VT];
+                    ComObject FkObject = ComObjects[(ObjectNr == ComObjectType.FUNCTIONAOUT0) ? ComObjectType.SCALEAOUT0 : ComObjectType.SCALEAOUT1];
                     FkObject.SetUnitType(Object.Value);
                     break;
 
@@ -884,11 +884,11 @@ namespace Item.Ralvitia.ObjectService
                 case ComObjectType.MOTIONTYPEII:
                     WriteComObject(ComObjectType.SPEEDSELECTIONMATRIX, 0x221);
                     break;
-                // VALID is cleared on the VT companion of the output function, and its change is
+                // VALID is cleared on the scale (SCALEAOUTx) of the output function, and its change is
                 // raised.
                 case ComObjectType.FUNCTIONAOUT0:
                 case ComObjectType.FUNCTIONAOUT1:
-                    ComObject FkObject = ComObjects[(ObjectNr == ComObjectType.FUNCTIONAOUT0) ? ComObjectType.FUNCTIONAOUT0VT : ComObjectType.FUNCTIONAOUT1VT];
+                    ComObject FkObject = ComObjects[(ObjectNr == ComObjectType.FUNCTIONAOUT0) ? ComObjectType.SCALEAOUT0 : ComObjectType.SCALEAOUT1];
                     FkObject.Flags &= ~ComStatusFlags.VALID;
                     RaiseEvent(FkObject.ID);
                     break;

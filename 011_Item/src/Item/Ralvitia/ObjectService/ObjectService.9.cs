@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using Item.Ralvitia.ObjectService.Logger;
 using System.Threading;
 using System.Diagnostics;
-using Item.Ralvitia.ObjectService.Drivers;
 
 namespace Item.Ralvitia.ObjectService
 {
@@ -335,12 +334,12 @@ namespace Item.Ralvitia.ObjectService
                         info.OutUnitType != ComUnitType.POSL &&
                         info.Index != 0)
                         {
-                            if (item.ID >= (int)ComObjectType.ILMUDEVICEID && item.ID <= (int)ComObjectType.ILMUPRODUCTVERSION)
+                            if (item.ID >= (int)ComObjectType.ILMUNAME1 && item.ID <= (int)ComObjectType.ILMUNAME3)
                             {
                                 //only write the device type number to controller
                                 //write product name and product version as local value only to avoid rejection caused by wrong formatted data 
                                 //from older versions
-                                if (item.ID == (int)ComObjectType.ILMUDEVICEID)
+                                if (item.ID == (int)ComObjectType.ILMUNAME1)
                                     WriteRALVITIAIdentification(item.Value);
                             }
                             else
@@ -422,7 +421,7 @@ namespace Item.Ralvitia.ObjectService
             //Retrieve important product data. In normal online mode, we only need the component numbers
             InitializeComObjectsFromControllersProductNumbers();
 
-            ReadKObjectsFromController();
+            ReadKObjectsFromController(ComStatusFlags.NONE);
             if (includePositions)
             {
                 // Positions are read one at a time for indexes 0 to MAXPOSITIONS - 1.
@@ -500,7 +499,7 @@ namespace Item.Ralvitia.ObjectService
                     else
                     {
                         ComStatus = ComStatus.TRYCONNECTION;
-                        OnStopConnection();
+                        OnStopConnection(false);
                     }
                     LogEvent("DeviceReset completed", 28, true, LogType.Success);
                     break;
@@ -527,12 +526,12 @@ namespace Item.Ralvitia.ObjectService
                     else
                     {
                         ComStatus = ComStatus.TRYCONNECTION;
-                        OnStopConnection();
+                        OnStopConnection(false);
                     }
                     LogEvent("DeviceSetFactoryValuesAndReset completed", 29, true, LogType.Success);
                     break;
                 case RalvitiaCmd.SendAllValuesToController:
-                    WriteKObjectsToController();
+                    WriteKObjectsToController(ComStatusFlags.NONE);
                     break;
                 case RalvitiaCmd.ReadAllValuesFromController:
                     LoadAllComObjectsFromController();

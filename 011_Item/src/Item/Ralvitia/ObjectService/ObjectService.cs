@@ -54,8 +54,6 @@ namespace Item.Ralvitia.ObjectService
         private bool SubscribedToTelegram;
         private bool DisableBusSystemsAfterReset = false;
 
-        internal Dictionary<ComObjectType, ComObjectInfo> ComObjectExInfo;
-        internal Dictionary<ComObjectType, ComObject> ComObjects;
         private bool disposedValue;
 
         /// <summary>
@@ -433,17 +431,17 @@ namespace Item.Ralvitia.ObjectService
         {
             // The order of these checks matters, since the type ranges are tested from the highest
             // boundary down. Each branch covers the values above the next lower boundary, and
-            // everything at or below CANVIEWMESSAGE9 is a controller object.
-            if ((int)_ComObjectType > (int)ComObjectType.CHANGEABLESTARTX71)        // Controller
+            // everything at or below CAN_REGISTERS is a controller object.
+            if ((int)_ComObjectType > (int)ComObjectType.NON_CONTROLLER_REGISTERS)        // Controller
             {
-                // Types above CHANGEABLESTARTX71 are registered without a bus register type.
+                // Types above NON_CONTROLLER_REGISTERS are registered without a bus register type.
                 ComObjectExInfo.Add(_ComObjectType, new ComObjectInfo((int)_ComObjectType, RegisterType.None, _InVariableType, _OutVariableType, _OutUnitType, _Flags, _Index, _SubIndex, _Value, _Category));
             }
-            else if ((int)_ComObjectType > (int)ComObjectType.PROFIBUSVIEWMESSAGE9)  // DP - Clavis
+            else if ((int)_ComObjectType > (int)ComObjectType.PROFIBUS_REGISTERS)  // DP - Clavis
             {
                 ComObjectExInfo.Add(_ComObjectType, new ComObjectInfo((int)_ComObjectType, RegisterType.Profibus, _InVariableType, _OutVariableType, _OutUnitType, _Flags, _Index, _SubIndex, _Value, _Category));
             }
-            else if ((int)_ComObjectType > (int)ComObjectType.CANVIEWMESSAGE9)  // CAN - Clavis
+            else if ((int)_ComObjectType > (int)ComObjectType.CAN_REGISTERS)  // CAN - Clavis
             {
                 ComObjectExInfo.Add(_ComObjectType, new ComObjectInfo((int)_ComObjectType, RegisterType.CAN, _InVariableType, _OutVariableType, _OutUnitType, _Flags, _Index, _SubIndex, _Value, _Category));
             }

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 
 
-using Item.Ralvitia.ObjectService.XMLComparer;
 
 
 namespace Item.Ralvitia.ObjectService

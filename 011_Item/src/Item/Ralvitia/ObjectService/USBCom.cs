@@ -54,6 +54,16 @@ namespace Item.Ralvitia.ObjectService
         public bool active;
         public bool connected;
 
+        public USBCom()
+        {
+            sUsbioDevice = new USBIOCOMLib.USBIOInterface();
+            sUsbioReadPipe = new USBIOCOMLib.USBIOInterface();
+            sUsbioWritePipe = new USBIOCOMLib.USBIOInterface();
+            sUsbioReadPipe.ReadComplete += Device_ReadComplete;
+            receiveEvent = new ManualResetEvent(false);
+            active = true;
+        }
+
         public bool Connected
         {
             get

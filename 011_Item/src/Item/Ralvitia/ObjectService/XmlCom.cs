@@ -69,7 +69,7 @@ namespace Item.Ralvitia.ObjectService
                     if (currentversion > new Version("2.1.0"))
                     {
                         SGlobals.App.LogEvent(
-                            "Read old iMD/iMS file failed", LogErrorCodes.IMD_IMS_Read_UnsupportedVersion, true,
+                            "Read old iMD/iMS file failed", (int)LogErrorCodes.IMD_IMS_Read_UnsupportedVersion, true,
                             LogType.Warn);
                         return LogErrorCodes.IMD_IMS_Read_UnsupportedVersion;
                     }
@@ -98,7 +98,7 @@ namespace Item.Ralvitia.ObjectService
                                                 {
                                                     SGlobals.App.LogEvent(
                                                         "Read old iMD/iMS file failed",
-                                                        LogErrorCodes.IMD_IMS_Read_BadFormat, true,
+                                                        (int)LogErrorCodes.IMD_IMS_Read_BadFormat, true,
                                                         LogType.Warn, new FormatException("XML not item_C_Series"));
                                                     return LogErrorCodes.IMD_IMS_Read_BadFormat;
                                                 }
@@ -170,7 +170,7 @@ namespace Item.Ralvitia.ObjectService
                                         }
                                     }
                                     SGlobals.App.LogEvent("Read old iMD/iMS file failed",
-                                        LogErrorCodes.IMD_IMS_Read_BadFormat, true,
+                                        (int)LogErrorCodes.IMD_IMS_Read_BadFormat, true,
                                         LogType.Warn, new FormatException("XML file depth error"));
                                     return LogErrorCodes.IMD_IMS_Read_BadFormat;
                                 }
@@ -301,7 +301,7 @@ namespace Item.Ralvitia.ObjectService
             catch (Exception e)
             {
                 SGlobals.App.LogEvent("Read old iMD/iMS file failed",
-                                        LogErrorCodes.IMD_IMS_Read_BadFormat, true,
+                                        (int)LogErrorCodes.IMD_IMS_Read_BadFormat, true,
                                         LogType.Error, e);
             }
 
@@ -361,7 +361,7 @@ namespace Item.Ralvitia.ObjectService
                     // Determine if there is something to write
                     foreach (ComObject Obj in SGlobals.KOList.Values)
                     {
-                        if (Obj.Category == ComCategory.NONE)
+                        if (Obj.Category == CAT.NOCATEGORY)
                             continue;
                         if (SGlobals.App.Category[(int) Obj.Category] != cat)
                             continue;
@@ -393,10 +393,10 @@ namespace Item.Ralvitia.ObjectService
                     SGlobals.App.SetPositionObjects(pos);
                     string posname = String.Format("Position_{0:D3}", pos);
                     xmlfile.WriteStartElement(posname);
-                    // Covers the object types from POSDATASTART through POSDATAPOS4, assuming they
+                    // Covers the object types from POSITIONCONTROLWORD through POSITIONTOLERANZZEIT, assuming they
                     // are contiguous. Read-only ones are left out because they cannot be written
                     // back.
-                    for (int i = (int) ComObjectType.POSDATASTART; i <= (int) ComObjectType.POSDATAPOS4; i++)
+                    for (int i = (int) ComObjectType.POSITIONCONTROLWORD; i <= (int) ComObjectType.POSITIONTOLERANZZEIT; i++)
                     {
                         ComObject Obj = SGlobals.App.ComObjects[(ComObjectType) i];
                         if (Obj.Flags.HasFlag(ComStatusFlags.READONLY))
@@ -420,7 +420,7 @@ namespace Item.Ralvitia.ObjectService
             catch (Exception e)
             {
                 SGlobals.App.LogEvent("Write old iMD/iMS file failed",
-                                        LogErrorCodes.IMD_IMS_Write_UnableToWrite, true,
+                                        (int)LogErrorCodes.IMD_IMS_Write_UnableToWrite, true,
                                         LogType.Error, e);
             }
 
