@@ -440,9 +440,10 @@ namespace Item.Ralvitia.ObjectService
                             {
                                 // Connect returns the device that answered. NO means no device
                                 // answered on this attempt.
-                                this.ComDevice = this.Connection.Connect(this.ComDevice);
-                                if (this.ComDevice != ComDeviceType.NO)
+                                ComDeviceType device = this.Connection.Connect(this.ComDevice);
+                                if (device != ComDeviceType.NO)
                                 {
+                                    this.ComDevice = device;
                                     this.ComStatus = ComStatus.CONNECTED;
 
                                     this.OnStartConnection();

@@ -172,7 +172,7 @@ namespace Item.Ralvitia.ObjectService
         {
             int version = IdentifyIMDVersion(Filename);
 
-            if (version == -1)
+            if (version == 999)
             {
                 LogEvent("LoadConfigurationFile failed - Version not detected. Defaulting to newest supported version and trying to import.", 10, true, LogType.Warn);
                 version = 9999999;//Default to newest

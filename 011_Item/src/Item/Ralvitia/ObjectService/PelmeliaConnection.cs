@@ -86,7 +86,9 @@ namespace Item.Ralvitia.ObjectService
         private int _USBIndex;
         private object WriteReadLocker = new object();
         private object DataLocker = new object();
-        private int ErrorValue = 0;
+        // Per thread, so GetErrorValue returns the error of the calling thread's last exchange, not
+        // one the heartbeat thread cleared in between.
+        [ThreadStatic] private static int ErrorValue;
         private ObjectService Service;
 
         public PelmeliaConnection(ObjectService _Service)
@@ -340,8 +342,7 @@ namespace Item.Ralvitia.ObjectService
             {
                 string Buffer = "BOOT?\r";
                 WriteToSerialPort(Buffer);
-                // For UDP the length argument is the minimum payload length; the serial transport
-                // reads one line whatever it is.
+                // The length argument is not used; every transport returns the reply's length.
                 int Length = ReadFromSerialPort(ref Buffer, 9);
                 if (Buffer.Length >= 12 && Buffer.Substring(0, 12) == "APPLICATION\r")
                     return true;
@@ -487,7 +488,7 @@ namespace Item.Ralvitia.ObjectService
                 if (ComDevice == ComDeviceType.NO)
                     return 0;
 
-                // Cleared per call, so GetErrorValue reflects only the last exchange.
+                // Cleared per call, so GetErrorValue reflects only this thread's last exchange.
                 ErrorValue = 0;
               
                 if (Register == RegisterType.CAN)

@@ -121,14 +121,14 @@ namespace Item.Ralvitia.ObjectService
                 {
                     if (udpClient.Send(sendBytes, sendBytes.Length) > 0)
                     {
-                        return sendBytes.Length;
+                        return data.Length;
                     }
                 }
                 else
                 {
                     if (udpClient.Send(sendBytes, sendBytes.Length, IPAddr.ToString(), Port) > 0)
                     {
-                        return sendBytes.Length;
+                        return data.Length;
                     }
                 }
             }
@@ -143,7 +143,7 @@ namespace Item.Ralvitia.ObjectService
         #region Read Data
 
         /// <summary>
-        /// Returns the requested length rather than the payload length, and 0 on timeout or
+        /// Returns the payload length (as the serial transport does), and 0 on timeout or
         /// mismatch.
         /// </summary>
         public int ReadFromSerialPort(ref string data, int length)
@@ -170,9 +170,9 @@ namespace Item.Ralvitia.ObjectService
                     {
                         incsequencenumber = Convert.ToInt32(inbuf.Substring(0, 4));
                     }
-                } while (inbuf.Length >= (length + 20) && incsequencenumber < SequenceNumber);
+                } while (incsequencenumber < SequenceNumber);
 
-                if (inbuf.Length >= (length + 20) && (incsequencenumber == SequenceNumber))
+                if (inbuf.Length >= 20 && (incsequencenumber == SequenceNumber))
                 {
                     // The sequence runs from 0 to 9999 and then wraps, advancing only when a
                     // matching reply is accepted.
@@ -180,7 +180,7 @@ namespace Item.Ralvitia.ObjectService
                     if (SequenceNumber > 9999)
                         SequenceNumber = 0;
                     data = inbuf.Substring(20);
-                    retmsg = length;
+                    retmsg = data.Length;
                 }
                 else
                 {

@@ -24,10 +24,9 @@ namespace Item.Ralvitia.ObjectService.Logger
         /// </summary>
         public static void Initialize()
         {
-            // This is the type of the Assembly object, not of a type in the entry assembly.
-            // GetEntryAssembly returns null when called from unmanaged code, and this line would
-            // then throw.
-            var calling_type = Assembly.GetEntryAssembly().GetType();
+            // A type of this assembly, so the logger uses the repository that this assembly's
+            // XmlConfigurator attribute (logger.xml) configures.
+            var calling_type = typeof(Log);
             // Only the first call creates the logger. All log methods throw until Initialize has
             // run.
             if (logger == null)
