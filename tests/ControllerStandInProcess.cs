@@ -23,7 +23,7 @@ namespace item.FenriVo.Tests
         /// <param name="udpPort">0 = any free port.</param>
         public ControllerStandInProcess(int udpPort = 0, bool serial = false)
         {
-            string exe = TestPaths.Built("stubs/ControllerStandIn", "ControllerStandIn.exe");
+            string exe = TestPaths.Built("bin", "ControllerStandIn.exe");
             string args = string.Format("\"{0}\" --udp {1} --usb 0", exe, udpPort);
             if (serial)
             {
