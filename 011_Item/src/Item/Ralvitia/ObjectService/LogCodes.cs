@@ -38,7 +38,8 @@ namespace Item.Ralvitia.ObjectService
 
     /// <summary>
     /// Unit codes of CANSPEEDUNITS (0x608C, default 208) and CANACCELUNITS (0x608E, default 224)
-    /// that change the CAN factor group. The codes are not documented here; these follow the defaults.
+    /// that change the CAN factor group. The code names no values; these (after the defaults) are a
+    /// guess.
     /// </summary>
     public enum SpeedUnitTypes : byte
     {
