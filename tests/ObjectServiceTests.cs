@@ -85,7 +85,7 @@ namespace item.FenriVo.Tests
                 var statuses = new List<MovementStatus>();
                 service.MovementStatusChanged += s => { lock (statuses) statuses.Add(s.MovementStatus); };
                 controller.Write(0x44C, 0x60);                          // digital inputs: enable and power
-                Assert.Equal(0x60, service.GetComObjectValue<int>(ComObjectType.DIGITALINPUTS));
+                WaitFor(() => service.GetComObjectValue<int>(ComObjectType.DIGITALINPUTS) == 0x60);
                 service.SendDeviceCommandToController(RalvitiaCmd.EnableController);
                 controller.Write(16, 0x22, 1);                          // the controller is referenced
                 double target = 2.5 * SGlobals.FeedConstant;           // 2.5 revolutions
@@ -155,10 +155,10 @@ namespace item.FenriVo.Tests
         public async System.Threading.Tasks.Task FirmwareDownloadSendsEveryRecordAndReportsProgress()
         {
             string file = Path.GetTempFileName();
-            // S0 with the text "FW 2.00.1", then 20 data records; each record's bytes sum to 0xFF.
+            // S0 with the text "FW 2.00.1", then data records; each record's bytes sum to 0xFF.
             var lines = new List<string> { SRecord("S0", "0000" + "465720322E30302E31") };
-            for (int i = 0; i < 20; i++)
-                lines.Add(SRecord("S1", (i * 16).ToString("X4") + "00112233445566778899AABBCCDDEEFF"));
+            for (int i = 0; i < 2000; i++)
+                lines.Add(SRecord("S2", (i * 16).ToString("X6") + "00112233445566778899AABBCCDDEEFF"));
             File.WriteAllLines(file, lines);
             using (var controller = new ControllerStandInProcess())
             using (var service = Connect(controller))
