@@ -513,7 +513,7 @@ namespace Item.Ralvitia.ObjectService
                     {
                         ComObjects[ObjectType + 1].ReadKObject();
                     }
-                    // The unit type of the companion VT object follows the selected output
+                    // The unit type of the scale object (SCALEAOUTx) follows the selected output
                     // function, so it is updated on every read.
                     if (ObjectType == ComObjectType.FUNCTIONAOUT0 || ObjectType == ComObjectType.FUNCTIONAOUT1)
                     {
