@@ -37,9 +37,10 @@ namespace item.FenriVo.Tests
         [Theory]
         [InlineData(ComDeviceType.UDP)]
         [InlineData(ComDeviceType.USB)]
+        [InlineData(ComDeviceType.RS232)]
         public void ConnectsReadsAndDisconnects(ComDeviceType device)
         {
-            using (var controller = new ControllerStandInProcess())
+            using (var controller = new ControllerStandInProcess(serial: device == ComDeviceType.RS232))
             {
                 Environment.SetEnvironmentVariable("USBIO_STANDIN_PORT", device == ComDeviceType.USB ? controller.UsbPort.ToString() : null);
                 try
