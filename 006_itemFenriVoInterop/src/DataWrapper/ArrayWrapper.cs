@@ -4,8 +4,6 @@ using System.Linq;
 using Item.Ralvitia.ObjectService;
 using item.FenriVo.Models.DataObjects;
 using item.FenriVo.Services;
-using LanriRen.AFW.Core.Extensions;
-using LanriRen.AFW.Core.Reflection;
 
 namespace item.FenriVo.Interop.DataWrapper
 {

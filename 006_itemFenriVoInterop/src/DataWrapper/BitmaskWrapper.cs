@@ -1,7 +1,6 @@
 using System;
 using Item.Ralvitia.ObjectService;
 using item.FenriVo.Models.DataObjects;
-using LanriRen.AFW.Core.Split;
 
 namespace item.FenriVo.Interop.DataWrapper
 {
@@ -44,9 +43,9 @@ namespace item.FenriVo.Interop.DataWrapper
       IsRefreshing = true;
       IsAvailable = false;
 
-      // Only a source flagged C8K_FORMAT is read; anything else leaves the mask zeroed and
-      // IsAvailable false.
-      if (source.HasFlag(ComStatusFlags.C8K_FORMAT))
+      // Only a source flagged VALID (read from the controller) is read; anything else leaves the
+      // mask zeroed and IsAvailable false.
+      if (source.HasFlag(ComStatusFlags.VALID))
       {
         Values.SetBitmask(source.GetValue<Int32>());
         IsAvailable = true;

@@ -21,13 +21,13 @@ namespace item.FenriVo.Interop.DataWrapper
         /// <summary>
         /// Reads values from the object source
         /// </summary>
-        void ReadValues(ComObjectValue source);
+        void ReadValues(ComObject source);
     }
 
     /// <summary>
     /// Provides a common interface to array data wrappers
     /// </summary>
-    internal interface IArrayWrapper
+    internal interface IArrayWrapper : IDataWrapper
     {
         /// <summary>
         /// Writes value to the wrapped value at the given index

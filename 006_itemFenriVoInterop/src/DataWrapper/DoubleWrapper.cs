@@ -26,7 +26,7 @@ namespace item.FenriVo.Interop.DataWrapper
         /// IsRefreshing brackets the updates so a change made by reading is not treated as a user
         /// edit; HasChanged is reset because the value now matches the controller.
         /// </summary>
-        void IDataWrapper.ReadValues(ComObjectValue source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
             IsRefreshing = true;
             Value = source.GetValue<double>();

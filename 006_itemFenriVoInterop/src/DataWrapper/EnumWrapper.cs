@@ -20,11 +20,11 @@ namespace item.FenriVo.Interop.DataWrapper
             ObjectId = objectId;
         }
 
-        void IDataWrapper.ReadValues(ComObjectValue source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
-            // The controller may hold the value as int or uint; any type other than int is read as
+            // The controller may hold the value as int or uint; a value not flagged signed is read as
             // uint.
-            if (source.VariableType == typeof(int))
+            if (source.HasFlag(ComStatusFlags.SIGNEDVALUE))
             {
                 Value = source.GetValue<int>();
                 return;

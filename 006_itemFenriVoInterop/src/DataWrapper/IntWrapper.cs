@@ -23,7 +23,7 @@ namespace item.FenriVo.Interop.DataWrapper
         /// IsRefreshing keeps this read from counting as a user edit; HasChanged is reset because
         /// the value now matches the controller.
         /// </summary>
-        void IDataWrapper.ReadValues(ComObjectValue source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
             IsRefreshing = true;
             Value = source.GetValue<int>();

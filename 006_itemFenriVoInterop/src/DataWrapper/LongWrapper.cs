@@ -21,10 +21,10 @@ namespace item.FenriVo.Interop.DataWrapper
             if (e.PropertyName != "Value")
                 return;
             
-            // Low is sign-extended when widened, so a negative low half subtracts. Example: High
-            // 1, Low -1 gives 4294967296 - 1 = 4294967295.
+            // Low is widened unsigned, as the controller's 64-bit values are. Example: High 1,
+            // Low -1 gives 4294967296 + 4294967295.
             var bigPart = ((long)High.Value) << 32;
-            long littlePart = Low.Value;
+            long littlePart = (uint)Low.Value;
             
             Value = bigPart + littlePart;
         }

@@ -17,16 +17,16 @@ namespace item.FenriVo.Interop.DataWrapper
         }
         
         /// <summary>
-        /// The three program-name objects go through the service's Name property rather than a COM
+        /// The three name objects go through the service's Name property rather than a COM
         /// object write.
         /// </summary>
         void IDataWrapper.WriteChanges(IObjectService objectService)
         {
             switch (ObjectId)
             {
-                case ComObjectType.P1511ProgramName:
-                case ComObjectType.P1512SubProgram1Name:
-                case ComObjectType.P1513SubProgram2Name:
+                case ComObjectType.ILMUNAME1:
+                case ComObjectType.ILMUNAME2:
+                case ComObjectType.ILMUNAME3:
                     objectService.Name = Value;
                     break;
                 default:
@@ -38,7 +38,7 @@ namespace item.FenriVo.Interop.DataWrapper
         /// <summary>
         /// IsRefreshing keeps this read from counting as a user edit.
         /// </summary>
-        void IDataWrapper.ReadValues(ComObjectValue source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
             IsRefreshing = true;
             Value = source.GetValue<string>();

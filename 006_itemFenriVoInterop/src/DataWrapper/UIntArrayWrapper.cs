@@ -70,7 +70,7 @@ namespace item.FenriVo.Interop.DataWrapper
         /// Array values come in through SetValue per index, so a whole-object read has nothing to
         /// apply.
         /// </summary>
-        void IDataWrapper.ReadValues(ComObjectValue source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
             // Is not added to the ObjectService.
         }

@@ -22,7 +22,7 @@ namespace item.FenriVo.Interop.DataWrapper
         /// <summary>
         /// IsRefreshing keeps this read from counting as a user edit.
         /// </summary>
-        void IDataWrapper.ReadValues(ComObjectValue source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
             IsRefreshing = true;
             Value = source.GetValue<uint>();

@@ -1,37 +1,33 @@
-using TelnoTor;
 using item.FenriVo.Models.DataObjects;
+using Item.Ralvitia.ObjectService;
 
 namespace item.FenriVo.Interop.DataWrapper
 {
     internal class WordWrapper : WordData, IDataWrapper
     {
-        internal TelnoTor.ComObjectType ObjectId { get; private set; }
+        internal ComObjectType ObjectId { get; private set; }
 
-        TelnoTor.ComObjectType IDataWrapper.ObjectId
+        ComObjectType IDataWrapper.ObjectId
         {
             get { return this.ObjectId; }
         }
 
-        internal WordWrapper(TelnoTor.ComObjectType objectId)
+        internal WordWrapper(ComObjectType objectId)
         {
             this.ObjectId = objectId;
         }
 
-        void IDataWrapper.WriteChanges(TelnoTor.IObjectService objectService)
+        void IDataWrapper.WriteChanges(IObjectService objectService)
         {
-            var sObject = objectService.GetSObject(this.ObjectId);
-            // The word is written into the fetched object, and then its dValue is sent back to the
-            // device.
-            sObject.Value = this.Octets.GetWord();
-            objectService.SetSObjectValue(this.ObjectId, sObject.dValue);
+            objectService.WriteComObject(this.ObjectId, this.Octets.GetWord());
         }
 
-        void IDataWrapper.ReadValues(TelnoTor.SObject source)
+        void IDataWrapper.ReadValues(ComObject source)
         {
             // IsRefreshing stays true while the device value is copied in, so the SetWord change
             // is treated as a refresh rather than a user edit.
             this.IsRefreshing = true;
-            this.Octets.SetWord(source.Value);
+            this.Octets.SetWord(source.GetValue<int>());
             // Cleared after the copy so a freshly read value never counts as pending for
             // WriteChanges.
             this.HasChanged = false;
