@@ -1,7 +1,3 @@
-using System.Windows;
-using System.Windows.Threading;
-using LanriRen.AFW.Core;
-
 namespace item.FenriVo.Wpf
 {
     /// <summary>

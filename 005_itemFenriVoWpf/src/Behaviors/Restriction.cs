@@ -98,7 +98,7 @@ namespace item.FenriVo.Wpf.Behaviors
             // Full access overrides every mode, including God, and always shows the element.
             if (isGodModeActive)
             {
-                element.SetValue(UIElement.VisibilityProperty, Visibility.Visible);
+                element.SetValue(UIElement.VisibilityProperty, System.Windows.Visibility.Visible);
                 return;
             }
 
@@ -107,17 +107,17 @@ namespace item.FenriVo.Wpf.Behaviors
                 case VisibilityMode.Expert:
                     element.SetValue(
                         UIElement.VisibilityProperty,
-                        isExpertModeActive ? Visibility.Visible : Visibility.Collapsed);
+                        isExpertModeActive ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
                     break;
                 case VisibilityMode.Simple:
                     element.SetValue(
                         UIElement.VisibilityProperty,
-                        isExpertModeActive ? Visibility.Collapsed : Visibility.Visible);
+                        isExpertModeActive ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
                     break;
                 // God-only elements stay collapsed unless full access is active, which returned
                 // above.
                 case VisibilityMode.God:
-                    element.SetValue(UIElement.VisibilityProperty, Visibility.Collapsed);
+                    element.SetValue(UIElement.VisibilityProperty, System.Windows.Visibility.Collapsed);
                     break;
                 default:
                     // Drops the local value so styles or bindings decide visibility again.

@@ -1,4 +1,3 @@
-using item.FenriVo.Models.InitialOperationNew.DataObjects;
 using item.FenriVo.Services;
 using item.FenriVo.Translation;
 using System;

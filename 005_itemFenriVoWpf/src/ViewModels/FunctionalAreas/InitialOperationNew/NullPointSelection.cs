@@ -1,4 +1,3 @@
-using item.FenriVo.Models.InitialOperationNew.DataObjects;
 using item.FenriVo.Services;
 using item.FenriVo.Translation;
 using System;
@@ -6,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Input;
-using LanriRen.AFW.Constants;
 using LanriRen.AFW.Shared;
 
 namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew

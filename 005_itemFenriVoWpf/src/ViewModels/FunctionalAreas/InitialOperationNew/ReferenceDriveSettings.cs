@@ -1,4 +1,3 @@
-using item.FenriVo.CartesianDrive.Application.Devices;
 using item.FenriVo.Models.InitialOperationNew;
 using item.FenriVo.Services;
 using item.FenriVo.Translation;
@@ -6,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using LanriRen.AFW.Constants;
 using LanriRen.AFW.Shared;
 
 namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew

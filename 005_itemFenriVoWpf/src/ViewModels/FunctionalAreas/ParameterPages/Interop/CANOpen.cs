@@ -6,8 +6,6 @@ using LanriRen.AFW.Shared;
 using item.FenriVo.Models.DataObjects;
 using item.FenriVo.Models.Parameters.Interop;
 using item.FenriVo.Services;
-using Ninject;
-using item.FenriVo.Interop.Define;
 using item.FenriVo.Wpf;
 using item.FenriVo.Translation;
 
@@ -196,7 +194,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
       {
         // The flag is only recalculated when TechModule changes. It is never set in the
         // constructor, so it stays false until the first change event.
-        HasEtherCat = (Model.TechModule.Value == (int)TechModule.EtherCAT) || Options.IsGodModeActive;
+        HasEtherCat = (Model.TechModule.Value == (int)TechModuleType.EtherCat) || Options.IsGodModeActive;
       }
     }
 

@@ -4,8 +4,6 @@ using LanriRen.AFW.Shared;
 using item.FenriVo.Models.DataObjects;
 using item.FenriVo.Models.Parameters.Motor;
 using item.FenriVo.Services;
-using item.FenriVo.Interop.Define;
-using Ninject;
 using item.FenriVo.Wpf;
 using item.FenriVo.Translation;
 

@@ -2,12 +2,10 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
-using LanriRen.AFW.Shared.Translation;
-using LanriRen.AFW.Wpf.Translation;
-using item.FenriVo.Models.InitialOperation;
 using item.FenriVo.Services;
+using item.FenriVo.Translation;
 
-namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
+namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
 {
     /// <summary>
     /// Wizard page for the controller calibration run, started by writing 1 to Movement. Results
@@ -86,9 +84,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
         /// Hides base.Model with the typed calibration model. The cast fails if the base was built
         /// with a different model.
         /// </summary>
-        public new Models.InitialOperation.RegulatorCalibration Model
+        public new Models.InitialOperationNew.RegulatorCalibration Model
         {
-            get { return (Models.InitialOperation.RegulatorCalibration)base.Model; }
+            get { return (Models.InitialOperationNew.RegulatorCalibration)base.Model; }
         }
 
         #endregion
@@ -96,7 +94,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
         #region CONSTRUCTOR
 
         public RegulatorCalibration( IServiceInterface service )
-            : base( service.GetRegulatorCalibration() )
+            : base( service.GetRegulatorCalibrationNew() )
 		{
             Title = new TranslatedString( "Title_RegulatorCalibration" );
             HelpResource = "InitialOperatioRegulatorCalibrationHelp";
@@ -175,8 +173,8 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
             else if( Model.MovementStatus.Value == 3 )
             {
                 // Vorgang vom Benutzer abgebrochen
-                string err = Translation.Engine.TranslateString( "Label_LastError" );
-                string msg = Translation.Engine.TranslateString( "Title_StoppedByUser" );
+                string err = TranslationEngine.Engine.TranslateString( "Label_LastError" );
+                string msg = TranslationEngine.Engine.TranslateString( "Title_StoppedByUser" );
                 // The message keeps the raw status codes, with IMOK padded to four hex digits. For
                 // example, IMOK 0x2A becomes "IMOK=0x002A".
                 ErrorMessage = string.Format( "{0}: {1} [MOVS={2}][IMOK=0x{3:X4}]", err, msg, (int)Model.MovementStatus.Value, (int)Model.IdentMOKStatus.Value );
@@ -193,21 +191,21 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
                 else
                 {
                     // Es ist ein Fehler aufgetreten
-                    string err = Translation.Engine.TranslateString( "Label_LastError" );
+                    string err = TranslationEngine.Engine.TranslateString( "Label_LastError" );
                     ErrorMessage = string.Format( "{0}: {1} [MOVS={2}][IMOK=0x{3:X4}]", err, _service.IdentMOKError, (int)Model.MovementStatus.Value, (int)Model.IdentMOKStatus.Value );
                 }
             }
             else if( Model.MovementStatus.Value == 7 || Model.MovementStatus.Value == 8 )
             {
                 // Sicherheitspausen-Überprüfung wurde nicht bestanden
-                string err = Translation.Engine.TranslateString( "Label_LastError" );
-                string msg = Translation.Engine.TranslateString( "Title_ClearanceError" );
+                string err = TranslationEngine.Engine.TranslateString( "Label_LastError" );
+                string msg = TranslationEngine.Engine.TranslateString( "Title_ClearanceError" );
                 ErrorMessage = string.Format( "{0}: {1} [MOVS={2}][IMOK=0x{3:X4}]", err, msg, (int)Model.MovementStatus.Value, (int)Model.IdentMOKStatus.Value );
             }
             else
             {
                 // Unbekannter Fehler
-                string err = Translation.Engine.TranslateString( "Error_UnknownError" );
+                string err = TranslationEngine.Engine.TranslateString( "Error_UnknownError" );
                 ErrorMessage = string.Format( "{0} [MOVS={1}][IMOK=0x{2:X4}]", err, (int)Model.MovementStatus.Value, (int)Model.IdentMOKStatus.Value );
             }
 
