@@ -87,8 +87,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         }
 
         /// <summary>
-        /// No check runs here, so CurrentCheck stays at its default, IntermediateCircuitVoltage,
-        /// until the first input notification arrives.
+        /// The checks and the controller type are evaluated once here, then on every change.
         /// </summary>
         public DrivePrerequisites(IServiceInterface service) :
             base(service.GetDrivePrerequisites())
@@ -101,6 +100,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             Model.FsmStatus.PropertyChanged += CheckPropertyChanged;
 
             Model.ProductData.PropertyChanged += RefreshControllerType;
+
+            RefreshControllerType(this, new PropertyChangedEventArgs("Controller"));
+            RefreshCheckState();
         }
 
         /// <summary>
@@ -136,13 +138,13 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         }
 
         /// <summary>
-        /// All four sources share this handler, but only a notification matching
-        /// DigitalInputs.Values re-runs the checks. Requerying makes WPF re-evaluate CanExecute for
+        /// All four sources share this handler: a change of the bit views ("Values") or of the
+        /// FSM type ("Value") re-runs the checks. Requerying makes WPF re-evaluate CanExecute for
         /// bound commands.
         /// </summary>
         private void CheckPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyEquals(() => Model.DigitalInputs.Values))
+            if (e.PropertyEquals(() => Model.DigitalInputs.Values) || e.PropertyEquals(() => Model.FsmType.Value))
             {
                 RefreshCheckState();
                 CommandManager.InvalidateRequerySuggested();

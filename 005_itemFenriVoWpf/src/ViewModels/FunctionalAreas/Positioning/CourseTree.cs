@@ -531,24 +531,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 			{
 				if (_current == null && _start != null)
 				{
-					_current = _start;
-					// Descends along Next1 first, so enumeration is post-order: the deepest Next1
-					// leaf comes first and the start node comes last.
-					while (_current.Next1 != null)
-					{
-						_stack.Push(_current);
-						_current = _current.Next1;
-					}
-					// Only when the start has no Next1 does the walk fall to its Next2 chain;
-					// deeper Next2 branches are reached when popping back up.
-					if (_stack.Count == 0)
-					{
-						while (_current.Next2 != null)
-						{
-							_stack.Push(_current);
-							_current = _current.Next2;
-						}
-					}
+					// Post-order: the first node is the deepest one reached from the start by
+					// taking Next1, or Next2 where there is no Next1; the start node comes last.
+					Descend(_start);
 					return true;
 				}
 
@@ -557,19 +542,10 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 					var node = _stack.Pop();
 					// Coming back from Next1 means the Next2 subtree still has to be visited
 					// before the node itself; coming back from Next2 yields the node.
-					if (node.Next1 == _current)
+					if (node.Next1 == _current && node.Next2 != null)
 					{
-						_current = node;
-						if (_current.Next2 != null)
-						{
-							_stack.Push(_current);
-							_current = _current.Next2;
-							while (_current.Next1 != null)
-							{
-								_stack.Push(_current);
-								_current = _current.Next1;
-							}
-						}
+						_stack.Push(node);
+						Descend(node.Next2);
 					}
 					else
 					{
@@ -579,6 +555,16 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 				}
 
 				return false;
+			}
+
+			void Descend(CourseTreeNode node)
+			{
+				_current = node;
+				while (_current.Next1 != null || _current.Next2 != null)
+				{
+					_stack.Push(_current);
+					_current = _current.Next1 ?? _current.Next2;
+				}
 			}
 		}
 

@@ -477,7 +477,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 
         private void RefreshMinimumDistance()
         {
-            MinimumDistance = 0d * Math.Pow(ReversionSpeed, 2) * (1 / ReversionAcceleration + 1 / ReversionDeceleration);
+            MinimumDistance = 0.5d * Math.Pow(ReversionSpeed, 2) * (1 / ReversionAcceleration + 1 / ReversionDeceleration);
             // Raises the distance to the computed minimum but never lowers it.
             if (ReversionDistance < MinimumDistance)
                 ReversionDistance = MinimumDistance;

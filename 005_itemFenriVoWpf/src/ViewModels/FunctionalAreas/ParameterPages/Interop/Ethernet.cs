@@ -58,7 +58,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 			int Value = Model.EthernetConfig.Value;
 
 			// Only the low four bits select the addressing mode; 1 means fixed address and every
-			// other value, including 0, is shown as automatic addressing.
+			// other value, including 0, is shown as automatic addressing. The guard keeps this
+			// reading from writing a mode back into the model.
+			this._isRefreshing = true;
 			switch(Value & 0b00001111)
 			{
 			case 1:
@@ -70,6 +72,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 				IsDHCP = true;
 				break;
 			}
+			this._isRefreshing = false;
 
 			Title = new TranslatedString("Title_Ethernet");
 			HelpResource = "InterOpEthernetHelp";
@@ -107,9 +110,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 				// from rewriting the mode bits a second time.
 				this._isRefreshing = true;
 
-				// Any change to either flag, even setting it to false, writes its mode, so the
-				// last flag touched decides the stored value.
-				if (property.Equals (() => IsDHCP)) 
+				// Setting a flag to true writes its mode; clearing a flag (as its radio button
+				// group does) writes nothing.
+				if (property.Equals (() => IsDHCP) && IsDHCP) 
 				{
 					int Value = Model.EthernetConfig.Value;
 					// Clears only the low four bits so the upper bits of the config value survive,
@@ -120,7 +123,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 	
 					this.IsFixedIP = false;
 				}
-				if (property.Equals (() => IsFixedIP)) 
+				if (property.Equals (() => IsFixedIP) && IsFixedIP) 
 				{
 					int Value = Model.EthernetConfig.Value;
 					Value &= ~0b00001111;

@@ -50,11 +50,10 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Motor
 
     protected override void OnPropertyChanged(PropertyName property)
     {
-      if (property.Equals<bool>(() => HasAutomaticBrake))
+      // Only a flag that disagrees with the model is written: turning the brake on writes 1000,
+      // a nonzero value the model already holds (e.g. 250 from the device) is kept.
+      if (property.Equals<bool>(() => HasAutomaticBrake) && HasAutomaticBrake != Model.AutomaticBrake.Value > 0)
       {
-          // Turning the brake on always writes 1000, replacing any other nonzero value the model
-          // held. Writing back the value the model already has raises no event, so this does not
-          // loop through AutomaticBrakePropertyChanged.
           Model.AutomaticBrake.Value = HasAutomaticBrake ? (UInt32)1000: (UInt32)0;
       }
       base.OnPropertyChanged(property);
