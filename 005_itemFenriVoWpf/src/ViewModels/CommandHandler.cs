@@ -6,8 +6,9 @@ using System.Windows.Input;
 namespace item.FenriVo.Wpf.ViewModels
 {
     /// <summary>
-    /// Collects the command bindings of a page or dialog; AttachTo hooks them into the view that
-    /// shows it, so the routed commands of the view reach the page's handlers.
+    /// Collects the command bindings of a page or dialog; AttachTo (or the attached Source property)
+    /// hooks them into the view that shows it, so the routed commands of the view reach the page's
+    /// handlers.
     /// </summary>
     public class CommandHandler
     {
@@ -39,6 +40,34 @@ namespace item.FenriVo.Wpf.ViewModels
         public void AttachTo(UIElement view)
         {
             view.CommandBindings.AddRange(CommandBindings);
+        }
+
+        /// <summary>
+        /// Lets a view hook its page's commands in XAML:
+        /// <c>vm:CommandHandler.Source="{Binding CommandHandler}"</c>.
+        /// </summary>
+        public static readonly DependencyProperty SourceProperty = DependencyProperty.RegisterAttached(
+            "Source", typeof(CommandHandler), typeof(CommandHandler), new PropertyMetadata(null, SourceChanged));
+
+        public static void SetSource(UIElement element, CommandHandler value)
+        {
+            element.SetValue(SourceProperty, value);
+        }
+
+        public static CommandHandler GetSource(UIElement element)
+        {
+            return (CommandHandler)element.GetValue(SourceProperty);
+        }
+
+        private static void SourceChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            var view = (UIElement)sender;
+            if (e.OldValue is CommandHandler oldHandler)
+            {
+                foreach (CommandBinding binding in oldHandler.CommandBindings)
+                    view.CommandBindings.Remove(binding);
+            }
+            (e.NewValue as CommandHandler)?.AttachTo(view);
         }
 
         private void Add(ICommand command, Func<object, bool> canExecute, Action<object> execute)
