@@ -35,13 +35,19 @@ namespace LanriRen.AFW.Wpf
 
         protected ViewModel(TModel model)
         {
-            ResetModel(model);
+            SetModel(model);
         }
 
         /// <summary>
         /// Replaces the model; the old model's notifications are no longer forwarded.
         /// </summary>
         protected void ResetModel(TModel model)
+        {
+            SetModel(model);
+            OnPropertyChanged(() => Model);
+        }
+
+        private void SetModel(TModel model)
         {
             if (_model is INotifyPropertyChanged oldModel)
                 oldModel.PropertyChanged -= ModelPropertyChanged;
@@ -50,8 +56,6 @@ namespace LanriRen.AFW.Wpf
 
             if (_model is INotifyPropertyChanged newModel)
                 newModel.PropertyChanged += ModelPropertyChanged;
-
-            OnPropertyChanged(() => Model);
         }
 
         private void ModelPropertyChanged(object sender, PropertyChangedEventArgs e)
