@@ -107,6 +107,7 @@ namespace item.FenriVo.Services
         /// </summary>
         Task                          RefreshProfibus(bool AlsoProfinet);     // the service needs to know what the currently loaded software version supports
         Task                          SetCANFeedConstant(double feedConstant);
+        Task<Item.Ralvitia.ObjectService.LogErrorCodes> SetProfibusFeedConstant(double feedConstant);
         IEnumerable<PNUDescription>   GetPossiblePNUs();
         Task<TelegramStructure>       GetTelegramStructure(ProfiBusTelegramType telegramType);
         Task                          EditTelegramStructure(ProfiBusTelegramType telegramType, int slot, ProfiBusPNU pnu, int subIndex);

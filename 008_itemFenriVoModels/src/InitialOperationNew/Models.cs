@@ -104,10 +104,20 @@ namespace item.FenriVo.Models.InitialOperationNew
 
     public class InitializationWizard
     {
+        public IntData InitializationState { get; set; }
+
+        public DoubleData PelmeliaInitializationState { get; set; }
+
+        public WordData ErrorCode { get; set; }
     }
 
     public class RegulatorCalibration
     {
+        public IntData Movement { get; set; }
+
+        public IntData MovementStatus { get; set; }
+
+        public IntData IdentMOKStatus { get; set; }
     }
 
     public class LimitSwitchConfiguration

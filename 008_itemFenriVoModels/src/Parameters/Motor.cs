@@ -51,16 +51,44 @@ namespace item.FenriVo.Models.Parameters.Motor
         public DoubleData SpeedRegulationNegativeDeceleration { get; set; }
     }
 
+    /// <summary>
+    /// Each member is the controller object of the same name in the device library (ComObject.Name).
+    /// </summary>
     public class BrakingResistance
     {
+        public IntData BrakingResistorExt { get; set; }
+
+        public DoubleData I2tBremschopper { get; set; }
     }
 
+    /// <summary>
+    /// Each member is the controller object of the same name in the device library (ComObject.Name).
+    /// </summary>
     public class AngleTransmitter
     {
+        public IntData ResolverSetup { get; set; }
+
+        public IntData ResolverEnabling { get; set; }
+
+        public IntData ResolverResolution { get; set; }
+
+        public IntData ResolverSelKommutier { get; set; }
+
+        public IntData ResolverSelSpeedRPM { get; set; }
+
+        public IntData ResolverSelActualPosition { get; set; }
+
+        public DoubleData ResolverOffset { get; set; }
     }
 
+    /// <summary>
+    /// Each member is the controller object of the same name in the device library (ComObject.Name).
+    /// </summary>
     public class PowerFactorControl
     {
+        public IntData PowerFactorCorrection { get; set; }
+
+        public DoubleData I2tPFC { get; set; }
     }
 
     public class CommandLine
