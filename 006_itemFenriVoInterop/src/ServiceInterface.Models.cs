@@ -1,0 +1,338 @@
+using System.Collections.Generic;
+using System.Linq;
+using item.FenriVo.Interop.DataWrapper;
+using item.FenriVo.Models;
+using item.FenriVo.Models.CommandLine;
+using item.FenriVo.Models.Dashboard;
+using item.FenriVo.Models.DataObjects;
+using item.FenriVo.Models.FileWizard;
+using item.FenriVo.Models.InitialOperationNew;
+using item.FenriVo.Models.Parameters;
+using item.FenriVo.Models.Parameters.IO;
+using item.FenriVo.Models.Parameters.Interop;
+using item.FenriVo.Models.Parameters.Motor;
+using item.FenriVo.Models.Parameters.Safety;
+using item.FenriVo.Models.Positioning;
+using item.FenriVo.Models.SidebarItems;
+using item.FenriVo.Services;
+using Item.Ralvitia.ObjectService;
+using Catalogue = item.FenriVo.Models.InitialOperation;
+using T = Item.Ralvitia.ObjectService.ComObjectType;
+
+namespace item.FenriVo.Interop
+{
+    /// <summary>
+    /// Model getters: each model is made once; its data objects are wrappers bound to the controller
+    /// objects of the same meaning, or service states (connection, movement) kept up to date here.
+    /// </summary>
+    public partial class ServiceInterface
+    {
+        private readonly IntData _connectionStatus = new IntData();
+        private readonly IntData _connectionDevice = new IntData();
+        private readonly IntData _movement = new IntData();
+        private readonly IntData _movementStatus = new IntData();
+        private readonly BoolData _isMoving = new BoolData();
+
+        private void OnMovementStatusChanged()
+        {
+            _movement.Value = (int)_objectService.MovementMode;
+            _movementStatus.Value = (int)_objectService.MovementStatus;
+            _isMoving.Value = _objectService.MovementStatus == Item.Ralvitia.ObjectService.MovementStatus.STARTED;
+        }
+
+        public Connection GetConnectionNew()
+        {
+            return Model(() =>
+            {
+                _connectionDevice.Value = (int)_objectService.ComDevice;
+                return new Connection { ConnectionDevice = _connectionDevice, ConnectionStatus = _connectionStatus };
+            });
+        }
+
+        public ComponentSelection GetComponentSelection()
+        {
+            // The selection is applied by ApplySelectedComponents, so it starts from the controller's
+            // values without writing back.
+            return Model(() => new ComponentSelection
+            {
+                CurrentProductData = GetProductData(),
+                SelectedLinearUnit = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOLINEARUNIT) },
+                SelectedMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
+                SelectedGearBox = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOGEARBOX) },
+                SelectedLimitSwitch = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOLIMITSWITCH) },
+            });
+        }
+
+        public MotorConfiguration GetMotorConfiguration()
+        {
+            return Model(() =>
+            {
+                var possible = new BitmaskData();
+                var unit = _objectService.GetCurrentLMUData();
+                possible.Values.SetBitmask(unit != null ? unit.TransmissionPositions : 0);
+                return new MotorConfiguration { PossibleTransmissionPositions = possible, TransmissionPosition = Bind<IntData>(T.TRANSMISSIONPOSITION) };
+            });
+        }
+
+        public ControllerEnableSettings GetControllerEnableSettings()
+        {
+            return Model(() => new ControllerEnableSettings { ProductData = GetProductData(), UnlockSelector = Bind<UIntData>(T.REGLERFREIGABESELECTOR) });
+        }
+
+        public DrivePrerequisites GetDrivePrerequisites()
+        {
+            return Model(() => new DrivePrerequisites
+            {
+                ControllerLockStatus = Bind<BitmaskData>(T.CONTROLLERLOCKSTATUS),
+                DigitalInputs = Bind<BitmaskData>(T.DIGITALINPUTS),
+                FsmStatus = Bind<BitmaskData>(T.FSMSTATUS),
+                FsmType = Bind<IntData>(T.FSMTYP),
+                ProductData = GetProductData(),
+            });
+        }
+
+        public ReferenceDriveSettings GetReferenceDriveSettings()
+        {
+            return Model(() => new ReferenceDriveSettings
+            {
+                ConfigWord224 = Bind<BitmaskData>(T.CONFIGWORD224),
+                IOPinUsed = Bind<BitmaskData>(T.IOPINSUSED),
+                CurrentLimitSwitch = Bind<IntData>(T.PRODNOLIMITSWITCH),
+                ReferenceMethod = Bind<IntData>(T.REFERENZMETHODE),
+                ReferenceTrigger = Bind<IntData>(T.DIGINREFSTART),
+                ProductData = GetProductData(),
+            });
+        }
+
+        public NullPointSelection GetNullPointSelection()
+        {
+            return Model(() => new NullPointSelection
+            {
+                ActualPosition = Bind<DoubleData>(T.POSACTUAL),
+                OffsetPosition = Bind<DoubleData>(T.OFFSETREFPOSH),
+                SecurityDistance = Bind<DoubleData>(T.SECURITYDISTANCE),
+                UsableDistance = Bind<DoubleData>(T.USABLEDISTANCE),
+                CurrentLimitSwitch = Bind<IntData>(T.PRODNOLIMITSWITCH),
+                ReferenceMethod = Bind<IntData>(T.REFERENZMETHODE),
+            });
+        }
+
+        public Models.InitialOperationNew.FinalizeWizard GetFinalizeNew()
+        {
+            return Model(() => new Models.InitialOperationNew.FinalizeWizard
+            {
+                ActualPosition = Bind<DoubleData>(T.POSACTUAL),
+                OffsetPosition = Bind<DoubleData>(T.OFFSETREFPOSH),
+                SecurityDistance = Bind<DoubleData>(T.SECURITYDISTANCE),
+                UsableDistance = Bind<DoubleData>(T.USABLEDISTANCE),
+                CurrentLimitSwitch = Bind<IntData>(T.PRODNOLIMITSWITCH),
+                ReferenceMethod = Bind<IntData>(T.REFERENZMETHODE),
+                ConnectionStatus = _connectionStatus,
+                FsmType = Bind<IntData>(T.FSMTYP),
+                ReferenceTrigger = Bind<IntData>(T.DIGINREFSTART),
+                TechModule = Bind<IntData>(T.TYPTECHMODUL1),
+            });
+        }
+
+        public Models.InitialOperationNew.InitializationWizard GetInitializationWizardNew() { return Model(() => new Models.InitialOperationNew.InitializationWizard()); }
+        public Models.InitialOperationNew.RegulatorCalibration GetRegulatorCalibrationNew() { return Model(() => new Models.InitialOperationNew.RegulatorCalibration()); }
+        public LimitSwitchConfiguration GetLimitSwitchConfiguration() { return Model(() => new LimitSwitchConfiguration()); }
+        public BasicConfiguration GetBasicConfiguration() { return Model(() => new BasicConfiguration()); }
+        public DashboardWizard GetDashboardWizard() { return Model(() => new DashboardWizard()); }
+        public SafetyParameters GetSafetyParameters() { return Model(() => new SafetyParameters()); }
+        public SafetyModule GetSafetyModule() { return Model(() => new SafetyModule()); }
+        public SafetyMonitoring GetSafetyMonitoring() { return Model(() => new SafetyMonitoring()); }
+        public ErrorManagement GetErrorManagement() { return Model(() => new ErrorManagement()); }
+        public BrakingResistance GetBrakingResistance() { return Model(() => new BrakingResistance()); }
+        public AngleTransmitter GetAngleTransmitter() { return Model(() => new AngleTransmitter()); }
+        public PowerFactorControl GetPowerFactorControl() { return Model(() => new PowerFactorControl()); }
+        public CommandLine GetCommandLine() { return Model(() => new CommandLine()); }
+        public AnalogInput GetAnalogInput() { return Model(() => new AnalogInput()); }
+        public AnalogOutput GetAnalogOutput() { return Model(() => new AnalogOutput()); }
+        public DigitalInput GetDigitalInput() { return Model(() => new DigitalInput()); }
+        public DigitalOutput GetDigitalOutput() { return Model(() => new DigitalOutput()); }
+        public SetPoint GetSetPoint() { return Model(() => new SetPoint()); }
+        public StatusModel GetStatusModel() { return Model(() => new StatusModel()); }
+        public ActualValues GetActualValues() { return Model(() => new ActualValues()); }
+        public Oscilloscope GetOscilloscope() { return Model(() => new Oscilloscope()); }
+        public IOMonitor GetIOMonitor() { return Model(() => new IOMonitor()); }
+        public FileWizard GetFileWizard() { return Model(() => new FileWizard()); }
+        public SystemReport GetSystemReport() { return Model(() => new SystemReport()); }
+
+        public MotorDataParameter GetMotorDataParameter()
+        {
+            return Model(() => new MotorDataParameter
+            {
+                AvailableMotors = _objectService.GetMotorList().Select(ToModel).ToList(),
+                CurrentMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
+                TemperatureData = new BitmaskData(),
+            });
+        }
+
+        public RegulatorUnlock GetRegulatorUnlock()
+        {
+            return Model(() => new RegulatorUnlock { ProductData = GetProductData(), UnlockSelector = Bind<UIntData>(T.REGLERFREIGABESELECTOR) });
+        }
+
+        public MotorBrake GetMotorBrake()
+        {
+            return Model(() => new MotorBrake { AutomaticBrake = Bind<UIntData>(T.BREAKAUTOTIME) });
+        }
+
+        public Regulator GetRegulator()
+        {
+            return Model(() => new Regulator { Movement = _movement, MovementStatus = _movementStatus });
+        }
+
+        public Platform GetPlatform()
+        {
+            return Model(() => new Platform
+            {
+                TorqueRise = Bind<DoubleData>(T.TORQUEACCELPOS),
+                TorqueNegativeRise = Bind<DoubleData>(T.TORQUEACCELNEG),
+                TorqueReduction = Bind<DoubleData>(T.TORQUEDECELPOS),
+                TorqueNegativeReduction = Bind<DoubleData>(T.TORQUEDECELNEG),
+                SpeedRegulationAcceleration = Bind<DoubleData>(T.DREHZAHLACCELPOS),
+                SpeedRegulationNegativeAcceleration = Bind<DoubleData>(T.DREHZAHLACCELNEG),
+                SpeedRegulationDeceleration = Bind<DoubleData>(T.DREHZAHLDECELPOS),
+                SpeedRegulationNegativeDeceleration = Bind<DoubleData>(T.DREHZAHLDECELNEG),
+            });
+        }
+
+        public Ethernet GetEthernet()
+        {
+            return Model(() => new Ethernet { EthernetConfig = Bind<IntData>(T.ETHCONFIG) });
+        }
+
+        public CANOpen GetCANOpen()
+        {
+            return Model(() => new CANOpen
+            {
+                TechModule = Bind<IntData>(T.TYPTECHMODUL1),
+                PositionUnit = Bind<UIntData>(T.CANPOSUNITS),
+                FeedConstantNumerator = Bind<IntData>(T.CANFEEDCONSTANTNUMERATOR),
+                FeedConstantDivisor = Bind<IntData>(T.CANFEEDCONSTANTDIVISOR),
+            });
+        }
+
+        public Profibus GetProfibus()
+        {
+            return Model(() => new Profibus
+            {
+                ConnectionStatus = _connectionStatus,
+                TechModule = Bind<IntData>(T.TYPTECHMODUL1),
+                ProfinetInterface = new IntData(),
+                ProfinetPort = new IntData(),
+                ProfinetName = Bind<StringData>(T.PROFINETDEVICENAME),
+                PositionBaseUnit = Bind<IntData>(T.PROFIBUSPOSITIONINDEX),
+                PositionUnitScale = Bind<IntData>(T.PROFIBUSPOSITIONCONVERTINDEX),
+                SpeedBaseUnit = Bind<IntData>(T.PROFIBUSSPEEDINDEX),
+                SpeedUnitScale = Bind<IntData>(T.PROFIBUSSPEEDCONVERTINDEX),
+                AccelerationBaseUnit = Bind<IntData>(T.PROFIBUSACCELINDEX),
+                AccelerationUnitScale = Bind<IntData>(T.PROFIBUSACCELCONVERTINDEX),
+                FeedConstantBaseUnit = Bind<IntData>(T.PROFIBUSFEEDCONSTANTINDEX),
+                FeedConstantUnitScale = Bind<IntData>(T.PROFIBUSFEEDCONSTANTCONVERTINDEX),
+                FeedConstantNumerator = Bind<IntData>(T.PROFIBUSFEEDCONSTANTNUMERATOR),
+                FeedConstantDivisor = Bind<IntData>(T.PROFIBUSFEEDCONSTANTDIVISOR),
+                OperationMode = Bind<BitmaskData>(T.BETRIEBSART),
+                ProfibusControlWord = Bind<BitmaskData>(T.PROFIBUSCONTROLWORD),
+                ProfibusStatusWord = Bind<BitmaskData>(T.PROFIBUSSTATUSWORD),
+            });
+        }
+
+        public ReferenceDrive GetReferenceDrive()
+        {
+            return Model(() => new ReferenceDrive
+            {
+                ConnectionStatus = _connectionStatus,
+                ReferenceMethod = Bind<IntData>(T.REFERENZMETHODE),
+                EncoderStatus = Bind<BitmaskData>(T.RESOLVER_ENCODERSTATUS),
+                ReferenceSwitchType = Bind<BitmaskData>(T.HWREFSWITCH),
+                // Error action of error 256 (threshold), selected through the error action index.
+                ThresholdActive = BindArray<UIntArrayData, uint>(
+                    new UIntArrayWrapper(Bind<UIntData>(T.ERRORACTIONINDEX), Bind<UIntData>(T.ERRORACTION), 256), T.ERRORACTIONINDEX, 256),
+                ProductData = GetProductData(),
+            });
+        }
+
+        public CourseProgram GetCourseProgram()
+        {
+            return Model(() => new CourseProgram
+            {
+                ActiveWaypoint = new UIntData(),
+                DigitalInputs = Bind<UIntData>(T.DIGITALINPUTS),
+                ApproachPosition = new IntData(),
+                HomePosition = Bind<IntData>(T.HOMEPOSITIONDATA),
+                StartPosition = Bind<IntData>(T.STARTPOSITIONDATA),
+                Next1 = Bind<IntData>(T.DIGINNEXT1),
+                Next2 = Bind<IntData>(T.DIGINNEXT2),
+                OperationMode = Bind<IntData>(T.BETRIEBSART),
+                PositionCachePercentage = new IntData(),
+                ConfigWord224 = Bind<BitmaskData>(T.CONFIGWORD224),
+                CurrentPosition = Bind<DoubleData>(T.POSACTUAL),
+                MinimumPosition = Bind<DoubleData>(T.SWENDSWITCHMINIMUMH),
+                MaximumPosition = Bind<DoubleData>(T.SWENDSWITCHMAXIMUMH),
+                IsMoving = _isMoving,
+                ProductData = GetProductData(),
+            });
+        }
+
+        public TestDrive GetTestDrive()
+        {
+            // The reversion profile is position record ProfileSegments.Reversion.
+            var segment = (int)ProfileSegments.Reversion;
+            return Model(() => new TestDrive
+            {
+                ConnectionStatus = _connectionStatus,
+                PositionSpeed = BindArray<DoubleArrayData, double>(
+                    new DoubleArrayWrapper(Bind<UIntData>(T.POSITIONPOINTER), Bind<DoubleData>(T.POSITIONSPEED), segment), T.POSITIONPOINTER, segment),
+                PositionAcceleration = BindArray<DoubleArrayData, double>(
+                    new DoubleArrayWrapper(Bind<UIntData>(T.POSITIONPOINTER), Bind<DoubleData>(T.POSITIONACCEL), segment), T.POSITIONPOINTER, segment),
+                PositionDeceleration = BindArray<DoubleArrayData, double>(
+                    new DoubleArrayWrapper(Bind<UIntData>(T.POSITIONPOINTER), Bind<DoubleData>(T.POSITIONDECEL), segment), T.POSITIONPOINTER, segment),
+                RevDistance = Bind<DoubleData>(T.REVDISTANCE),
+            });
+        }
+
+        /// <summary>
+        /// Controller series (from the controller type, e.g. "C 3-05" → "C3") and the current motor.
+        /// </summary>
+        private ProductData GetProductData()
+        {
+            return Model(() =>
+            {
+                var product = new ProductData();
+                RefreshProductData(product);
+                _objectService.MotorChanged += (s, motor) => product.Motor = ToModel(motor);
+                _objectService.Connected += s => RefreshProductData(product);
+                return product;
+            });
+        }
+
+        private void RefreshProductData(ProductData product)
+        {
+            var type = ControllerTypes.Get(_objectService.GetComObjectValue<int>(T.CONTROLLERTYPE).ToString("X"));
+            product.Controller = new ControllerData { Series = type.Split('-')[0].Replace(" ", "") };
+            var motor = _objectService.GetCurrentMotorData();
+            product.Motor = motor != null ? ToModel(motor) : null;
+        }
+
+        public Catalogue.MotorData GetCurrentMotor()
+        {
+            var motor = _objectService.GetCurrentMotorData();
+            return motor != null ? ToModel(motor) : null;
+        }
+
+        private static Catalogue.MotorData ToModel(MotorData motor)
+        {
+            return new Catalogue.MotorData
+            {
+                ItemNumber = motor.ProductNumber,
+                HasAbsoluteEncoder = motor.HasAbsoluteEncoder,
+                DigitalTemperature = motor.DigitalTemperature,
+                DigitalTemperatureType = motor.DigitalTemperatureType,
+                Direction = motor.Direction,
+            };
+        }
+    }
+}

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using item.FenriVo.Interop.DataWrapper;
+using item.FenriVo.Models.DataObjects;
+using item.FenriVo.Services;
+using Item.Ralvitia.ObjectService;
+using Item.Ralvitia.ObjectService.Logger;
+using OS = Item.Ralvitia.ObjectService;
+using Services = item.FenriVo.Services;
+
+namespace item.FenriVo.Interop
+{
+    /// <summary>
+    /// The service the pages call: owns the device library's ObjectService, hands out models whose
+    /// data objects are wrappers bound to controller objects, and runs commands in order on the
+    /// scheduler thread. The controller is found through the main program's settings
+    /// (ControllerUdpAddress, ControllerUdpPort, ControllerComPort, ControllerUsbIndex).
+    /// </summary>
+    public partial class ServiceInterface : IServiceInterface, IDisposable
+    {
+        private readonly ObjectService _objectService;
+        private readonly SchedulerThread _scheduler;
+        private readonly Dictionary<ComObjectType, List<IDataWrapper>> _wrappers = new Dictionary<ComObjectType, List<IDataWrapper>>();
+        private readonly List<Tuple<IArrayWrapper, Func<int, object>, int[]>> _arrays = new List<Tuple<IArrayWrapper, Func<int, object>, int[]>>();
+        private readonly Dictionary<Type, object> _models = new Dictionary<Type, object>();
+        private readonly object _syncRoot = new object();
+
+        public event Action<ActionEventArgs> ActionCompleted;
+        public event Action<Models.Parameters.Interop.TelegramEventArgs> TelegramUpdated;
+        public event Action<Models.RegisterChangedInfo> RegisterUpdated;
+        public event Action<string> TransmissionError;
+        public event Action<List<string>> ErrorsReported;
+        public event Action<Models.InitialOperation.MotorData> MotorDataChanged;
+        public event Action InvalidReception;
+        public event Action UnsupportedFileVersion;
+        public event Action FileLoadingError;
+        public event Action FileSavingError;
+        public event Action<string> LoadingStarted;
+        public event Action LoadingEnded;
+        public event Action DataLoaded;
+        public event Action Connected;
+        public event Action Disconnected;
+        public event Action<Models.Parameters.Interop.TelegramStructure> TelegramStructureChanged;
+
+        public ServiceInterface()
+        {
+            _objectService = new ObjectService(ObjectServiceMode.Parametrier_ReadWrite, LoggingMode.Info | LoggingMode.Success | LoggingMode.Warn);
+            _scheduler = new SchedulerThread();
+
+            _objectService.RegisterChanged += OnRegisterChanged;
+            _objectService.Connected += s => { Run(RefreshAll); Connected?.Invoke(); };
+            _objectService.Disconnected += s => Disconnected?.Invoke();
+            _objectService.ConnectStatusChanged += s => _connectionStatus.Value = (int)s.ComStatus;
+            _objectService.MovementStatusChanged += s => OnMovementStatusChanged();
+            _objectService.ErrorsReported += (s, errors) => ErrorsReported?.Invoke(errors);
+            _objectService.MotorChanged += (s, motor) => MotorDataChanged?.Invoke(ToModel(motor));
+            _objectService.TelegramDataSend += (s, telegram) => TelegramUpdated?.Invoke(ToModel(telegram));
+            _objectService.LogMessage += OnLogMessage;
+            _scheduler.ErrorOccured += OnLogMessage;
+        }
+
+        #region Connection
+
+        public bool IsConnected { get { return _objectService.IsConnected; } }
+
+        /// <summary>
+        /// Connects with the chosen device; address, port, serial port and USB index come from the
+        /// main program's settings.
+        /// </summary>
+        public void Connect(Services.ComDeviceType device, bool requireConnection = true)
+        {
+            int port, usbIndex;
+            _objectService.Connect(
+                MapByName<OS.ComDeviceType>(device),
+                AppSettings.Get("ControllerUdpAddress") ?? "127.0.0.1",
+                int.TryParse(AppSettings.Get("ControllerUdpPort"), out port) ? port : 8802,
+                AppSettings.Get("ControllerComPort") ?? "AUTO",
+                int.TryParse(AppSettings.Get("ControllerUsbIndex"), out usbIndex) ? usbIndex : 0);
+        }
+
+        public void Disconnect()
+        {
+            _objectService.Disconnect();
+        }
+
+        /// <summary>
+        /// Ends the connection; models keep working on the values held by the service.
+        /// </summary>
+        public void WorkOffline()
+        {
+            _objectService.Disconnect();
+        }
+
+        public void ShutDown()
+        {
+            Dispose();
+        }
+
+        public void Dispose()
+        {
+            _objectService.Dispose();
+            _scheduler.Dispose();
+        }
+
+        public string IdentMOKStatus { get { return _objectService.IdentMOKStatus.ToString(); } }
+
+        public string IdentMOKError { get { return _objectService.IdentMOKError.ToString(); } }
+
+        public void SetName(string Name)
+        {
+            _objectService.Name = Name;
+        }
+
+        private void OnLogMessage(ObjectService sender, LogMessageEventArgs e)
+        {
+            if (e.ReportToUser && (e.EventType == LogType.Error || e.EventType == LogType.Warn || e.EventType == LogType.Fatal))
+                TransmissionError?.Invoke(e.Message);
+        }
+
+        #endregion
+
+        #region Wrappers bound to controller objects
+
+        /// <summary>
+        /// A wrapper of the data type asked for, bound to the controller object, filled with its
+        /// value and registered so controller changes reach it and its changes reach the controller.
+        /// </summary>
+        private TData Bind<TData>(ComObjectType id) where TData : DataObject
+        {
+            lock (_syncRoot)
+            {
+                List<IDataWrapper> list;
+                if (!_wrappers.TryGetValue(id, out list))
+                    _wrappers[id] = list = new List<IDataWrapper>();
+
+                var existing = list.OfType<TData>().FirstOrDefault();
+                if (existing != null)
+                    return existing;
+
+                IDataWrapper wrapper = CreateWrapper(typeof(TData), id);
+                list.Add(wrapper);
+                ((DataObject)wrapper).PropertyChanged += OnWrapperChanged;
+                Refresh(wrapper);
+                return (TData)wrapper;
+            }
+        }
+
+        private static IDataWrapper CreateWrapper(Type type, ComObjectType id)
+        {
+            if (type == typeof(IntData)) return new IntWrapper(id);
+            if (type == typeof(UIntData)) return new UIntWrapper(id);
+            if (type == typeof(DoubleData)) return new DoubleWrapper(id);
+            if (type == typeof(StringData)) return new StringWrapper(id);
+            if (type == typeof(BitmaskData)) return new BitmaskWrapper(id);
+            if (type == typeof(WordData)) return new WordWrapper(id);
+            throw new NotSupportedException(type.Name);
+        }
+
+        /// <summary>
+        /// An array wrapper over an index object and a value object, read for the given indices.
+        /// </summary>
+        private TArray BindArray<TArray, TValue>(IArrayWrapper array, ComObjectType indexId, params int[] indices)
+        {
+            var array_ = Tuple.Create<IArrayWrapper, Func<int, object>, int[]>(
+                array, i => _objectService.GetComObjectValue<TValue>(indexId, i, array.ObjectId), indices);
+            lock (_syncRoot)
+                _arrays.Add(array_);
+            ((DataObject)array).PropertyChanged += OnWrapperChanged;
+            RefreshArray(array_);
+            return (TArray)array;
+        }
+
+        internal DoubleWrapper GetDoubleWrapper(ComObjectType id)
+        {
+            lock (_syncRoot)
+            {
+                List<IDataWrapper> list;
+                return _wrappers.TryGetValue(id, out list) ? list.OfType<DoubleWrapper>().FirstOrDefault() : null;
+            }
+        }
+
+        private void Refresh(IDataWrapper wrapper)
+        {
+            var source = _objectService.GetComObject(wrapper.ObjectId);
+            if (source != null)
+                wrapper.ReadValues(source);
+        }
+
+        private static void RefreshArray(Tuple<IArrayWrapper, Func<int, object>, int[]> array)
+        {
+            foreach (var index in array.Item3)
+                array.Item1.SetValue(index, array.Item2(index));
+        }
+
+        /// <summary>
+        /// Reads every bound object again, e.g. after connecting or loading a file.
+        /// </summary>
+        private void RefreshAll()
+        {
+            List<IDataWrapper> wrappers;
+            List<Tuple<IArrayWrapper, Func<int, object>, int[]>> arrays;
+            lock (_syncRoot)
+            {
+                wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper)).ToList();
+                arrays = _arrays.ToList();
+            }
+            wrappers.ForEach(Refresh);
+            arrays.ForEach(RefreshArray);
+        }
+
+        /// <summary>
+        /// A controller change reaches every wrapper bound to that object.
+        /// </summary>
+        private void OnRegisterChanged(ObjectService sender, ComObject comObject)
+        {
+            List<IDataWrapper> list;
+            lock (_syncRoot)
+            {
+                if (!_wrappers.TryGetValue(comObject.ID, out list))
+                    return;
+                list = list.ToList();
+            }
+            list.ForEach(x => x.ReadValues(comObject));
+        }
+
+        /// <summary>
+        /// A change made on a model is written to the controller on the scheduler thread.
+        /// </summary>
+        private void OnWrapperChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var data = (DataObject)sender;
+            if (!data.HasChanged || data.IsRefreshing)
+                return;
+            var wrapper = (IDataWrapper)sender;
+            _scheduler.ExecuteAsync(() => wrapper.WriteChanges(_objectService));
+        }
+
+        #endregion
+
+        #region Helpers
+
+        /// <summary>
+        /// Enums that differ between the contract and the device library are mapped by name: their
+        /// numbers differ, so a cast would send another command.
+        /// </summary>
+        internal static TTarget MapByName<TTarget>(Enum value) where TTarget : struct
+        {
+            return (TTarget)Enum.Parse(typeof(TTarget), value.ToString());
+        }
+
+        private Task Run(Action action)
+        {
+            return _scheduler.ExecuteAsync(action);
+        }
+
+        private async Task<T> Run<T>(Func<T> function)
+        {
+            T result = default(T);
+            await _scheduler.ExecuteAsync(() => result = function());
+            return result;
+        }
+
+        private T Model<T>(Func<T> create)
+        {
+            lock (_syncRoot)
+            {
+                object model;
+                if (!_models.TryGetValue(typeof(T), out model))
+                    _models[typeof(T)] = model = create();
+                return (T)model;
+            }
+        }
+
+        #endregion
+    }
+}
