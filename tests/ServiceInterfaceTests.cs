@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using item.FenriVo.Interop;
+using item.FenriVo.Models.CommandLine;
+using item.FenriVo.Models.Positioning;
+using item.FenriVo.Services;
+using Ninject;
+using Xunit;
+
+namespace item.FenriVo.Tests
+{
+    /// <summary>
+    /// The service as the program gets it (kernel over ServiceModule), pointed by the settings at the
+    /// controller stand-in.
+    /// </summary>
+    [Collection("ObjectService")]
+    public class ServiceInterfaceTests : IDisposable
+    {
+        const int EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, HomingMethod = 0x23E;
+
+        readonly ControllerStandInProcess controller;
+        readonly IServiceInterface service;
+        readonly List<string> transmissionErrors = new List<string>();
+
+        public ServiceInterfaceTests()
+        {
+            controller = new ControllerStandInProcess();
+            AppSettings.Set("ControllerUdpAddress", "127.0.0.1");
+            AppSettings.Set("ControllerUdpPort", controller.UdpPort);
+            service = new StandardKernel(new ServiceModule()).Get<IServiceInterface>();
+            service.TransmissionError += message => { lock (transmissionErrors) transmissionErrors.Add(message); };
+        }
+
+        public void Dispose()
+        {
+            service.ShutDown();
+            controller.Dispose();
+        }
+
+        void Connect(ComDeviceType device = ComDeviceType.UDP)
+        {
+            var connected = new ManualResetEventSlim();
+            service.Connected += connected.Set;
+            service.Connect(device);
+            Assert.True(connected.Wait(20000), "not connected");
+        }
+
+        static void WaitUntil(Func<bool> condition, string what)
+        {
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < end, what);
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void ConnectAndDisconnect()
+        {
+            var status = service.GetConnectionNew().ConnectionStatus;
+            Connect();
+            Assert.True(service.IsConnected);
+            WaitUntil(() => status.Value == (int)Models.System.ConnectionStatus.Connected, "connection status");
+
+            var disconnected = new ManualResetEventSlim();
+            service.Disconnected += disconnected.Set;
+            service.Disconnect();
+            Assert.True(disconnected.Wait(5000));
+            Assert.False(service.IsConnected);
+        }
+
+        [Fact]
+        public void ModelValueReachesControllerAndControllerChangeReachesModel()
+        {
+            Connect();
+            var ethernet = service.GetEthernet().EthernetConfig;
+            ethernet.Value = 3;
+            WaitUntil(() => controller.Read(EthernetConfig) == 3, "written to the controller");
+
+            var inputs = service.GetCourseProgram().DigitalInputs;
+            controller.Write(DigitalInputs, 0x60);
+            WaitUntil(() => inputs.Value == 0x60, "read from the controller");
+        }
+
+        [Fact]
+        public async Task EnableControllerIsMappedByName()
+        {
+            // 004's EnableController is 11, the device library's 7: a cast would send nothing.
+            Connect();
+            await service.EnableController();
+            Assert.Equal(1, controller.Read(Enable, 1));
+            await service.DisableController();
+            Assert.Equal(2, controller.Read(Enable, 1));
+        }
+
+        [Fact]
+        public async Task ReferencingStartsOnTheController()
+        {
+            Connect();
+            await service.EnableController();
+            await service.StartReferencingNoMovement();
+            Assert.Equal(34, controller.Read(HomingMethod));
+            Assert.Equal(0x22, controller.Read(Enable, 1) & 0xFFFF);
+        }
+
+        [Fact]
+        public async Task MovementCommandMovesTheDrive()
+        {
+            Connect();
+            await service.EnableController();
+            await service.StartReferencingNoMovement();
+            var position = service.GetCourseProgram().CurrentPosition;
+            await service.SendMovementCommand(MovementMode.MoveToPosition, 50, 10, 100, true);
+            WaitUntil(() => Math.Abs(position.Value - 50) < 0.01, "drive at the target");
+        }
+
+        [Fact]
+        public async Task PositionsAreWrittenReadAndDeleted()
+        {
+            Connect();
+            var data = new PositionData(5) { Position = 12.5, DrivingSpeed = 20, Acceleration = 100, Deceleration = 100, IndexNext1 = 6, IndexNext2 = 7, Mode = PositionMode.Relative };
+            await service.SetPositionData(data);
+
+            var read = await service.GetPositionData(5);
+            Assert.Equal(12.5, read.Position, 2);
+            Assert.Equal(20, read.DrivingSpeed, 2);
+            Assert.Equal(6, read.IndexNext1);
+            Assert.Equal(7, read.IndexNext2);
+            Assert.Equal(PositionMode.Relative, read.Mode);
+            Assert.Contains(5, (await service.GetModifiedPositions()).Select(x => x.Index));
+
+            await service.DeletePosition(5);
+            Assert.DoesNotContain(5, (await service.GetModifiedPositions()).Select(x => x.Index));
+            Assert.Equal(0, (await service.GetPositionData(5)).Position);
+        }
+
+        [Fact]
+        public async Task ProjectFileRoundTripAndUnloadableFile()
+        {
+            Connect();
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".imd");
+            try
+            {
+                var ethernet = service.GetEthernet().EthernetConfig;
+                ethernet.Value = 3;
+                WaitUntil(() => controller.Read(EthernetConfig) == 3, "written");
+                await service.SaveToFile(file);
+
+                ethernet.Value = 1;
+                WaitUntil(() => controller.Read(EthernetConfig) == 1, "changed");
+                bool loaded = false, failed = false;
+                service.DataLoaded += () => loaded = true;
+                service.FileLoadingError += () => failed = true;
+                await service.OpenFromFile(file);
+                Assert.True(loaded);
+                Assert.Equal(3, ethernet.Value);
+                Assert.Equal(3, controller.Read(EthernetConfig));
+
+                File.WriteAllText(file, "<somethingElse><Version>9</Version></somethingElse>");
+                loaded = false;
+                await service.OpenFromFile(file);
+                Assert.True(failed);
+                Assert.False(loaded);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public async Task FirmwareUpdateReportsProgressAndCancels()
+        {
+            Connect();
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".s19");
+            try
+            {
+                var lines = new List<string> { Record("S0", 0, Encoding.ASCII.GetBytes("02.00.000")) };
+                for (int i = 0; i < 3000; i++)
+                    lines.Add(Record("S1", i * 16, new byte[16]));
+                File.WriteAllLines(file, lines);
+
+                var update = service.StartFirmwareUpdate(file);
+                WaitUntil(() => service.GetFirmwareUpdateProgress() > 10, "progress");
+                service.CancelFirmwareUpdate();
+                await update;
+                Assert.InRange(service.GetFirmwareUpdateProgress(), 11, lines.Count - 1);
+                Assert.Equal("VERSSOFT:01.00.000", controller.Send("VERSSOFT?"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        static string Record(string type, int address, byte[] data)
+        {
+            var bytes = new List<byte> { (byte)(data.Length + 3), (byte)(address >> 8), (byte)address };
+            bytes.AddRange(data);
+            bytes.Add((byte)(0xFF - bytes.Sum(b => b) & 0xFF));
+            return type + string.Concat(bytes.Select(b => b.ToString("X2")));
+        }
+
+        [Fact]
+        public async Task VariableObjectByIndexAndSubindex()
+        {
+            Connect();
+            await service.WriteVariableObject(new CommandLineInput { Index = 0x123, Subindex = 2, Value = 77 });
+            Assert.Equal(77, controller.Read(0x123, 2));
+            controller.Write(0x123, -5, 2);
+            Assert.Equal(-5, (await service.ReadVariableObject(0x123, 2)).Value);
+        }
+
+        [Fact]
+        public void ConnectWithNoControllerReportsTheFailure()
+        {
+            controller.Dispose();
+            bool connected = false;
+            service.Connected += () => connected = true;
+            service.Connect(ComDeviceType.UDP);
+            WaitUntil(() => { lock (transmissionErrors) return transmissionErrors.Any(); }, "failure reported");
+            Assert.False(connected);
+            Assert.False(service.IsConnected);
+        }
+
+        [Fact]
+        public async Task DeviceErrorsReachTheService()
+        {
+            Connect();
+            List<string> reported = null;
+            service.ErrorsReported += errors => reported = errors;
+
+            // An object the controller does not have: its error reply.
+            await service.ReadVariableObject(0x800, 0);
+            lock (transmissionErrors)
+                Assert.Contains(transmissionErrors, x => x.Contains("0x0800"));
+
+            controller.Write(Errors1, 1);
+            WaitUntil(() => reported != null && reported.Count > 0, "errors reported");
+        }
+    }
+
+    [Collection("ObjectService")]
+    public class ServiceInterfaceTelegramTests : IDisposable
+    {
+        readonly ControllerStandInProcess controller = new ControllerStandInProcess(serial: true);
+        readonly IServiceInterface service;
+
+        public ServiceInterfaceTelegramTests()
+        {
+            AppSettings.Set("ControllerComPort", controller.SerialPort);
+            service = new StandardKernel(new ServiceModule()).Get<IServiceInterface>();
+        }
+
+        public void Dispose()
+        {
+            service.ShutDown();
+            controller.Dispose();
+        }
+
+        [Fact]
+        public void TelegramSubscriptionUpdates()
+        {
+            var connected = new ManualResetEventSlim();
+            service.Connected += connected.Set;
+            service.Connect(ComDeviceType.RS232);
+            Assert.True(connected.Wait(20000), "not connected");
+
+            var telegrams = new List<Models.Parameters.Interop.TelegramEventArgs>();
+            service.TelegramUpdated += e => { lock (telegrams) telegrams.Add(e); };
+            service.SubscribeTelegram();
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (DateTime.UtcNow < end && telegrams.Count == 0)
+                Thread.Sleep(20);
+            service.UnsubscribeTelegram();
+            lock (telegrams)
+            {
+                Assert.NotEmpty(telegrams);
+                Assert.NotNull(telegrams[0].ReadTelegram);
+            }
+        }
+    }
+}
