@@ -15,13 +15,31 @@ using Xunit;
 namespace item.FenriVo.Tests
 {
     /// <summary>
+    /// The settings that point the service at the controller (the test assembly's App.config): every
+    /// stand-in of the run listens on that port and is linked at that serial port.
+    /// </summary>
+    static class StandInSettings
+    {
+        internal static readonly int UdpPort = int.Parse(AppSettings.Get("ControllerUdpPort"));
+        internal static readonly string SerialLink = AppSettings.Get("ControllerComPort");
+
+        internal static ControllerStandInProcess Start(bool serial = false)
+        {
+            var controller = new ControllerStandInProcess(UdpPort, serial);
+            if (serial)
+                System.Diagnostics.Process.Start("ln", "-sfn \"" + controller.SerialPort + "\" \"" + SerialLink + "\"").WaitForExit();
+            return controller;
+        }
+    }
+
+    /// <summary>
     /// The service as the program gets it (kernel over ServiceModule), pointed by the settings at the
     /// controller stand-in.
     /// </summary>
     [Collection("ObjectService")]
     public class ServiceInterfaceTests : IDisposable
     {
-        const int EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, HomingMethod = 0x23E;
+        const int EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, SubErrorsIndex = 628, SubErrors = 629, HomingMethod = 0x23E;
 
         readonly ControllerStandInProcess controller;
         readonly IServiceInterface service;
@@ -29,9 +47,7 @@ namespace item.FenriVo.Tests
 
         public ServiceInterfaceTests()
         {
-            controller = new ControllerStandInProcess();
-            AppSettings.Set("ControllerUdpAddress", "127.0.0.1");
-            AppSettings.Set("ControllerUdpPort", controller.UdpPort);
+            controller = StandInSettings.Start();
             service = new StandardKernel(new ServiceModule()).Get<IServiceInterface>();
             service.TransmissionError += message => { lock (transmissionErrors) transmissionErrors.Add(message); };
         }
@@ -113,9 +129,12 @@ namespace item.FenriVo.Tests
         public async Task MovementCommandMovesTheDrive()
         {
             Connect();
+            var program = service.GetCourseProgram();
+            controller.Write(DigitalInputs, 0x60);   // power stage (DIN4) and controller enable (DIN5) inputs
+            WaitUntil(() => program.DigitalInputs.Value == 0x60, "inputs read");
             await service.EnableController();
             await service.StartReferencingNoMovement();
-            var position = service.GetCourseProgram().CurrentPosition;
+            var position = program.CurrentPosition;
             await service.SendMovementCommand(MovementMode.MoveToPosition, 50, 10, 100, true);
             WaitUntil(() => Math.Abs(position.Value - 50) < 0.01, "drive at the target");
         }
@@ -241,20 +260,21 @@ namespace item.FenriVo.Tests
             lock (transmissionErrors)
                 Assert.Contains(transmissionErrors, x => x.Contains("0x0800"));
 
+            controller.Write(SubErrorsIndex, 1);
+            controller.Write(SubErrors, 1);
             controller.Write(Errors1, 1);
-            WaitUntil(() => reported != null && reported.Count > 0, "errors reported");
+            WaitUntil(() => reported != null && reported.Contains("01-00"), "errors reported");
         }
     }
 
     [Collection("ObjectService")]
     public class ServiceInterfaceTelegramTests : IDisposable
     {
-        readonly ControllerStandInProcess controller = new ControllerStandInProcess(serial: true);
+        readonly ControllerStandInProcess controller = StandInSettings.Start(serial: true);
         readonly IServiceInterface service;
 
         public ServiceInterfaceTelegramTests()
         {
-            AppSettings.Set("ControllerComPort", controller.SerialPort);
             service = new StandardKernel(new ServiceModule()).Get<IServiceInterface>();
         }
 
@@ -262,6 +282,7 @@ namespace item.FenriVo.Tests
         {
             service.ShutDown();
             controller.Dispose();
+            File.Delete(StandInSettings.SerialLink);
         }
 
         [Fact]

@@ -102,8 +102,9 @@ namespace item.FenriVo.Interop
 
         public void Dispose()
         {
-            _objectService.Dispose();
+            _scheduler.ErrorOccured -= OnLogMessage;
             _scheduler.Dispose();
+            _objectService.Dispose();
         }
 
         public string IdentMOKStatus { get { return _objectService.IdentMOKStatus.ToString(); } }
@@ -205,7 +206,8 @@ namespace item.FenriVo.Interop
             List<Tuple<IArrayWrapper, Func<int, object>, int[]>> arrays;
             lock (_syncRoot)
             {
-                wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper)).ToList();
+                // A wrapper with a change not yet written keeps it: the write that is queued sends it.
+                wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper) && !((DataObject)x).HasChanged).ToList();
                 arrays = _arrays.ToList();
             }
             wrappers.ForEach(Refresh);
