@@ -15,20 +15,16 @@ using Xunit;
 namespace item.FenriVo.Tests
 {
     /// <summary>
-    /// The settings that point the service at the controller (the test assembly's App.config): every
-    /// stand-in of the run listens on that port and is linked at that serial port.
+    /// The settings that point the service at the controller are the test assembly's App.config:
+    /// every stand-in of the run listens on that UDP port.
     /// </summary>
     static class StandInSettings
     {
         internal static readonly int UdpPort = int.Parse(AppSettings.Get("ControllerUdpPort"));
-        internal static readonly string SerialLink = AppSettings.Get("ControllerComPort");
 
-        internal static ControllerStandInProcess Start(bool serial = false)
+        internal static ControllerStandInProcess Start()
         {
-            var controller = new ControllerStandInProcess(UdpPort, serial);
-            if (serial)
-                System.Diagnostics.Process.Start("ln", "-sfn \"" + controller.SerialPort + "\" \"" + SerialLink + "\"").WaitForExit();
-            return controller;
+            return new ControllerStandInProcess(UdpPort);
         }
     }
 
@@ -267,14 +263,18 @@ namespace item.FenriVo.Tests
         }
     }
 
+    /// <summary>
+    /// Telegrams are read over serial or USB only; the USB stand-in channel carries them here.
+    /// </summary>
     [Collection("ObjectService")]
     public class ServiceInterfaceTelegramTests : IDisposable
     {
-        readonly ControllerStandInProcess controller = StandInSettings.Start(serial: true);
+        readonly ControllerStandInProcess controller = StandInSettings.Start();
         readonly IServiceInterface service;
 
         public ServiceInterfaceTelegramTests()
         {
+            Environment.SetEnvironmentVariable("USBIO_STANDIN_PORT", controller.UsbPort.ToString());
             service = new StandardKernel(new ServiceModule()).Get<IServiceInterface>();
         }
 
@@ -282,7 +282,7 @@ namespace item.FenriVo.Tests
         {
             service.ShutDown();
             controller.Dispose();
-            File.Delete(StandInSettings.SerialLink);
+            Environment.SetEnvironmentVariable("USBIO_STANDIN_PORT", null);
         }
 
         [Fact]
@@ -290,7 +290,7 @@ namespace item.FenriVo.Tests
         {
             var connected = new ManualResetEventSlim();
             service.Connected += connected.Set;
-            service.Connect(ComDeviceType.RS232);
+            service.Connect(ComDeviceType.USB);
             Assert.True(connected.Wait(20000), "not connected");
 
             var telegrams = new List<Models.Parameters.Interop.TelegramEventArgs>();
@@ -303,7 +303,7 @@ namespace item.FenriVo.Tests
             lock (telegrams)
             {
                 Assert.NotEmpty(telegrams);
-                Assert.NotNull(telegrams[0].ReadTelegram);
+                Assert.Contains("F0", telegrams[0].ReadTelegram.Text);
             }
         }
     }
