@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using item.FenriVo.Interop.DataWrapper;
@@ -166,12 +165,12 @@ namespace item.FenriVo.Interop
         /// </summary>
         private TArray BindArray<TArray, TValue>(IArrayWrapper array, ComObjectType indexId, params int[] indices)
         {
-            var array_ = Tuple.Create<IArrayWrapper, Func<int, object>, int[]>(
+            var binding = Tuple.Create<IArrayWrapper, Func<int, object>, int[]>(
                 array, i => _objectService.GetComObjectValue<TValue>(indexId, i, array.ObjectId), indices);
             lock (_syncRoot)
-                _arrays.Add(array_);
+                _arrays.Add(binding);
             ((DataObject)array).PropertyChanged += OnWrapperChanged;
-            RefreshArray(array_);
+            RefreshArray(binding);
             return (TArray)array;
         }
 
