@@ -26,6 +26,17 @@ namespace item.FenriVo.Tests
         {
             return new ControllerStandInProcess(UdpPort);
         }
+
+        /// <summary>
+        /// The device library keeps one service per process (its static SGlobals.App): the heartbeat of
+        /// a disposed one may run for one more read timeout, so the next test waits for it.
+        /// </summary>
+        internal static void Stop(IServiceInterface service, ControllerStandInProcess controller)
+        {
+            service.ShutDown();
+            controller.Dispose();
+            Thread.Sleep(1000);
+        }
     }
 
     /// <summary>
@@ -50,8 +61,7 @@ namespace item.FenriVo.Tests
 
         public void Dispose()
         {
-            service.ShutDown();
-            controller.Dispose();
+            StandInSettings.Stop(service, controller);
         }
 
         void Connect(ComDeviceType device = ComDeviceType.UDP)
@@ -280,8 +290,7 @@ namespace item.FenriVo.Tests
 
         public void Dispose()
         {
-            service.ShutDown();
-            controller.Dispose();
+            StandInSettings.Stop(service, controller);
             Environment.SetEnvironmentVariable("USBIO_STANDIN_PORT", null);
         }
 

@@ -214,7 +214,8 @@ namespace item.FenriVo.Interop
         }
 
         /// <summary>
-        /// A controller change reaches every wrapper bound to that object.
+        /// A controller change reaches every wrapper bound to that object, except one whose change
+        /// is still to be written.
         /// </summary>
         private void OnRegisterChanged(ObjectService sender, ComObject comObject)
         {
@@ -223,13 +224,14 @@ namespace item.FenriVo.Interop
             {
                 if (!_wrappers.TryGetValue(comObject.ID, out list))
                     return;
-                list = list.ToList();
+                list = list.Where(x => !((DataObject)x).HasChanged).ToList();
             }
             list.ForEach(x => x.ReadValues(comObject));
         }
 
         /// <summary>
-        /// A change made on a model is written to the controller on the scheduler thread.
+        /// A change made on a model is written to the controller on the scheduler thread, then read
+        /// back, which ends the pending change.
         /// </summary>
         private void OnWrapperChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -237,7 +239,12 @@ namespace item.FenriVo.Interop
             if (!data.HasChanged || data.IsRefreshing)
                 return;
             var wrapper = (IDataWrapper)sender;
-            _scheduler.ExecuteAsync(() => wrapper.WriteChanges(_objectService));
+            _scheduler.ExecuteAsync(() =>
+            {
+                wrapper.WriteChanges(_objectService);
+                if (!(wrapper is IArrayWrapper))
+                    Refresh(wrapper);
+            });
         }
 
         #endregion
