@@ -341,7 +341,7 @@ namespace item.FenriVo.Interop
 
         public Task RefreshObjects(params DataObject[] targets)
         {
-            return Run(() => targets.Cast<IDataWrapper>().ToList().ForEach(Refresh));
+            return Run(() => targets.Cast<IDataWrapper>().ToList().ForEach(x => Refresh(x)));
         }
 
         public void Subscribe(DataObject target, int intervalInMS, bool sendHistory)

@@ -51,7 +51,7 @@ namespace item.FenriVo.Interop
             _scheduler = new SchedulerThread();
 
             _objectService.RegisterChanged += OnRegisterChanged;
-            _objectService.Connected += s => { Run(RefreshAll); Connected?.Invoke(); };
+            _objectService.Connected += s => { RefreshAll(); Connected?.Invoke(); };
             _objectService.Disconnected += s => Disconnected?.Invoke();
             _objectService.ConnectStatusChanged += s => _connectionStatus.Value = (int)s.ComStatus;
             _objectService.MovementStatusChanged += s => OnMovementStatusChanged();
@@ -183,10 +183,14 @@ namespace item.FenriVo.Interop
             }
         }
 
-        private void Refresh(IDataWrapper wrapper)
+        /// <summary>
+        /// Reads the object from the controller into the wrapper, unless the wrapper holds a change
+        /// still to be written (or, with force, after that write).
+        /// </summary>
+        private void Refresh(IDataWrapper wrapper, bool force = false)
         {
             var source = _objectService.GetComObject(wrapper.ObjectId);
-            if (source != null)
+            if (source != null && (force || !((DataObject)wrapper).HasChanged))
                 wrapper.ReadValues(source);
         }
 
@@ -205,11 +209,10 @@ namespace item.FenriVo.Interop
             List<Tuple<IArrayWrapper, Func<int, object>, int[]>> arrays;
             lock (_syncRoot)
             {
-                // A wrapper with a change not yet written keeps it: the write that is queued sends it.
-                wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper) && !((DataObject)x).HasChanged).ToList();
+                wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper)).ToList();
                 arrays = _arrays.ToList();
             }
-            wrappers.ForEach(Refresh);
+            wrappers.ForEach(x => Refresh(x));
             arrays.ForEach(RefreshArray);
         }
 
@@ -243,7 +246,7 @@ namespace item.FenriVo.Interop
             {
                 wrapper.WriteChanges(_objectService);
                 if (!(wrapper is IArrayWrapper))
-                    Refresh(wrapper);
+                    Refresh(wrapper, true);
             });
         }
 
