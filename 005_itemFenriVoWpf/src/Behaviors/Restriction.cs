@@ -134,10 +134,10 @@ namespace item.FenriVo.Wpf.Behaviors
             var dpd = System.ComponentModel.DependencyPropertyDescriptor.FromName("IsReadOnly", type, type);
             var dp = dpd.DependencyProperty;
 
-            // Under full access every restricted element becomes read-only.
+            // Under full access every restricted element is editable.
             if (isGodModeActive)
             {
-                element.SetValue(dp, true);
+                element.SetValue(dp, false);
                 return;
             }
 

@@ -1165,7 +1165,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
          if (Trees.SelectMany(x => x.Root).Take(2).Count() == 1)
          {
             return _service.DeletePosition(node.PositionIndex)
-               .ContinueWith(x => _service.ResetPosition(node.PositionIndex));
+               .ContinueWith(x => _service.ResetPosition(node.PositionIndex)).Unwrap();
          }
 
          DetachNode(node);

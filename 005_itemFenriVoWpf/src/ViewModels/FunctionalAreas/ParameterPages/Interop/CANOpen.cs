@@ -69,7 +69,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
     public Double FeedConstant
     {
       get { return _FeedConstant; }
-      private set
+      set
       {
         _FeedConstant = value;
         OnPropertyChanged(() => FeedConstant);

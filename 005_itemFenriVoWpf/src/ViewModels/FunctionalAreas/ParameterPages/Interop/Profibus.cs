@@ -190,7 +190,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 		public double FeedConstant
 		{
 			get { return _FeedConstant; }
-			private set { SetNewFeedConstant(value); }
+			set { SetNewFeedConstant(value); }
 		}
 
 		public bool WriteWarning
