@@ -993,8 +993,8 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 				ControlWord = Model.ProfibusControlWord.Values.GetBitmask();
 				
 				// Sets each item from the bit at its own Index, so the lists must not hold an
-				// index outside the bits Values holds.
-				foreach (var item in ControlWordItems)
+				// index outside the bits Values holds. Modes without word items have no lists.
+				foreach (var item in ControlWordItems ?? Enumerable.Empty<ControlWordItem>())
 					item.IsActive = Model.ProfibusControlWord.Values[item.Index];
 			}
 		}
@@ -1005,7 +1005,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Interop
 			{
 				StatusWord = Model.ProfibusStatusWord.Values.GetBitmask();
 				
-				foreach (var item in StatusWordItems)
+				foreach (var item in StatusWordItems ?? Enumerable.Empty<ControlWordItem>())
 					item.IsActive = Model.ProfibusStatusWord.Values[item.Index];
 			}
 		}
