@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace item.FenriVo
+{
+    public partial class App : Application
+    {
+    }
+}
