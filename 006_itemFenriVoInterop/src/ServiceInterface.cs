@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using item.FenriVo.Interop.DataWrapper;
@@ -52,7 +51,7 @@ namespace item.FenriVo.Interop
             _scheduler = new SchedulerThread();
 
             _objectService.RegisterChanged += OnRegisterChanged;
-            _objectService.Connected += s => { Run(RefreshAll); Connected?.Invoke(); };
+            _objectService.Connected += s => { RefreshAll(); Connected?.Invoke(); };
             _objectService.Disconnected += s => Disconnected?.Invoke();
             _objectService.ConnectStatusChanged += s => _connectionStatus.Value = (int)s.ComStatus;
             _objectService.MovementStatusChanged += s => OnMovementStatusChanged();
@@ -102,8 +101,9 @@ namespace item.FenriVo.Interop
 
         public void Dispose()
         {
-            _objectService.Dispose();
+            _scheduler.ErrorOccured -= OnLogMessage;
             _scheduler.Dispose();
+            _objectService.Dispose();
         }
 
         public string IdentMOKStatus { get { return _objectService.IdentMOKStatus.ToString(); } }
@@ -165,12 +165,12 @@ namespace item.FenriVo.Interop
         /// </summary>
         private TArray BindArray<TArray, TValue>(IArrayWrapper array, ComObjectType indexId, params int[] indices)
         {
-            var array_ = Tuple.Create<IArrayWrapper, Func<int, object>, int[]>(
+            var binding = Tuple.Create<IArrayWrapper, Func<int, object>, int[]>(
                 array, i => _objectService.GetComObjectValue<TValue>(indexId, i, array.ObjectId), indices);
             lock (_syncRoot)
-                _arrays.Add(array_);
+                _arrays.Add(binding);
             ((DataObject)array).PropertyChanged += OnWrapperChanged;
-            RefreshArray(array_);
+            RefreshArray(binding);
             return (TArray)array;
         }
 
@@ -183,10 +183,14 @@ namespace item.FenriVo.Interop
             }
         }
 
-        private void Refresh(IDataWrapper wrapper)
+        /// <summary>
+        /// Reads the object from the controller into the wrapper, unless the wrapper holds a change
+        /// still to be written (or, with force, after that write).
+        /// </summary>
+        private void Refresh(IDataWrapper wrapper, bool force = false)
         {
             var source = _objectService.GetComObject(wrapper.ObjectId);
-            if (source != null)
+            if (source != null && (force || !((DataObject)wrapper).HasChanged))
                 wrapper.ReadValues(source);
         }
 
@@ -208,12 +212,13 @@ namespace item.FenriVo.Interop
                 wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper)).ToList();
                 arrays = _arrays.ToList();
             }
-            wrappers.ForEach(Refresh);
+            wrappers.ForEach(x => Refresh(x));
             arrays.ForEach(RefreshArray);
         }
 
         /// <summary>
-        /// A controller change reaches every wrapper bound to that object.
+        /// A controller change reaches every wrapper bound to that object, except one whose change
+        /// is still to be written.
         /// </summary>
         private void OnRegisterChanged(ObjectService sender, ComObject comObject)
         {
@@ -222,13 +227,14 @@ namespace item.FenriVo.Interop
             {
                 if (!_wrappers.TryGetValue(comObject.ID, out list))
                     return;
-                list = list.ToList();
+                list = list.Where(x => !((DataObject)x).HasChanged).ToList();
             }
             list.ForEach(x => x.ReadValues(comObject));
         }
 
         /// <summary>
-        /// A change made on a model is written to the controller on the scheduler thread.
+        /// A change made on a model is written to the controller on the scheduler thread, then read
+        /// back, which ends the pending change.
         /// </summary>
         private void OnWrapperChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -236,7 +242,12 @@ namespace item.FenriVo.Interop
             if (!data.HasChanged || data.IsRefreshing)
                 return;
             var wrapper = (IDataWrapper)sender;
-            _scheduler.ExecuteAsync(() => wrapper.WriteChanges(_objectService));
+            _scheduler.ExecuteAsync(() =>
+            {
+                wrapper.WriteChanges(_objectService);
+                if (!(wrapper is IArrayWrapper))
+                    Refresh(wrapper, true);
+            });
         }
 
         #endregion
