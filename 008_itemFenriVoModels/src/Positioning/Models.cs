@@ -1,3 +1,4 @@
+using LanriRen.AFW.Shared;
 using item.FenriVo.Models.DataObjects;
 
 namespace item.FenriVo.Models.Positioning
@@ -87,25 +88,28 @@ namespace item.FenriVo.Models.Positioning
 
     /// <summary>
     /// One entry of the course program: a target position, how it is approached, and the entries
-    /// that follow it.
+    /// that follow it. A change of the position or of its speed and ramps is announced, so the page
+    /// editing one entry writes it to the controller.
     /// </summary>
-    public class PositionData
+    public class PositionData : WpfModel
     {
+        private double _position, _drivingSpeed, _acceleration, _deceleration;
+
         public int Index { get; set; }
 
         public int? IndexNext1 { get; set; }
 
         public int? IndexNext2 { get; set; }
 
-        public double Position { get; set; }
+        public double Position { get { return _position; } set { _position = value; OnPropertyChanged(() => Position); } }
 
         public PositionMode Mode { get; set; }
 
-        public double DrivingSpeed { get; set; }
+        public double DrivingSpeed { get { return _drivingSpeed; } set { _drivingSpeed = value; OnPropertyChanged(() => DrivingSpeed); } }
 
-        public double Acceleration { get; set; }
+        public double Acceleration { get { return _acceleration; } set { _acceleration = value; OnPropertyChanged(() => Acceleration); } }
 
-        public double Deceleration { get; set; }
+        public double Deceleration { get { return _deceleration; } set { _deceleration = value; OnPropertyChanged(() => Deceleration); } }
 
         public double FinalVelocity { get; set; }
 

@@ -55,7 +55,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             get {
                 return this._isPositive;
             }
-            private set {
+            set {
                 // Always notifies, even when the value is unchanged. While the page is active,
                 // every ReferenceMethod change therefore resets the page through
                 // OnPropertyChanged.

@@ -46,7 +46,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         public int Trigger
         {
             get { return _trigger; }
-            private set
+            set
             {
                 // The left operand reads the old value before the assignment, so this notifies
                 // only on a real change.
@@ -60,7 +60,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         public bool IsPositive
         {
             get { return _isPositive; }
-            private set
+            set
             {
                 // Notifies only on change, unlike NullPointSelection.IsPositive.
                 if (_isPositive != (_isPositive = value))
