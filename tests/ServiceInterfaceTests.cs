@@ -44,7 +44,7 @@ namespace item.FenriVo.Tests
     /// controller stand-in.
     /// </summary>
     [Collection("ObjectService")]
-    public class ServiceInterfaceTests : IDisposable
+    public partial class ServiceInterfaceTests : IDisposable
     {
         const int DiginRefStart = 1128, IdentControl = 2016, EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, SubErrorsIndex = 628, SubErrors = 629, HomingMethod = 0x23E;
 
@@ -156,18 +156,6 @@ namespace item.FenriVo.Tests
             var position = program.CurrentPosition;
             await service.SendMovementCommand(MovementMode.MoveToPosition, 50, 10, 100, true);
             WaitUntil(() => Math.Abs(position.Value - 50) < 0.01, "drive at the target");
-        }
-
-        [Fact]
-        public async Task CalibrationPageStartsTheMotorCalibrationThroughItsMovement()
-        {
-            Connect();
-            controller.Write(DigitalInputs, 0x60);
-            WaitUntil(() => service.GetCourseProgram().DigitalInputs.Value == 0x60, "inputs read");
-            await service.EnableController();
-
-            service.GetRegulatorCalibrationNew().Movement.Value = 1;   // CalibrateMotor
-            WaitUntil(() => controller.Read(IdentControl) == 16, "calibration started on the controller");
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace item.FenriVo.Interop
             {
                 _objectService.SendDeviceCommandToController(RalvitiaCmd.ReadAllValuesFromController);
                 RefreshAll();
-                DataLoaded?.Invoke();
+                ToModels(() => DataLoaded?.Invoke());
             });
         }
 
@@ -262,13 +262,22 @@ namespace item.FenriVo.Interop
             return Run(() =>
             {
                 LoadingStarted?.Invoke(fileName);
-                var result = _objectService.LoadiMSiMDFile(fileName, ProductInfo, ControllerSettings, Positions);
+                LogErrorCodes result;
+                try
+                {
+                    result = _objectService.LoadiMSiMDFile(fileName, ProductInfo, ControllerSettings, Positions);
+                }
+                catch (Exception e) when (e is System.Xml.XmlException || e is System.IO.IOException)
+                {
+                    // A file that is no XML, or cannot be read, throws while its version is detected.
+                    result = LogErrorCodes.IMD_IMS_Read_BadFormat;
+                }
                 LoadingEnded?.Invoke();
 
                 if (result == LogErrorCodes.OK)
                 {
                     RefreshAll();
-                    DataLoaded?.Invoke();
+                    ToModels(() => DataLoaded?.Invoke());
                     ActionCompleted?.Invoke(new ActionEventArgs(ControllerAction.LoadFile));
                 }
                 else if (result == LogErrorCodes.IMD_IMS_Read_UnsupportedVersion || result == LogErrorCodes.IMD_IMS_Read_VersionNotDetected)
@@ -339,7 +348,7 @@ namespace item.FenriVo.Interop
             {
                 var wrapper = (IDataWrapper)target;
                 var source = _objectService.GetComObject(wrapper.ObjectId);
-                wrapper.ReadValues(source);
+                ToModels(() => wrapper.ReadValues(source));
                 return source.GetValue<double>();
             });
         }

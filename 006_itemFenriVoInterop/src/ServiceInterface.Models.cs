@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,34 +62,40 @@ namespace item.FenriVo.Interop
 
         public Connection GetConnectionNew()
         {
-            return Model(() =>
-            {
-                _connectionDevice.Value = (int)_objectService.ComDevice;
-                return new Connection { ConnectionDevice = _connectionDevice, ConnectionStatus = _connectionStatus };
-            });
+            return Model(() => new Connection { ConnectionDevice = _connectionDevice, ConnectionStatus = _connectionStatus });
         }
 
         public ComponentSelection GetComponentSelection()
         {
-            // The selection is applied by ApplySelectedComponents, so it starts from the controller's
-            // values without writing back.
             return Model(() => new ComponentSelection
             {
                 CurrentProductData = GetProductData(),
-                SelectedLinearUnit = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOLINEARUNIT) },
-                SelectedMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
-                SelectedGearBox = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOGEARBOX) },
-                SelectedLimitSwitch = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOLIMITSWITCH) },
+                SelectedLinearUnit = Bind<IntData>(T.PRODNOLINEARUNIT),
+                SelectedMotor = Bind<IntData>(T.PRODNOMOTOR),
+                SelectedGearBox = Bind<IntData>(T.PRODNOGEARBOX),
+                SelectedLimitSwitch = Bind<IntData>(T.PRODNOLIMITSWITCH),
             });
         }
 
         public MotorConfiguration GetMotorConfiguration()
         {
+            // The possible positions are the catalogue's for the linear unit; the library announces
+            // each linear unit it applies by its name (CURRENTLMUNAME).
             return Model(() =>
             {
                 var possible = new BitmaskData();
-                var unit = _objectService.GetCurrentLMUData();
-                possible.Values.SetBitmask(unit != null ? unit.TransmissionPositions : 0);
+                Action follow = () =>
+                {
+                    var unit = _objectService.GetCurrentLMUData();
+                    var mask = unit != null ? unit.TransmissionPositions : 0;
+                    ToModels(() => possible.Values.SetBitmask(mask));
+                };
+                follow();
+                _objectService.RegisterChanged += (s, comObject) =>
+                {
+                    if (comObject.ID == T.CURRENTLMUNAME)
+                        follow();
+                };
                 return new MotorConfiguration { PossibleTransmissionPositions = possible, TransmissionPosition = Bind<IntData>(T.TRANSMISSIONPOSITION) };
             });
         }
@@ -351,18 +358,25 @@ namespace item.FenriVo.Interop
             {
                 var product = new ProductData();
                 RefreshProductData(product);
-                _objectService.MotorChanged += (s, motor) => product.Motor = ToModel(motor);
-                _objectService.Connected += s => RefreshProductData(product);
+                _objectService.MotorChanged += (s, motor) => ToModels(() => product.Motor = ToModel(motor));
                 return product;
             });
         }
 
+        /// <summary>
+        /// The device library starts no movement without the power stage (DIN4) and controller
+        /// enable (DIN5) inputs, whatever the controller.
+        /// </summary>
         private void RefreshProductData(ProductData product)
         {
             var type = ControllerTypes.Get(_objectService.GetComObjectValue<int>(T.CONTROLLERTYPE).ToString("X"));
-            product.Controller = new ControllerData { Series = type.Split('-')[0].Replace(" ", "") };
+            var controller = new ControllerData { Series = type.Split('-')[0].Replace(" ", ""), RequiresDin4 = true, RequiresDin5 = true };
             var motor = _objectService.GetCurrentMotorData();
-            product.Motor = motor != null ? ToModel(motor) : null;
+            ToModels(() =>
+            {
+                product.Controller = controller;
+                product.Motor = motor != null ? ToModel(motor) : null;
+            });
         }
 
         public Catalogue.MotorData GetCurrentMotor()

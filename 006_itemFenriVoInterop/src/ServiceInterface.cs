@@ -27,6 +27,7 @@ namespace item.FenriVo.Interop
         private readonly List<Tuple<IArrayWrapper, Func<int, object>, int[]>> _arrays = new List<Tuple<IArrayWrapper, Func<int, object>, int[]>>();
         private readonly Dictionary<Type, object> _models = new Dictionary<Type, object>();
         private readonly object _syncRoot = new object();
+        private readonly IGuiDispatcher _dispatcher;
 
         public event Action<ActionEventArgs> ActionCompleted;
         public event Action<Models.Parameters.Interop.TelegramEventArgs> TelegramUpdated;
@@ -45,20 +46,34 @@ namespace item.FenriVo.Interop
         public event Action Disconnected;
         public event Action<Models.Parameters.Interop.TelegramStructure> TelegramStructureChanged;
 
-        public ServiceInterface()
+        public ServiceInterface() : this(null)
         {
+        }
+
+        /// <summary>
+        /// Controller values and the events the pages handle reach the models through the dispatcher
+        /// (the main program's UI thread); without one, on the thread that reads them.
+        /// </summary>
+        public ServiceInterface(IGuiDispatcher dispatcher)
+        {
+            _dispatcher = dispatcher;
             _objectService = new ObjectService(ObjectServiceMode.Parametrier_ReadWrite, LoggingMode.Info | LoggingMode.Success | LoggingMode.Warn);
             _scheduler = new SchedulerThread();
 
             _objectService.RegisterChanged += OnRegisterChanged;
-            _objectService.Connected += s => { RefreshAll(); Connected?.Invoke(); };
-            _objectService.Disconnected += s => Disconnected?.Invoke();
-            _objectService.ConnectStatusChanged += s => _connectionStatus.Value = (int)s.ComStatus;
-            _objectService.MovementStatusChanged += s => OnMovementStatusChanged();
+            // The product data first: the pages choose their lists by it before the values arrive.
+            _objectService.Connected += s => { RefreshProductData(GetProductData()); RefreshAll(); ToModels(() => Connected?.Invoke()); };
+            _objectService.Disconnected += s => ToModels(() => Disconnected?.Invoke());
+            _objectService.ConnectStatusChanged += s => ToModels(() =>
+            {
+                _connectionDevice.Value = (int)s.ComDevice;
+                _connectionStatus.Value = (int)s.ComStatus;
+            });
+            _objectService.MovementStatusChanged += s => ToModels(OnMovementStatusChanged);
             _movement.PropertyChanged += OnMovementSet;
             _objectService.ErrorsReported += (s, errors) => ErrorsReported?.Invoke(errors);
             _objectService.MotorChanged += (s, motor) => MotorDataChanged?.Invoke(ToModel(motor));
-            _objectService.TelegramDataSend += (s, telegram) => TelegramUpdated?.Invoke(ToModel(telegram));
+            _objectService.TelegramDataSend += (s, telegram) => ToModels(() => TelegramUpdated?.Invoke(ToModel(telegram)));
             _objectService.LogMessage += OnLogMessage;
             _scheduler.ErrorOccured += OnLogMessage;
         }
@@ -206,14 +221,21 @@ namespace item.FenriVo.Interop
         private void Refresh(IDataWrapper wrapper, bool force = false)
         {
             var source = _objectService.GetComObject(wrapper.ObjectId);
-            if (source != null && (force || !((DataObject)wrapper).HasChanged))
-                wrapper.ReadValues(source);
+            if (source != null)
+                ToModels(() =>
+                {
+                    if (force || !((DataObject)wrapper).HasChanged)
+                        wrapper.ReadValues(source);
+                });
         }
 
-        private static void RefreshArray(Tuple<IArrayWrapper, Func<int, object>, int[]> array)
+        private void RefreshArray(Tuple<IArrayWrapper, Func<int, object>, int[]> array)
         {
             foreach (var index in array.Item3)
-                array.Item1.SetValue(index, array.Item2(index));
+            {
+                var value = array.Item2(index);
+                ToModels(() => array.Item1.SetValue(index, value));
+            }
         }
 
         /// <summary>
@@ -243,9 +265,13 @@ namespace item.FenriVo.Interop
             {
                 if (!_wrappers.TryGetValue(comObject.ID, out list))
                     return;
-                list = list.Where(x => !((DataObject)x).HasChanged).ToList();
+                list = list.ToList();
             }
-            list.ForEach(x => x.ReadValues(comObject));
+            list.ForEach(x => ToModels(() =>
+            {
+                if (!((DataObject)x).HasChanged)
+                    x.ReadValues(comObject);
+            }));
         }
 
         /// <summary>
@@ -277,6 +303,17 @@ namespace item.FenriVo.Interop
         internal static TTarget MapByName<TTarget>(Enum value) where TTarget : struct
         {
             return (TTarget)Enum.Parse(typeof(TTarget), value.ToString());
+        }
+
+        /// <summary>
+        /// Hands a change of the models to the UI thread, in order.
+        /// </summary>
+        private void ToModels(Action change)
+        {
+            if (_dispatcher != null)
+                _dispatcher.BeginInvoke(change);
+            else
+                change();
         }
 
         private Task Run(Action action)

@@ -22,8 +22,9 @@ namespace item.FenriVo
             // The program's translation engine; it initializes the framework's engine over the same ResourceProvider.
             TranslationEngine.Initialize();
 
-            // The pages are created through this kernel: one ServiceInterface, one MotorSettings.
-            WpfApplication.Kernel = new StandardKernel(new ServiceModule());
+            // The pages are created through this kernel: one ServiceInterface (handing controller values to the pages on
+            // this thread), one MotorSettings.
+            WpfApplication.Kernel = new StandardKernel(new ServiceModule(), new GuiDispatcher.Module());
             _service = WpfApplication.Create<IServiceInterface>();
 
             MainWindow = new MainWindow(_service);

@@ -62,7 +62,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
 
         /// <summary>
         /// No model is passed to the base. The state lives in SelectionViewModel, and any change to
-        /// its CurrentProductData re-runs ValidateData.
+        /// its CurrentProductData or to the typed linear unit or motor re-runs ValidateData.
         /// </summary>
         public ComponentSelection(IServiceInterface service)
             : base(null)
@@ -76,6 +76,8 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             InitializeCommandBindings();
 
             SelectionViewModel.Model.CurrentProductData.PropertyChanged += ProductDataChanged;
+            SelectionViewModel.Model.SelectedLinearUnit.PropertyChanged += ProductDataChanged;
+            SelectionViewModel.Model.SelectedMotor.PropertyChanged += ProductDataChanged;
         }
 
         private void InitializeCommandBindings()

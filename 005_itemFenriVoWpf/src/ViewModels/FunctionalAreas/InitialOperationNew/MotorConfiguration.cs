@@ -1,5 +1,6 @@
 using item.FenriVo.Services;
 using item.FenriVo.Translation;
+using item.FenriVo.Wpf.Controls;
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -49,6 +50,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             _service = service;
             MotorSettings = settings;
 
+            // The motor spots are numbered as the transmission positions.
+            MotorSettings.SelectedMotorSpot = (RALVITIAControl.MotorSpot)Model.TransmissionPosition.Value;
+            Model.TransmissionPosition.PropertyChanged += (s, e) => MotorSettings.SelectedMotorSpot = (RALVITIAControl.MotorSpot)Model.TransmissionPosition.Value;
             MotorSettings.PropertyChanged += MotorSettingsChanged;
 
             Title = new TranslatedString("Title_BasicConfiguration");
@@ -89,6 +93,10 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             if(e.PropertyName == "SelectedMotorSpot" || e.PropertyName == "IsDirectionInverted")
             {
                 IsConfigurationSaved = false;
+            }
+            if (e.PropertyName == "SelectedMotorSpot")
+            {
+                Model.TransmissionPosition.Value = (int)MotorSettings.SelectedMotorSpot;
             }
         }
         #endregion

@@ -222,6 +222,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             // Unsubscribing after a final status means a later start cannot leave two handlers on
             // the event.
             Model.MovementStatus.PropertyChanged -= OnMovementStatusChanged;
+            ValidateData();
             CommandManager.InvalidateRequerySuggested();
         }
 

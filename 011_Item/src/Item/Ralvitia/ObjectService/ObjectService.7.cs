@@ -862,9 +862,9 @@ namespace Item.Ralvitia.ObjectService
                     this.ComObjects[ComObjectType.RESOLVEROFFSET].ReadKObject();
                     this.ComObjects[ComObjectType.POLEPAIRS].ReadKObject();
                     this.ComObjects[ComObjectType.MOTOR_PHASEORDER].ReadKObject();
-                    // An ident status of exactly 2 counts as an error. Any other finished state is
-                    // reported as aborted.
-                    this.SetMovementStatus(identStatus == 2 ? MovementStatus.ERROR : MovementStatus.ABORTED);
+                    // An ident status of exactly 2 (IdentSuccess) ends the run normally. Any other
+                    // finished state is an error, its code in the ident status.
+                    this.SetMovementStatus(identStatus == 2 ? MovementStatus.NORMALEND : MovementStatus.ERROR);
                 }
             }
             else if (this.MovementMode != MovementMode.CalibrateExtents)
