@@ -1,7 +1,7 @@
 // Stand-in for the CefSharp embedded browser engine (not to be had here): the interfaces, ResourceHandler base and enums that
 // SymeZa's scheme, request and life-span handlers use, scheme registration (CefSettings, CefCustomScheme, Cef.Initialize) and a
-// plain WPF ChromiumWebBrowser that asks the request handler, serves registered schemes through their handlers and shows the
-// answer as text. It renders no web pages.
+// plain WPF ChromiumWebBrowser that asks the request handler, fetches http(s) addresses or serves registered schemes through
+// their handlers and shows the answer as text. It renders no web pages.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,10 @@
-// Stand-in for CefSharp's WPF browser control (see Cef.cs): setting Address asks the RequestHandler (true cancels), then a
-// registered scheme's handler answers and its stream is shown as text; other addresses are shown as they are.
+// Stand-in for CefSharp's WPF browser control (see Cef.cs): setting Address asks the RequestHandler (true cancels), then an
+// http(s) address is fetched, or a registered scheme's handler answers, and the answer is shown as text; other addresses are
+// shown as they are.
 using System;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Windows.Controls;
 
 namespace CefSharp.Wpf
@@ -27,6 +30,13 @@ namespace CefSharp.Wpf
 
 			ISchemeHandlerFactory factory;
 			var scheme = url.Contains(":") ? url.Substring(0, url.IndexOf(':')) : "";
+			if (scheme == Uri.UriSchemeHttp || scheme == Uri.UriSchemeHttps)
+			{
+				var client = new WebClient { Encoding = Encoding.UTF8 };
+				client.DownloadStringCompleted += (s, e) => Show(e.Error == null ? e.Result : e.Error.Message);
+				client.DownloadStringAsync(new Uri(url));
+				return;
+			}
 			if (!Cef.SchemeHandlers.TryGetValue(scheme, out factory))
 			{
 				Content = url;
@@ -35,6 +45,11 @@ namespace CefSharp.Wpf
 
 			var handler = factory.Create(null, null, scheme, request);
 			handler.ProcessRequestAsync(request, new Callback(this, handler));
+		}
+
+		private void Show(string text)
+		{
+			Dispatcher.BeginInvoke(new Action(() => Content = new TextBox { Text = text, IsReadOnly = true, TextWrapping = System.Windows.TextWrapping.Wrap }));
 		}
 
 		private class Request : IRequest
@@ -55,10 +70,8 @@ namespace CefSharp.Wpf
 
 			public void Continue()
 			{
-				string text;
 				using (var reader = new StreamReader(handler.Stream))
-					text = reader.ReadToEnd();
-				owner.Dispatcher.BeginInvoke(new Action(() => owner.Content = new TextBox { Text = text, IsReadOnly = true, TextWrapping = System.Windows.TextWrapping.Wrap }));
+					owner.Show(reader.ReadToEnd());
 			}
 
 			public void Cancel()

@@ -123,12 +123,13 @@ namespace SymeZa
 			settings.RegisterScheme(new CefCustomScheme { SchemeName = ResourceSchemeHandlerFactory.SchemeName, SchemeHandlerFactory = new ResourceSchemeHandlerFactory() });
 			Cef.Initialize(settings);
 
-			// The FTP source mirrors the served News folder into the installation folder, the working folder of the updater.
+			// The FTP source mirrors the served News folder into the installation folder, the working folder of the updater;
+			// with the web source the page stays on the web host (the request handler keeps InBrowserURL inside the browser).
 			NewsHost.Content = new ChromiumWebBrowser
 			{
 				RequestHandler = new StandardRequestHandler(),
 				LifeSpanHandler = new StandardLifeSpanHandler(),
-				Address = LocalSchemeHandlerFactory.SchemeName + "://News/index.html"
+				Address = Config.Update_Primary == "ftp" ? LocalSchemeHandlerFactory.SchemeName + "://News/index.html" : Config.Update_URL_WEB + "/News/index.html"
 			};
 		}
 
