@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -10,7 +13,7 @@ using Xunit;
 
 namespace item.FenriVo.Tests
 {
-    /// <summary>SymeZa's parts that run without WPF: the served-file and payload encryption, the updater configuration, the local: scheme.</summary>
+    /// <summary>SymeZa's parts that run without WPF: the served-file and payload encryption, the updater configuration, the local: scheme, the German texts.</summary>
     public class SymeZaTests : IDisposable
     {
         static readonly byte[] Password = Encoding.ASCII.GetBytes("K3y-007");
@@ -104,6 +107,17 @@ namespace item.FenriVo.Tests
             Assert.True(callback.Continued);
             Assert.Equal("text/html", handler.MimeType);
             Assert.Equal("news", new StreamReader(handler.Stream).ReadToEnd());
+        }
+
+        [Fact]
+        public void GermanTextsHaveTheEnglishKeysAndAreChosenForGerman()
+        {
+            var texts = new ResourceManager("SymeZa.Translation.TextResources.Resources", typeof(UpdaterConfig).Assembly);
+            Func<string, string[]> keys = culture => texts.GetResourceSet(new CultureInfo(culture), true, false).Cast<DictionaryEntry>().Select(e => (string)e.Key).OrderBy(k => k).ToArray();
+            item.Translation.TranslationEngine.Initialize();
+
+            Assert.Equal(keys(""), keys("de"));
+            Assert.Equal("Aktualisieren", item.Translation.TranslationEngine.Engine.TranslateString("Button_Update", new CultureInfo("de-DE")));
         }
 
         class Request : IRequest
