@@ -117,7 +117,7 @@ namespace SymeZa
 
 				int count = 0;
 
-				RecursivelyCopyDir(baseDir, fs, ref count);
+				UpdaterFiles.RecursivelyCopyDir(baseDir, newDir, fs, ref count);
 
 				string oldBinDir = newDir + "\\bin";
 				fs.WriteLine("Deleting directory '" + oldBinDir + "'");
@@ -162,45 +162,6 @@ namespace SymeZa
 			catch (Exception ex)
 			{
 				fs.WriteLine("CreateShortcutOnDesktop Exception: " + ex.Message);
-			}
-		}
-
-		private static void RecursivelyCopyDir(string NewUpdaterDir, StreamWriter fs, ref int count)
-		{
-			try
-			{
-				// Create Subdirs
-				string[] subDirs = Directory.GetDirectories(NewUpdaterDir);
-				foreach (string dirPath in subDirs)
-				{
-					RecursivelyCopyDir(dirPath, fs, ref count);
-				}
-
-				// Copy Files
-				string[] files = Directory.GetFiles(NewUpdaterDir);
-				foreach (string filePath in files)
-				{
-					count++;
-					try
-					{
-						// Copy file.
-						string targetDestination = filePath.Replace("\\Updater", "").Replace("\\update", "");
-
-						if (!Directory.Exists(Path.GetDirectoryName(targetDestination)))
-							Directory.CreateDirectory(Path.GetDirectoryName(targetDestination));
-
-						fs.WriteLine((count).ToString() + ". Updating '" + targetDestination + "'");
-
-						File.Copy(filePath, targetDestination, true);
-					}
-					catch (Exception ex)
-					{
-						fs.WriteLine("Exception copying file '" + filePath + "': " + ex.Message);
-					}
-				}
-			}
-			catch (Exception)
-			{
 			}
 		}
 
