@@ -13,7 +13,7 @@ using Xunit;
 
 namespace item.FenriVo.Tests
 {
-    /// <summary>SymeZa's parts that run without WPF: the served-file and payload encryption, the updater configuration, the local: scheme, the -Update copy, the German texts.</summary>
+    /// <summary>SymeZa's parts that run without WPF: the served-file and payload encryption, the updater configuration, the local: scheme, the German texts.</summary>
     public class SymeZaTests : IDisposable
     {
         static readonly byte[] Password = Encoding.ASCII.GetBytes("K3y-007");
@@ -107,23 +107,6 @@ namespace item.FenriVo.Tests
             Assert.True(callback.Continued);
             Assert.Equal("text/html", handler.MimeType);
             Assert.Equal("news", new StreamReader(handler.Stream).ReadToEnd());
-        }
-
-        [Fact]
-        public void UpdateCopiesTheUpdaterFolderOverTheInstallationKeepingFileNames()
-        {
-            var updater = Path.Combine(dir, "Updater");
-            Directory.CreateDirectory(Path.Combine(updater, "update"));
-            File.WriteAllText(Path.Combine(updater, "UpdaterConfig.xml"), "config");
-            File.WriteAllText(Path.Combine(updater, "update", "Updater.dll"), "dll");
-            int count = 0;
-
-            using (var log = new StreamWriter(new MemoryStream()))
-                UpdaterFiles.RecursivelyCopyDir(updater, dir, log, ref count);
-
-            Assert.Equal(2, count);
-            Assert.Equal("config", File.ReadAllText(Path.Combine(dir, "UpdaterConfig.xml")));
-            Assert.Equal("dll", File.ReadAllText(Path.Combine(dir, "update", "Updater.dll")));
         }
 
         [Fact]

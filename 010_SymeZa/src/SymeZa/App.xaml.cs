@@ -117,7 +117,7 @@ namespace SymeZa
 
 				int count = 0;
 
-				UpdaterFiles.RecursivelyCopyDir(baseDir, newDir, fs, ref count);
+				RecursivelyCopyDir(baseDir, newDir, fs, ref count);
 
 				string oldBinDir = newDir + "\\bin";
 				fs.WriteLine("Deleting directory '" + oldBinDir + "'");
@@ -162,6 +162,45 @@ namespace SymeZa
 			catch (Exception ex)
 			{
 				fs.WriteLine("CreateShortcutOnDesktop Exception: " + ex.Message);
+			}
+		}
+
+		private static void RecursivelyCopyDir(string NewUpdaterDir, string TargetDir, StreamWriter fs, ref int count)
+		{
+			try
+			{
+				// Create Subdirs
+				string[] subDirs = Directory.GetDirectories(NewUpdaterDir);
+				foreach (string dirPath in subDirs)
+				{
+					RecursivelyCopyDir(dirPath, Path.Combine(TargetDir, Path.GetFileName(dirPath)), fs, ref count);
+				}
+
+				// Copy Files
+				string[] files = Directory.GetFiles(NewUpdaterDir);
+				foreach (string filePath in files)
+				{
+					count++;
+					try
+					{
+						// Copy file to the same place below the target folder.
+						string targetDestination = Path.Combine(TargetDir, Path.GetFileName(filePath));
+
+						if (!Directory.Exists(Path.GetDirectoryName(targetDestination)))
+							Directory.CreateDirectory(Path.GetDirectoryName(targetDestination));
+
+						fs.WriteLine((count).ToString() + ". Updating '" + targetDestination + "'");
+
+						File.Copy(filePath, targetDestination, true);
+					}
+					catch (Exception ex)
+					{
+						fs.WriteLine("Exception copying file '" + filePath + "': " + ex.Message);
+					}
+				}
+			}
+			catch (Exception)
+			{
 			}
 		}
 
