@@ -117,7 +117,7 @@ namespace SymeZa
 
 				int count = 0;
 
-				RecursivelyCopyDir(baseDir, fs, ref count);
+				RecursivelyCopyDir(baseDir, newDir, fs, ref count);
 
 				string oldBinDir = newDir + "\\bin";
 				fs.WriteLine("Deleting directory '" + oldBinDir + "'");
@@ -165,7 +165,7 @@ namespace SymeZa
 			}
 		}
 
-		private static void RecursivelyCopyDir(string NewUpdaterDir, StreamWriter fs, ref int count)
+		private static void RecursivelyCopyDir(string NewUpdaterDir, string TargetDir, StreamWriter fs, ref int count)
 		{
 			try
 			{
@@ -173,7 +173,7 @@ namespace SymeZa
 				string[] subDirs = Directory.GetDirectories(NewUpdaterDir);
 				foreach (string dirPath in subDirs)
 				{
-					RecursivelyCopyDir(dirPath, fs, ref count);
+					RecursivelyCopyDir(dirPath, Path.Combine(TargetDir, Path.GetFileName(dirPath)), fs, ref count);
 				}
 
 				// Copy Files
@@ -183,8 +183,8 @@ namespace SymeZa
 					count++;
 					try
 					{
-						// Copy file.
-						string targetDestination = filePath.Replace("\\Updater", "").Replace("\\update", "");
+						// Copy file to the same place below the target folder.
+						string targetDestination = Path.Combine(TargetDir, Path.GetFileName(filePath));
 
 						if (!Directory.Exists(Path.GetDirectoryName(targetDestination)))
 							Directory.CreateDirectory(Path.GetDirectoryName(targetDestination));
