@@ -157,11 +157,34 @@ namespace item.FenriVo.Interop
         }
 
         /// <summary>
-        /// The positions the service holds that differ from an empty record.
+        /// The course records (0 to 255); the device library's own records follow them, e.g. 261
+        /// for reversing and 264 for a move to a position.
+        /// </summary>
+        private const int CoursePositions = 256;
+
+        /// <summary>
+        /// Reads the controller's course records into the device library's position cache, which
+        /// GetModifiedPositions and DeleteAllPositions look at, counting PositionCachePercentage up
+        /// to 100. Offline nothing is read and the cache keeps what it holds (e.g. a file's positions).
+        /// Each record is read under the service's lock, in the order models are made (the service's
+        /// lock, then the library's record lock), as the record's change events need the former.
+        /// </summary>
+        private void ReadPositionCache()
+        {
+            for (int i = 0; i < CoursePositions; i++)
+            {
+                lock (_syncRoot)
+                    _objectService.ReadPositionData(i);
+                _positionCachePercentage.Value = (i + 1) * 100 / CoursePositions;
+            }
+        }
+
+        /// <summary>
+        /// The course positions the service holds that differ from an empty record.
         /// </summary>
         public Task<IEnumerable<PositionData>> GetModifiedPositions()
         {
-            return Run(() => _objectService.GetPositionDataList().Where(IsModified).Select(ToModel).ToList().AsEnumerable());
+            return Run(() => ModifiedPositions().Select(ToModel).ToList().AsEnumerable());
         }
 
         public Task DeletePosition(int index)
@@ -178,9 +201,14 @@ namespace item.FenriVo.Interop
         {
             return Run(() =>
             {
-                foreach (var position in _objectService.GetPositionDataList().Where(IsModified))
+                foreach (var position in ModifiedPositions())
                     _objectService.WritePositionData(position.Index, new PositionInfo { Index = position.Index });
             });
+        }
+
+        private IEnumerable<PositionInfo> ModifiedPositions()
+        {
+            return _objectService.GetPositionDataList().Where(x => x.Index < CoursePositions && IsModified(x));
         }
 
         private static bool IsModified(PositionInfo position)
@@ -268,6 +296,7 @@ namespace item.FenriVo.Interop
                 if (result == LogErrorCodes.OK)
                 {
                     RefreshAll();
+                    ReadPositionCache();
                     DataLoaded?.Invoke();
                     ActionCompleted?.Invoke(new ActionEventArgs(ControllerAction.LoadFile));
                 }

@@ -34,6 +34,7 @@ namespace item.FenriVo.Interop
         private readonly IntData _movement = new IntData();
         private readonly IntData _movementStatus = new IntData();
         private readonly BoolData _isMoving = new BoolData();
+        private readonly IntData _positionCachePercentage = new IntData();
 
         private bool _readingMovement;
 
@@ -315,7 +316,7 @@ namespace item.FenriVo.Interop
                 Next1 = Bind<IntData>(T.DIGINNEXT1),
                 Next2 = Bind<IntData>(T.DIGINNEXT2),
                 OperationMode = Bind<IntData>(T.BETRIEBSART),
-                PositionCachePercentage = new IntData(),
+                PositionCachePercentage = _positionCachePercentage,
                 ConfigWord224 = Bind<BitmaskData>(T.CONFIGWORD224),
                 CurrentPosition = Bind<DoubleData>(T.POSACTUAL),
                 MinimumPosition = Bind<DoubleData>(T.SWENDSWITCHMINIMUMH),

@@ -51,7 +51,7 @@ namespace item.FenriVo.Interop
             _scheduler = new SchedulerThread();
 
             _objectService.RegisterChanged += OnRegisterChanged;
-            _objectService.Connected += s => { RefreshAll(); Connected?.Invoke(); };
+            _objectService.Connected += s => { RefreshAll(); Run(ReadPositionCache); Connected?.Invoke(); };
             _objectService.Disconnected += s => Disconnected?.Invoke();
             _objectService.ConnectStatusChanged += s => _connectionStatus.Value = (int)s.ComStatus;
             _objectService.MovementStatusChanged += s => OnMovementStatusChanged();

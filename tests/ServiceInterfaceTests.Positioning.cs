@@ -1,0 +1,29 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace item.FenriVo.Tests
+{
+    /// <summary>
+    /// Course program and test drive: the position records on the controller.
+    /// </summary>
+    public partial class ServiceInterfaceTests
+    {
+        const int PositionPointer = 0x555, PositionEndHigh = 0x594;
+
+        [Fact]
+        public async Task PositionsStoredOnTheControllerAreListedAfterConnecting()
+        {
+            controller.Write(PositionPointer, 7);
+            controller.Write(PositionEndHigh, 1);
+            Connect();
+            var cache = service.GetCourseProgram().PositionCachePercentage;
+            WaitUntil(() => cache.Value == 100, "position cache filled");
+            Assert.Contains(7, (await service.GetModifiedPositions()).Select(x => x.Index));
+
+            await service.DeleteAllPositions();
+            controller.Write(PositionPointer, 7);
+            Assert.Equal(0, controller.Read(PositionEndHigh));
+        }
+    }
+}
