@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using item.FenriVo.Models.Positioning;
 using Xunit;
 
 namespace item.FenriVo.Tests
@@ -24,6 +25,15 @@ namespace item.FenriVo.Tests
             await service.DeleteAllPositions();
             controller.Write(PositionPointer, 7);
             Assert.Equal(0, controller.Read(PositionEndHigh));
+        }
+
+        [Fact]
+        public async Task DeletedPositionHasNoSuccessor()
+        {
+            Connect();
+            await service.SetPositionData(new PositionData(5) { Position = 1, IndexNext1 = 6 });
+            await service.DeletePosition(5);
+            Assert.Null((await service.GetPositionData(5)).IndexNext1);
         }
     }
 }

@@ -223,8 +223,9 @@ namespace item.FenriVo.Interop
         private const PositionModeConfig590 RelativeToTarget = PositionModeConfig590.PositioningType2;
 
         /// <summary>
-        /// Next1 is the successor (none when the course ends after this record); Next2 is kept in the
-        /// successor's high word, plus one, so that 0 means none.
+        /// Next1 is the successor (none when the course ends after this record, and in an empty record,
+        /// which DeletePosition and ResetPosition write); Next2 is kept in the successor's high word,
+        /// plus one, so that 0 means none.
         /// </summary>
         private static PositionData ToModel(PositionInfo position)
         {
@@ -232,7 +233,7 @@ namespace item.FenriVo.Interop
             var next2 = (position.Successor >> 16) & 0xFFFF;
             return new PositionData(position.Index)
             {
-                IndexNext1 = position.Controlword2.HasFlag(PositionModeConfig5A3.CourseEndsAfterThisSet) ? (int?)null : position.Successor & 0xFFFF,
+                IndexNext1 = position.Controlword2.HasFlag(PositionModeConfig5A3.CourseEndsAfterThisSet) || !IsModified(position) ? (int?)null : position.Successor & 0xFFFF,
                 IndexNext2 = next2 == 0 ? (int?)null : next2 - 1,
                 Position = position.Endpos,
                 Mode = type == Relative ? PositionMode.Relative : type == RelativeToTarget ? PositionMode.RelativeToTarget : PositionMode.Absolute,
