@@ -35,5 +35,13 @@ namespace item.FenriVo.Tests
             await service.DeletePosition(5);
             Assert.Null((await service.GetPositionData(5)).IndexNext1);
         }
+
+        [Fact]
+        public async Task SignalStopModeIgnoreReadsBack()
+        {
+            Connect();
+            await service.SetPositionData(new PositionData(4) { Position = 1, SignalModeStop = SignalMode.Ignore });
+            Assert.Equal(SignalMode.Ignore, (await service.GetPositionData(4)).SignalModeStop);
+        }
     }
 }

@@ -251,7 +251,7 @@ namespace item.FenriVo.Interop
                 TorqueControl = position.Controlword2.HasFlag(PositionModeConfig5A3.TorqueParameterMode2),
                 SignalModeStart = (SignalMode)((int)position.Controlword & 3),
                 SignalModeNext = (SignalMode)(((int)position.Controlword >> 2) & 3),
-                SignalModeStop = (SignalMode)(((int)position.Controlword >> 4) & 1),
+                SignalModeStop = (SignalMode)(((int)position.Controlword >> 4) & 3),
             };
         }
 
