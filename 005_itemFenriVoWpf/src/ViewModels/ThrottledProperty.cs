@@ -31,6 +31,17 @@ namespace item.FenriVo.Wpf.ViewModels
             _timer.Tick += TimerTick;
         }
 
+        /// <summary>
+        /// Sets the value from code: announced at once, without the timer, so it does not come back
+        /// later as if the user had set it.
+        /// </summary>
+        public void Refresh(T value)
+        {
+            _timer.IsEnabled = false;
+            _value = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
+        }
+
         private void TimerTick(object sender, EventArgs e)
         {
             _timer.IsEnabled = false;

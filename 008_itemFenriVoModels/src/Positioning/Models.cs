@@ -89,7 +89,8 @@ namespace item.FenriVo.Models.Positioning
     /// <summary>
     /// One entry of the course program: a target position, how it is approached, and the entries
     /// that follow it. A change of the position or of its speed and ramps is announced, so the page
-    /// editing one entry writes it to the controller.
+    /// editing one entry writes it to the controller; the position only when it really changes, as
+    /// the page sets it again from its throttled editor.
     /// </summary>
     public class PositionData : WpfModel
     {
@@ -101,7 +102,7 @@ namespace item.FenriVo.Models.Positioning
 
         public int? IndexNext2 { get; set; }
 
-        public double Position { get { return _position; } set { _position = value; OnPropertyChanged(() => Position); } }
+        public double Position { get { return _position; } set { if (_position != (_position = value)) OnPropertyChanged(() => Position); } }
 
         public PositionMode Mode { get; set; }
 

@@ -1316,7 +1316,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 
       private void RefreshDesiredPosition()
       {
-         DesiredPosition.Value = EditedPosition.Model.Position;
+         DesiredPosition.Refresh(EditedPosition.Model.Position);
       }
 
       /// <summary>
@@ -1831,14 +1831,14 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
       }
 
       /// <summary>
-      /// The throttled desired position is written back only while a node is edited, so slider
-      /// moves between edits are lost.
+      /// The throttled desired position is written back only while a single node is edited (a
+      /// multi-edit node has no model), so slider moves between edits are lost.
       /// </summary>
       private void DesiredPositionChanged(object sender, PropertyChangedEventArgs e)
       {
          if (e.PropertyEquals(() => DesiredPosition.Value))
          {
-            if (EditedPosition?.IsEditing ?? false)
+            if ((EditedPosition?.IsEditing ?? false) && EditedPosition.Model != null)
             {
                EditedPosition.Model.Position = DesiredPosition.Value;
             }
