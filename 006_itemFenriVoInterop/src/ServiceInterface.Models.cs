@@ -308,9 +308,11 @@ namespace item.FenriVo.Interop
         {
             return Model(() => new CourseProgram
             {
-                ActiveWaypoint = new UIntData(),
+                // The position pointer: the record the controller is pointed at, which the page sets
+                // as ApproachPosition before it starts a record and shows as the active one.
+                ActiveWaypoint = Bind<UIntData>(T.POSITIONPOINTER),
                 DigitalInputs = Bind<UIntData>(T.DIGITALINPUTS),
-                ApproachPosition = new IntData(),
+                ApproachPosition = Bind<IntData>(T.POSITIONPOINTER),
                 HomePosition = Bind<IntData>(T.HOMEPOSITIONDATA),
                 StartPosition = Bind<IntData>(T.STARTPOSITIONDATA),
                 Next1 = Bind<IntData>(T.DIGINNEXT1),
