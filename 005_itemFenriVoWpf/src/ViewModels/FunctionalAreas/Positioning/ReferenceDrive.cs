@@ -461,18 +461,14 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
 
         /// <summary>
         /// The switch type is read only while the method is ReferenceSwitch; otherwise
-        /// ReferenceSwitchType keeps its last value. Closer is set first, so a cleared bit 3 yields
-        /// Closer.
+        /// ReferenceSwitchType keeps its last value. A set bit 3 yields Opener, a cleared one Closer,
+        /// in one assignment, so reading the model never writes it.
         /// </summary>
         private void ReadReferenceSwitchType()
         {
             if (_referenceMethod == ReferenceMethods.ReferenceSwitch)
             {
-                ReferenceSwitchType = ReferenceSwitchTypes.Closer;
-                if (Model.ReferenceSwitchType.Values[3])
-                {
-                    ReferenceSwitchType = ReferenceSwitchTypes.Opener;
-                }
+                ReferenceSwitchType = Model.ReferenceSwitchType.Values[3] ? ReferenceSwitchTypes.Opener : ReferenceSwitchTypes.Closer;
             }
         }
 
