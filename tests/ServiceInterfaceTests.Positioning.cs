@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using item.FenriVo.Models.Positioning;
+using item.FenriVo.Services;
 using Xunit;
 
 namespace item.FenriVo.Tests
@@ -10,7 +11,7 @@ namespace item.FenriVo.Tests
     /// </summary>
     public partial class ServiceInterfaceTests
     {
-        const int PositionPointer = 0x555, PositionEndHigh = 0x594;
+        const int PositionPointer = 0x555, PositionEndHigh = 0x594, PositionSpeed = 0x596;
 
         [Fact]
         public async Task PositionsStoredOnTheControllerAreListedAfterConnecting()
@@ -42,6 +43,20 @@ namespace item.FenriVo.Tests
             Connect();
             await service.SetPositionData(new PositionData(4) { Position = 1, SignalModeStop = SignalMode.Ignore });
             Assert.Equal(SignalMode.Ignore, (await service.GetPositionData(4)).SignalModeStop);
+        }
+
+        [Fact]
+        public async Task ReversingValuesAreWrittenToTheRecordTheLibraryRuns()
+        {
+            Connect();
+            service.GetTestDrive().PositionSpeed.Values[(int)ProfileSegments.Reversion] = 20;
+            controller.Write(DigitalInputs, 0x60);   // power stage (DIN4) and controller enable (DIN5) inputs
+            WaitUntil(() => service.GetCourseProgram().DigitalInputs.Value == 0x60, "inputs read");
+            await service.EnableController();
+            await service.StartReferencingNoMovement();
+            await service.SendMovementCommand(MovementMode.StartReversingProcess);
+            Assert.Equal(0x23, controller.Read(Enable, 1));
+            Assert.NotEqual(0, controller.Read(PositionSpeed));   // in the record under the pointer the library set
         }
     }
 }

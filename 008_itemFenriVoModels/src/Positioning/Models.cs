@@ -65,11 +65,12 @@ namespace item.FenriVo.Models.Positioning
     }
 
     /// <summary>
-    /// Indexes of the motion profile tables (PositionSpeed, PositionAcceleration, PositionDeceleration).
+    /// Indexes of the motion profile tables (PositionSpeed, PositionAcceleration, PositionDeceleration):
+    /// position records. Reversion is the record the device library's reversing runs.
     /// </summary>
     public enum ProfileSegments
     {
-        Reversion = 0,
+        Reversion = 261,
     }
 
     public enum PositionMode
