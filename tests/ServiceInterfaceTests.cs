@@ -162,7 +162,7 @@ namespace item.FenriVo.Tests
         public async Task PositionsAreWrittenReadAndDeleted()
         {
             Connect();
-            var data = new PositionData(5) { Position = 12.5, DrivingSpeed = 20, Acceleration = 100, Deceleration = 100, IndexNext1 = 6, IndexNext2 = 7, Mode = PositionMode.Relative };
+            var data = new PositionData(5) { Position = 12.5, DrivingSpeed = 20, Acceleration = 100, Deceleration = 100, IndexNext1 = 6, IndexNext2 = 7, Mode = PositionMode.Relative, SignalModeStop = SignalMode.Ignore };
             await service.SetPositionData(data);
 
             var read = await service.GetPositionData(5);
@@ -171,11 +171,14 @@ namespace item.FenriVo.Tests
             Assert.Equal(6, read.IndexNext1);
             Assert.Equal(7, read.IndexNext2);
             Assert.Equal(PositionMode.Relative, read.Mode);
+            Assert.Equal(SignalMode.Ignore, read.SignalModeStop);
             Assert.Contains(5, (await service.GetModifiedPositions()).Select(x => x.Index));
 
             await service.DeletePosition(5);
             Assert.DoesNotContain(5, (await service.GetModifiedPositions()).Select(x => x.Index));
-            Assert.Equal(0, (await service.GetPositionData(5)).Position);
+            var deleted = await service.GetPositionData(5);
+            Assert.Equal(0, deleted.Position);
+            Assert.Null(deleted.IndexNext1);
         }
 
         [Fact]

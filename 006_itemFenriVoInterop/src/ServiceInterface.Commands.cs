@@ -157,11 +157,36 @@ namespace item.FenriVo.Interop
         }
 
         /// <summary>
-        /// The positions the service holds that differ from an empty record.
+        /// The course records (0 to 255); the device library's own records follow them, e.g. 261
+        /// for reversing and 264 for a move to a position.
+        /// </summary>
+        private const int CoursePositions = 256;
+
+        /// <summary>
+        /// Reads the controller's course records into the device library's position cache, which
+        /// GetModifiedPositions and DeleteAllPositions look at, counting PositionCachePercentage up
+        /// to 100. Offline nothing is read and the cache keeps what it holds (e.g. a file's positions).
+        /// Each record is read under the service's lock, in the order models are made (the service's
+        /// lock, then the library's record lock), as the record's change events need the former. The
+        /// records are read downwards, so the position pointer is left at record 0.
+        /// </summary>
+        private void ReadPositionCache()
+        {
+            for (int i = CoursePositions - 1; i >= 0; i--)
+            {
+                lock (_syncRoot)
+                    _objectService.ReadPositionData(i);
+                var percentage = (CoursePositions - i) * 100 / CoursePositions;
+                ToModels(() => _positionCachePercentage.Value = percentage);
+            }
+        }
+
+        /// <summary>
+        /// The course positions the service holds that differ from an empty record.
         /// </summary>
         public Task<IEnumerable<PositionData>> GetModifiedPositions()
         {
-            return Run(() => _objectService.GetPositionDataList().Where(IsModified).Select(ToModel).ToList().AsEnumerable());
+            return Run(() => ModifiedPositions().Select(ToModel).ToList().AsEnumerable());
         }
 
         public Task DeletePosition(int index)
@@ -178,9 +203,14 @@ namespace item.FenriVo.Interop
         {
             return Run(() =>
             {
-                foreach (var position in _objectService.GetPositionDataList().Where(IsModified))
+                foreach (var position in ModifiedPositions())
                     _objectService.WritePositionData(position.Index, new PositionInfo { Index = position.Index });
             });
+        }
+
+        private IEnumerable<PositionInfo> ModifiedPositions()
+        {
+            return _objectService.GetPositionDataList().Where(x => x.Index < CoursePositions && IsModified(x));
         }
 
         private static bool IsModified(PositionInfo position)
@@ -195,8 +225,9 @@ namespace item.FenriVo.Interop
         private const PositionModeConfig590 RelativeToTarget = PositionModeConfig590.PositioningType2;
 
         /// <summary>
-        /// Next1 is the successor (none when the course ends after this record); Next2 is kept in the
-        /// successor's high word, plus one, so that 0 means none.
+        /// Next1 is the successor (none when the course ends after this record, and in an empty record,
+        /// which DeletePosition and ResetPosition write); Next2 is kept in the successor's high word,
+        /// plus one, so that 0 means none.
         /// </summary>
         private static PositionData ToModel(PositionInfo position)
         {
@@ -204,7 +235,7 @@ namespace item.FenriVo.Interop
             var next2 = (position.Successor >> 16) & 0xFFFF;
             return new PositionData(position.Index)
             {
-                IndexNext1 = position.Controlword2.HasFlag(PositionModeConfig5A3.CourseEndsAfterThisSet) ? (int?)null : position.Successor & 0xFFFF,
+                IndexNext1 = position.Controlword2.HasFlag(PositionModeConfig5A3.CourseEndsAfterThisSet) || !IsModified(position) ? (int?)null : position.Successor & 0xFFFF,
                 IndexNext2 = next2 == 0 ? (int?)null : next2 - 1,
                 Position = position.Endpos,
                 Mode = type == Relative ? PositionMode.Relative : type == RelativeToTarget ? PositionMode.RelativeToTarget : PositionMode.Absolute,
@@ -222,7 +253,7 @@ namespace item.FenriVo.Interop
                 TorqueControl = position.Controlword2.HasFlag(PositionModeConfig5A3.TorqueParameterMode2),
                 SignalModeStart = (SignalMode)((int)position.Controlword & 3),
                 SignalModeNext = (SignalMode)(((int)position.Controlword >> 2) & 3),
-                SignalModeStop = (SignalMode)(((int)position.Controlword >> 4) & 1),
+                SignalModeStop = (SignalMode)(((int)position.Controlword >> 4) & 3),
             };
         }
 
@@ -277,6 +308,7 @@ namespace item.FenriVo.Interop
                 if (result == LogErrorCodes.OK)
                 {
                     RefreshAll();
+                    ReadPositionCache();
                     ToModels(() => DataLoaded?.Invoke());
                     ActionCompleted?.Invoke(new ActionEventArgs(ControllerAction.LoadFile));
                 }

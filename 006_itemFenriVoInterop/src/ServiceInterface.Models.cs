@@ -35,6 +35,7 @@ namespace item.FenriVo.Interop
         private readonly IntData _movement = new IntData();
         private readonly IntData _movementStatus = new IntData();
         private readonly BoolData _isMoving = new BoolData();
+        private readonly IntData _positionCachePercentage = new IntData();
 
         private bool _readingMovement;
 
@@ -314,15 +315,17 @@ namespace item.FenriVo.Interop
         {
             return Model(() => new CourseProgram
             {
-                ActiveWaypoint = new UIntData(),
+                // The position pointer: the record the controller is pointed at, which the page sets
+                // as ApproachPosition before it starts a record and shows as the active one.
+                ActiveWaypoint = Bind<UIntData>(T.POSITIONPOINTER),
                 DigitalInputs = Bind<UIntData>(T.DIGITALINPUTS),
-                ApproachPosition = new IntData(),
+                ApproachPosition = Bind<IntData>(T.POSITIONPOINTER),
                 HomePosition = Bind<IntData>(T.HOMEPOSITIONDATA),
                 StartPosition = Bind<IntData>(T.STARTPOSITIONDATA),
                 Next1 = Bind<IntData>(T.DIGINNEXT1),
                 Next2 = Bind<IntData>(T.DIGINNEXT2),
                 OperationMode = Bind<IntData>(T.BETRIEBSART),
-                PositionCachePercentage = new IntData(),
+                PositionCachePercentage = _positionCachePercentage,
                 ConfigWord224 = Bind<BitmaskData>(T.CONFIGWORD224),
                 CurrentPosition = Bind<DoubleData>(T.POSACTUAL),
                 MinimumPosition = Bind<DoubleData>(T.SWENDSWITCHMINIMUMH),

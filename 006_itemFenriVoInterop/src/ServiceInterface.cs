@@ -62,7 +62,7 @@ namespace item.FenriVo.Interop
 
             _objectService.RegisterChanged += OnRegisterChanged;
             // The product data first: the pages choose their lists by it before the values arrive.
-            _objectService.Connected += s => { RefreshProductData(GetProductData()); RefreshAll(); ToModels(() => Connected?.Invoke()); };
+            _objectService.Connected += s => { RefreshProductData(GetProductData()); RefreshAll(); Run(ReadPositionCache); ToModels(() => Connected?.Invoke()); };
             _objectService.Disconnected += s => ToModels(() => Disconnected?.Invoke());
             _objectService.ConnectStatusChanged += s => ToModels(() =>
             {

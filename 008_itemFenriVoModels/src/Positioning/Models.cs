@@ -65,11 +65,12 @@ namespace item.FenriVo.Models.Positioning
     }
 
     /// <summary>
-    /// Indexes of the motion profile tables (PositionSpeed, PositionAcceleration, PositionDeceleration).
+    /// Indexes of the motion profile tables (PositionSpeed, PositionAcceleration, PositionDeceleration):
+    /// position records. Reversion is the record the device library's reversing runs.
     /// </summary>
     public enum ProfileSegments
     {
-        Reversion = 0,
+        Reversion = 261,
     }
 
     public enum PositionMode
@@ -89,7 +90,8 @@ namespace item.FenriVo.Models.Positioning
     /// <summary>
     /// One entry of the course program: a target position, how it is approached, and the entries
     /// that follow it. A change of the position or of its speed and ramps is announced, so the page
-    /// editing one entry writes it to the controller.
+    /// editing one entry writes it to the controller; the position only when it really changes, as
+    /// the page sets it again from its throttled editor.
     /// </summary>
     public class PositionData : WpfModel
     {
@@ -101,7 +103,7 @@ namespace item.FenriVo.Models.Positioning
 
         public int? IndexNext2 { get; set; }
 
-        public double Position { get { return _position; } set { _position = value; OnPropertyChanged(() => Position); } }
+        public double Position { get { return _position; } set { if (_position != (_position = value)) OnPropertyChanged(() => Position); } }
 
         public PositionMode Mode { get; set; }
 
