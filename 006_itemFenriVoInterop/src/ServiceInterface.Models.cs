@@ -207,13 +207,23 @@ namespace item.FenriVo.Interop
         public FileWizard GetFileWizard() { return Model(() => new FileWizard()); }
         public SystemReport GetSystemReport() { return Model(() => new SystemReport()); }
 
+        /// <summary>
+        /// CurrentMotor is the motor the controller has (it follows MotorChanged), not a binding:
+        /// choosing another one takes effect by ApplyMotorData. TemperatureData holds the
+        /// temperature-contact bits (4, 7) of IOHCONTROLBITS.
+        /// </summary>
         public MotorDataParameter GetMotorDataParameter()
         {
-            return Model(() => new MotorDataParameter
+            return Model(() =>
             {
-                AvailableMotors = _objectService.GetMotorList().Select(ToModel).ToList(),
-                CurrentMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
-                TemperatureData = new BitmaskData(),
+                var model = new MotorDataParameter
+                {
+                    AvailableMotors = _objectService.GetMotorList().Select(ToModel).ToList(),
+                    CurrentMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
+                    TemperatureData = Bind<BitmaskData>(T.IOHCONTROLBITS),
+                };
+                _objectService.MotorChanged += (s, motor) => model.CurrentMotor.Value = motor.ProductNumber;
+                return model;
             });
         }
 

@@ -25,6 +25,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas
 
 			DeviceParameters = new FunctionalGroup(
 				new TranslatedString("Title_DeviceParameter"),
+				Application.Create<ParameterPages.Motor.MotorDataParameter>(),
 				Application.Create<ParameterPages.Motor.RegulatorUnlock>(),
 				Application.Create<ParameterPages.Motor.MotorBrake>(),
 				Application.Create<ParameterPages.Motor.Regulator>(),
