@@ -234,7 +234,7 @@ namespace item.FenriVo.Interop
 
         public MotorBrake GetMotorBrake()
         {
-            return Model(() => new MotorBrake { AutomaticBrake = Bind<UIntData>(T.BREAKAUTOTIME) });
+            return Model(() => new MotorBrake { AutomaticBrake = Bind<DoubleData>(T.BREAKAUTOTIME) });
         }
 
         public Regulator GetRegulator()

@@ -22,7 +22,10 @@ namespace item.FenriVo.Models.Parameters.Motor
 
     public class MotorBrake
     {
-        public UIntData AutomaticBrake { get; set; }
+        /// <summary>
+        /// Gets or sets the automatic holding brake time in seconds (the controller object's TIME unit).
+        /// </summary>
+        public DoubleData AutomaticBrake { get; set; }
     }
 
     public class Regulator

@@ -48,9 +48,13 @@ namespace item.FenriVo.Models.Parameters.IO
 
         public IntData AnaloguemonitorAOUT1 { get; set; }
 
-        public IntData AnaloguemonitorScaleAOUT0 { get; set; }
+        /// <summary>
+        /// The scales in the unit of the monitored object; the device library converts them to and
+        /// from the controller's inverse scale.
+        /// </summary>
+        public DoubleData AnaloguemonitorScaleAOUT0 { get; set; }
 
-        public IntData AnaloguemonitorScaleAOUT1 { get; set; }
+        public DoubleData AnaloguemonitorScaleAOUT1 { get; set; }
 
         public IntData AOUT0KONumber { get; set; }
 

@@ -50,11 +50,12 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.ParameterPages.Motor
 
     protected override void OnPropertyChanged(PropertyName property)
     {
-      // Only a flag that disagrees with the model is written: turning the brake on writes 1000,
-      // a nonzero value the model already holds (e.g. 250 from the device) is kept.
+      // Only a flag that disagrees with the model is written: turning the brake on writes 0.1 s
+      // (1000 in the controller), a nonzero value the model already holds (e.g. 0.025 s from the
+      // device) is kept.
       if (property.Equals<bool>(() => HasAutomaticBrake) && HasAutomaticBrake != Model.AutomaticBrake.Value > 0)
       {
-          Model.AutomaticBrake.Value = HasAutomaticBrake ? (UInt32)1000: (UInt32)0;
+          Model.AutomaticBrake.Value = HasAutomaticBrake ? 0.1 : 0;
       }
       base.OnPropertyChanged(property);
     }
