@@ -123,9 +123,16 @@ namespace item.FenriVo.Interop
                 await OpenFromFile(imdFileName);
         }
 
+        /// <summary>
+        /// The feed constant recalculates the CAN factor group, which is then sent with it.
+        /// </summary>
         public Task SetCANFeedConstant(double feedConstant)
         {
-            return Run(() => _objectService.WriteComObject(ComObjectType.CANFEEDCONSTANT, feedConstant));
+            return Run(() =>
+            {
+                _objectService.WriteComObject(ComObjectType.CANFEEDCONSTANT, feedConstant);
+                _objectService.WriteCANFactorGroup();
+            });
         }
 
         public Task<LogErrorCodes> SetProfibusFeedConstant(double feedConstant)

@@ -262,14 +262,27 @@ namespace item.FenriVo.Interop
             return Model(() => new Ethernet { EthernetConfig = Bind<IntData>(T.ETHCONFIG) });
         }
 
+        /// <summary>
+        /// Writing a unit recalculates the CAN factor group in the device library only; a unit the
+        /// user changed is therefore followed by sending the group (ApplyCANFactorGroup).
+        /// </summary>
         public CANOpen GetCANOpen()
         {
-            return Model(() => new CANOpen
+            return Model(() =>
             {
-                TechModule = Bind<IntData>(T.TYPTECHMODUL1),
-                PositionUnit = Bind<UIntData>(T.CANPOSUNITS),
-                FeedConstantNumerator = Bind<IntData>(T.CANFEEDCONSTANTNUMERATOR),
-                FeedConstantDivisor = Bind<IntData>(T.CANFEEDCONSTANTDIVISOR),
+                var model = new CANOpen
+                {
+                    TechModule = Bind<IntData>(T.TYPTECHMODUL1),
+                    Baudrate = Bind<UIntData>(T.CANOPENBAUDRATE),
+                    PositionUnit = Bind<UIntData>(T.CANPOSUNITS),
+                    SpeedUnit = Bind<UIntData>(T.CANSPEEDUNITS),
+                    AccelerationUnit = Bind<UIntData>(T.CANACCELUNITS),
+                    FeedConstantNumerator = Bind<IntData>(T.CANFEEDCONSTANTNUMERATOR),
+                    FeedConstantDivisor = Bind<IntData>(T.CANFEEDCONSTANTDIVISOR),
+                };
+                foreach (var unit in new[] { model.PositionUnit, model.SpeedUnit, model.AccelerationUnit })
+                    unit.PropertyChanged += (s, e) => { if (unit.HasChanged && !unit.IsRefreshing) ApplyCANFactorGroup(); };
+                return model;
             });
         }
 

@@ -16,7 +16,13 @@ namespace item.FenriVo.Models.Parameters.Interop
     {
         public IntData TechModule { get; set; }
 
+        public UIntData Baudrate { get; set; }
+
         public UIntData PositionUnit { get; set; }
+
+        public UIntData SpeedUnit { get; set; }
+
+        public UIntData AccelerationUnit { get; set; }
 
         public IntData FeedConstantNumerator { get; set; }
 
