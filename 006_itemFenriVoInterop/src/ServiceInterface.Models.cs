@@ -286,14 +286,19 @@ namespace item.FenriVo.Interop
             });
         }
 
+        /// <summary>
+        /// ProfinetInterface and ProfinetPort are the two Profinet setting registers the page applies
+        /// with a save and reset: the protocol register, whose bits 16-19 hold the interface choice
+        /// (the page's PROFINET_INTERFACE_MASK), and the other one, PROFINETPROFIENERGY.
+        /// </summary>
         public Profibus GetProfibus()
         {
             return Model(() => new Profibus
             {
                 ConnectionStatus = _connectionStatus,
                 TechModule = Bind<IntData>(T.TYPTECHMODUL1),
-                ProfinetInterface = new IntData(),
-                ProfinetPort = new IntData(),
+                ProfinetInterface = Bind<IntData>(T.PROFINETPROTOCOLL),
+                ProfinetPort = Bind<IntData>(T.PROFINETPROFIENERGY),
                 ProfinetName = Bind<StringData>(T.PROFINETDEVICENAME),
                 PositionBaseUnit = Bind<IntData>(T.PROFIBUSPOSITIONINDEX),
                 PositionUnitScale = Bind<IntData>(T.PROFIBUSPOSITIONCONVERTINDEX),
