@@ -26,14 +26,15 @@ namespace item.FenriVo.Models.DataObjects
     /// <value>
     /// The value.
     /// </value>
-    internal int Value
+    public int Value
     {
       get { return _value; }
       set
       {
         _value = value;
-        // The notification names Values rather than Value, because that is the name the HasChanged
-        // check in OnPropertyChanged tests for.
+        // Value is announced for the views that show the whole mask; Values follows, because that
+        // is the name the HasChanged check in OnPropertyChanged tests for.
+        OnPropertyChanged(() => Value);
         OnPropertyChanged(() => Values);
       }
     }

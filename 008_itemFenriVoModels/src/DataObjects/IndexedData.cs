@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using LanriRen.AFW.Shared;
 
 namespace item.FenriVo.Models.DataObjects
 {
@@ -11,6 +13,7 @@ namespace item.FenriVo.Models.DataObjects
     public abstract class IndexedData<T> : DataObject
     {
         private readonly Dictionary<int, T> _cache = new Dictionary<int, T>();
+        private readonly Dictionary<int, Element> _elements = new Dictionary<int, Element>();
 
         public event EventHandler<IndexChangedEventArgs> IndexChanged;
 
@@ -56,6 +59,44 @@ namespace item.FenriVo.Models.DataObjects
         {
             OnPropertyChanged(() => Values);
             IndexChanged?.Invoke(this, new IndexChangedEventArgs(index));
+        }
+
+        /// <summary>
+        /// The elements read or set so far, by index, for the views that show one row per element.
+        /// </summary>
+        public IDictionary<int, Element> Elements
+        {
+            get
+            {
+                lock (Changes)
+                {
+                    foreach (var index in _cache.Keys.Where(i => !_elements.ContainsKey(i)).ToList())
+                        _elements[index] = new Element(this, index);
+                    return new Dictionary<int, Element>(_elements);
+                }
+            }
+        }
+
+        /// <summary>
+        /// One element: Value reads and sets it and is announced when the element changes.
+        /// </summary>
+        public class Element : WpfModel
+        {
+            private readonly IndexedData<T> _parent;
+            private readonly int _index;
+
+            internal Element(IndexedData<T> parent, int index)
+            {
+                _parent = parent;
+                _index = index;
+                parent.IndexChanged += (sender, e) => { if (e.Index == index) OnPropertyChanged(() => Value); };
+            }
+
+            public T Value
+            {
+                get { return _parent.Values[_index]; }
+                set { _parent.Values[_index] = value; }
+            }
         }
 
         /// <summary>

@@ -571,6 +571,13 @@ namespace Item.Ralvitia.ObjectService
                             Object.Flags |= ComStatusFlags.VALID;
                         }
                         break;
+
+                    // The safety module's serial number is the ASCII text of FSMSERIALNRHI/MID/LO,
+                    // read like the objects above.
+                    case ComObjectType.FSMSERIALNR:
+                        if (IsConnected && ComObjects[ComObjectType.OFFLINEEDIT].Value == 0)
+                            Object.str = ReadASCIIObject(ComObjectType.FSMSERIALNRHI);
+                        break;
                 }
             }
             return Object;
