@@ -44,7 +44,7 @@ namespace item.FenriVo.Tests
     /// controller stand-in.
     /// </summary>
     [Collection("ObjectService")]
-    public class ServiceInterfaceTests : IDisposable
+    public partial class ServiceInterfaceTests : IDisposable
     {
         const int DiginRefStart = 1128, IdentControl = 2016, EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, SubErrorsIndex = 628, SubErrors = 629, HomingMethod = 0x23E;
 
