@@ -215,13 +215,23 @@ namespace item.FenriVo.Interop
         public FileWizard GetFileWizard() { return Model(() => new FileWizard()); }
         public SystemReport GetSystemReport() { return Model(() => new SystemReport()); }
 
+        /// <summary>
+        /// CurrentMotor is the motor the controller has (it follows MotorChanged), not a binding:
+        /// choosing another one takes effect by ApplyMotorData. TemperatureData holds the
+        /// temperature-contact bits (4, 7) of IOHCONTROLBITS.
+        /// </summary>
         public MotorDataParameter GetMotorDataParameter()
         {
-            return Model(() => new MotorDataParameter
+            return Model(() =>
             {
-                AvailableMotors = _objectService.GetMotorList().Select(ToModel).ToList(),
-                CurrentMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
-                TemperatureData = new BitmaskData(),
+                var model = new MotorDataParameter
+                {
+                    AvailableMotors = _objectService.GetMotorList().Select(ToModel).ToList(),
+                    CurrentMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
+                    TemperatureData = Bind<BitmaskData>(T.IOHCONTROLBITS),
+                };
+                _objectService.MotorChanged += (s, motor) => model.CurrentMotor.Value = motor.ProductNumber;
+                return model;
             });
         }
 
@@ -232,7 +242,7 @@ namespace item.FenriVo.Interop
 
         public MotorBrake GetMotorBrake()
         {
-            return Model(() => new MotorBrake { AutomaticBrake = Bind<UIntData>(T.BREAKAUTOTIME) });
+            return Model(() => new MotorBrake { AutomaticBrake = Bind<DoubleData>(T.BREAKAUTOTIME) });
         }
 
         public Regulator GetRegulator()
@@ -260,25 +270,43 @@ namespace item.FenriVo.Interop
             return Model(() => new Ethernet { EthernetConfig = Bind<IntData>(T.ETHCONFIG) });
         }
 
+        /// <summary>
+        /// Writing a unit recalculates the CAN factor group in the device library only; a unit the
+        /// user changed is therefore followed by sending the group (ApplyCANFactorGroup).
+        /// </summary>
         public CANOpen GetCANOpen()
         {
-            return Model(() => new CANOpen
+            return Model(() =>
             {
-                TechModule = Bind<IntData>(T.TYPTECHMODUL1),
-                PositionUnit = Bind<UIntData>(T.CANPOSUNITS),
-                FeedConstantNumerator = Bind<IntData>(T.CANFEEDCONSTANTNUMERATOR),
-                FeedConstantDivisor = Bind<IntData>(T.CANFEEDCONSTANTDIVISOR),
+                var model = new CANOpen
+                {
+                    TechModule = Bind<IntData>(T.TYPTECHMODUL1),
+                    Baudrate = Bind<UIntData>(T.CANOPENBAUDRATE),
+                    PositionUnit = Bind<UIntData>(T.CANPOSUNITS),
+                    SpeedUnit = Bind<UIntData>(T.CANSPEEDUNITS),
+                    AccelerationUnit = Bind<UIntData>(T.CANACCELUNITS),
+                    FeedConstantNumerator = Bind<IntData>(T.CANFEEDCONSTANTNUMERATOR),
+                    FeedConstantDivisor = Bind<IntData>(T.CANFEEDCONSTANTDIVISOR),
+                };
+                foreach (var unit in new[] { model.PositionUnit, model.SpeedUnit, model.AccelerationUnit })
+                    unit.PropertyChanged += (s, e) => { if (unit.HasChanged && !unit.IsRefreshing) ApplyCANFactorGroup(); };
+                return model;
             });
         }
 
+        /// <summary>
+        /// ProfinetInterface and ProfinetPort are the two Profinet setting registers the page applies
+        /// with a save and reset: the protocol register, whose bits 16-19 hold the interface choice
+        /// (the page's PROFINET_INTERFACE_MASK), and the other one, PROFINETPROFIENERGY.
+        /// </summary>
         public Profibus GetProfibus()
         {
             return Model(() => new Profibus
             {
                 ConnectionStatus = _connectionStatus,
                 TechModule = Bind<IntData>(T.TYPTECHMODUL1),
-                ProfinetInterface = new IntData(),
-                ProfinetPort = new IntData(),
+                ProfinetInterface = Bind<IntData>(T.PROFINETPROTOCOLL),
+                ProfinetPort = Bind<IntData>(T.PROFINETPROFIENERGY),
                 ProfinetName = Bind<StringData>(T.PROFINETDEVICENAME),
                 PositionBaseUnit = Bind<IntData>(T.PROFIBUSPOSITIONINDEX),
                 PositionUnitScale = Bind<IntData>(T.PROFIBUSPOSITIONCONVERTINDEX),
