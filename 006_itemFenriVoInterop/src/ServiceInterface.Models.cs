@@ -230,7 +230,7 @@ namespace item.FenriVo.Interop
                     CurrentMotor = new IntData { Value = _objectService.GetComObjectValue<int>(T.PRODNOMOTOR) },
                     TemperatureData = Bind<BitmaskData>(T.IOHCONTROLBITS),
                 };
-                _objectService.MotorChanged += (s, motor) => model.CurrentMotor.Value = motor.ProductNumber;
+                _objectService.MotorChanged += (s, motor) => ToModels(() => model.CurrentMotor.Value = motor.ProductNumber);
                 return model;
             });
         }
