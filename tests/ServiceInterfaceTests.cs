@@ -261,7 +261,8 @@ namespace item.FenriVo.Tests
         [Fact]
         public void ConnectWithNoControllerReportsTheFailure()
         {
-            controller.Dispose();
+            // Stopped, not ended: the stand-in keeps the port, so no other process on this machine can answer there.
+            controller.Pause();
             bool connected = false;
             service.Connected += () => connected = true;
             service.Connect(ComDeviceType.UDP);
