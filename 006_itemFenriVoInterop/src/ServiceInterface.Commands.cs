@@ -387,7 +387,7 @@ namespace item.FenriVo.Interop
             {
                 var wrapper = (IDataWrapper)target;
                 var source = _objectService.GetComObject(wrapper.ObjectId);
-                ToModels(() => wrapper.ReadValues(source));
+                ReadInto(wrapper, source, true);
                 return source.GetValue<double>();
             });
         }

@@ -222,11 +222,16 @@ namespace item.FenriVo.Interop
         {
             var source = _objectService.GetComObject(wrapper.ObjectId);
             if (source != null)
-                ToModels(() =>
-                {
-                    if (force || !((DataObject)wrapper).HasChanged)
-                        wrapper.ReadValues(source);
-                });
+                ReadInto(wrapper, source, force);
+        }
+
+        private void ReadInto(IDataWrapper wrapper, ComObject source, bool force = false)
+        {
+            ToModels(() =>
+            {
+                if (force || !((DataObject)wrapper).HasChanged)
+                    wrapper.ReadValues(source);
+            });
         }
 
         private void RefreshArray(Tuple<IArrayWrapper, Func<int, object>, int[]> array)
@@ -267,11 +272,7 @@ namespace item.FenriVo.Interop
                     return;
                 list = list.ToList();
             }
-            list.ForEach(x => ToModels(() =>
-            {
-                if (!((DataObject)x).HasChanged)
-                    x.ReadValues(comObject);
-            }));
+            list.ForEach(x => ReadInto(x, comObject));
         }
 
         /// <summary>
