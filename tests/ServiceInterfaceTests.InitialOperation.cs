@@ -27,6 +27,14 @@ namespace item.FenriVo.Tests
             controller.Write(ProdNoLinearUnit, 130002);
             await service.RefreshObjects(selection.SelectedLinearUnit, selection.SelectedMotor, selection.SelectedGearBox, selection.SelectedLimitSwitch);
             Assert.Equal(130002, selection.SelectedLinearUnit.Value);
+
+            // A typed selection (the page zeroes it first) reaches the controller only by Apply.
+            selection.SelectedLimitSwitch.Value = 0;
+            selection.SelectedMotor.Value = 110002;
+            await service.ReadVariableObject(ProdNoMotor, 0);
+            Assert.Equal(110001, controller.Read(ProdNoMotor));
+            await service.ApplySelectedComponents(null);
+            Assert.Equal(110002, controller.Read(ProdNoMotor));
         }
 
         [Fact]

@@ -274,19 +274,25 @@ namespace item.FenriVo.Tests
         [Fact]
         public async Task DeviceErrorsReachTheService()
         {
-            Connect();
+            // An error standing while connecting (connecting clears it, so it is kept set): the
+            // heartbeat reads the errors while the position cache is read, and neither waits for good.
             List<string> reported = null;
             service.ErrorsReported += errors => reported = errors;
-
-            // An object the controller does not have: its error reply.
-            await service.ReadVariableObject(0x800, 0);
-            lock (transmissionErrors)
-                Assert.Contains(transmissionErrors, x => x.Contains("0x0800"));
-
             controller.Write(SubErrorsIndex, 1);
             controller.Write(SubErrors, 1);
-            controller.Write(Errors1, 1);
+            var keep = new CancellationTokenSource();
+            var keeper = Task.Run(() => { while (!keep.IsCancellationRequested) { controller.Write(Errors1, 1); Thread.Sleep(20); } });
+            Connect();
             WaitUntil(() => reported != null && reported.Contains("01-00"), "errors reported");
+
+            // An object the controller does not have: its error reply.
+            var read = service.ReadVariableObject(0x800, 0);
+            Assert.True(await Task.WhenAny(read, Task.Delay(20000)) == read, "service call completes");
+            Assert.True(Task.Run(() => service.GetCourseProgram()).Wait(20000), "model made");
+            keep.Cancel();
+            keeper.Wait();
+            lock (transmissionErrors)
+                Assert.Contains(transmissionErrors, x => x.Contains("0x0800"));
         }
     }
 

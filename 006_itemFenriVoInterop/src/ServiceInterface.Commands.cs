@@ -173,16 +173,13 @@ namespace item.FenriVo.Interop
         /// Reads the controller's course records into the device library's position cache, which
         /// GetModifiedPositions and DeleteAllPositions look at, counting PositionCachePercentage up
         /// to 100. Offline nothing is read and the cache keeps what it holds (e.g. a file's positions).
-        /// Each record is read under the service's lock, in the order models are made (the service's
-        /// lock, then the library's record lock), as the record's change events need the former. The
-        /// records are read downwards, so the position pointer is left at record 0.
+        /// The records are read downwards, so the position pointer is left at record 0.
         /// </summary>
         private void ReadPositionCache()
         {
             for (int i = CoursePositions - 1; i >= 0; i--)
             {
-                lock (_syncRoot)
-                    _objectService.ReadPositionData(i);
+                _objectService.ReadPositionData(i);
                 var percentage = (CoursePositions - i) * 100 / CoursePositions;
                 ToModels(() => _positionCachePercentage.Value = percentage);
             }

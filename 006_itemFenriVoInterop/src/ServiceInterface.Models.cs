@@ -71,10 +71,10 @@ namespace item.FenriVo.Interop
             return Model(() => new ComponentSelection
             {
                 CurrentProductData = GetProductData(),
-                SelectedLinearUnit = Bind<IntData>(T.PRODNOLINEARUNIT),
-                SelectedMotor = Bind<IntData>(T.PRODNOMOTOR),
-                SelectedGearBox = Bind<IntData>(T.PRODNOGEARBOX),
-                SelectedLimitSwitch = Bind<IntData>(T.PRODNOLIMITSWITCH),
+                SelectedLinearUnit = BindReadOnly<IntData>(T.PRODNOLINEARUNIT),
+                SelectedMotor = BindReadOnly<IntData>(T.PRODNOMOTOR),
+                SelectedGearBox = BindReadOnly<IntData>(T.PRODNOGEARBOX),
+                SelectedLimitSwitch = BindReadOnly<IntData>(T.PRODNOLIMITSWITCH),
             });
         }
 

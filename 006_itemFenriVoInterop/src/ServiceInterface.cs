@@ -27,6 +27,10 @@ namespace item.FenriVo.Interop
         private readonly List<Tuple<IArrayWrapper, Func<int, object>, int[]>> _arrays = new List<Tuple<IArrayWrapper, Func<int, object>, int[]>>();
         private readonly Dictionary<Type, object> _models = new Dictionary<Type, object>();
         private readonly object _syncRoot = new object();
+        // The wrapper table's own lock: the library announces changes under its record lock, so
+        // nothing else is taken under this one.
+        private readonly object _wrapperLock = new object();
+        private readonly HashSet<IDataWrapper> _readOnly = new HashSet<IDataWrapper>();
         private readonly IGuiDispatcher _dispatcher;
 
         public event Action<ActionEventArgs> ActionCompleted;
@@ -147,22 +151,42 @@ namespace item.FenriVo.Interop
         /// </summary>
         private TData Bind<TData>(ComObjectType id) where TData : DataObject
         {
-            lock (_syncRoot)
+            IDataWrapper wrapper;
+            lock (_wrapperLock)
             {
                 List<IDataWrapper> list;
                 if (!_wrappers.TryGetValue(id, out list))
                     _wrappers[id] = list = new List<IDataWrapper>();
 
-                var existing = list.OfType<TData>().FirstOrDefault();
+                var existing = list.OfType<TData>().FirstOrDefault(x => !_readOnly.Contains((IDataWrapper)x));
                 if (existing != null)
                     return existing;
 
-                IDataWrapper wrapper = CreateWrapper(typeof(TData), id);
+                wrapper = CreateWrapper(typeof(TData), id);
                 list.Add(wrapper);
                 ((DataObject)wrapper).PropertyChanged += OnWrapperChanged;
-                Refresh(wrapper);
-                return (TData)wrapper;
             }
+            Refresh(wrapper);
+            return (TData)wrapper;
+        }
+
+        /// <summary>
+        /// A wrapper of its own that follows the controller object and writes nothing back: a
+        /// selection the controller takes through a command. A read replaces what was typed.
+        /// </summary>
+        private TData BindReadOnly<TData>(ComObjectType id) where TData : DataObject
+        {
+            var wrapper = CreateWrapper(typeof(TData), id);
+            lock (_wrapperLock)
+            {
+                List<IDataWrapper> list;
+                if (!_wrappers.TryGetValue(id, out list))
+                    _wrappers[id] = list = new List<IDataWrapper>();
+                list.Add(wrapper);
+                _readOnly.Add(wrapper);
+            }
+            Refresh(wrapper);
+            return (TData)wrapper;
         }
 
         /// <summary>
@@ -198,7 +222,7 @@ namespace item.FenriVo.Interop
         {
             var binding = Tuple.Create<IArrayWrapper, Func<int, object>, int[]>(
                 array, i => _objectService.GetComObjectValue<TValue>(indexId, i, array.ObjectId), indices);
-            lock (_syncRoot)
+            lock (_wrapperLock)
                 _arrays.Add(binding);
             ((DataObject)array).PropertyChanged += OnWrapperChanged;
             RefreshArray(binding);
@@ -207,7 +231,7 @@ namespace item.FenriVo.Interop
 
         internal DoubleWrapper GetDoubleWrapper(ComObjectType id)
         {
-            lock (_syncRoot)
+            lock (_wrapperLock)
             {
                 List<IDataWrapper> list;
                 return _wrappers.TryGetValue(id, out list) ? list.OfType<DoubleWrapper>().FirstOrDefault() : null;
@@ -216,7 +240,7 @@ namespace item.FenriVo.Interop
 
         /// <summary>
         /// Reads the object from the controller into the wrapper, unless the wrapper holds a change
-        /// still to be written (or, with force, after that write).
+        /// still to be written (or, with force, after that write; a read-only wrapper has none).
         /// </summary>
         private void Refresh(IDataWrapper wrapper, bool force = false)
         {
@@ -227,6 +251,8 @@ namespace item.FenriVo.Interop
 
         private void ReadInto(IDataWrapper wrapper, ComObject source, bool force = false)
         {
+            lock (_wrapperLock)
+                force |= _readOnly.Contains(wrapper);
             ToModels(() =>
             {
                 if (force || !((DataObject)wrapper).HasChanged)
@@ -250,7 +276,7 @@ namespace item.FenriVo.Interop
         {
             List<IDataWrapper> wrappers;
             List<Tuple<IArrayWrapper, Func<int, object>, int[]>> arrays;
-            lock (_syncRoot)
+            lock (_wrapperLock)
             {
                 wrappers = _wrappers.Values.SelectMany(x => x).Where(x => !(x is IArrayWrapper)).ToList();
                 arrays = _arrays.ToList();
@@ -266,7 +292,7 @@ namespace item.FenriVo.Interop
         private void OnRegisterChanged(ObjectService sender, ComObject comObject)
         {
             List<IDataWrapper> list;
-            lock (_syncRoot)
+            lock (_wrapperLock)
             {
                 if (!_wrappers.TryGetValue(comObject.ID, out list))
                     return;
