@@ -29,6 +29,17 @@ namespace item.FenriVo.Tests
         }
 
         [Fact]
+        public void ReferenceSwitchTypeIsBit3OfTheSwitchTypes()
+        {
+            controller.Write(IOHControlBits, 4);   // the limit switch is an opener (bit 2)
+            Connect();
+            var switchType = service.GetReferenceDrive().ReferenceSwitchType;
+            switchType.Values[3] = true;   // Opener
+            WaitUntil(() => controller.Read(IOHControlBits) == 12, "written to the switch types");
+            WaitUntil(() => !switchType.HasChanged && switchType.Values[3], "read back");
+        }
+
+        [Fact]
         public async Task ReversingValuesAreWrittenToTheRecordTheLibraryRuns()
         {
             Connect();

@@ -156,6 +156,12 @@ namespace item.FenriVo.Tests
             var position = program.CurrentPosition;
             await service.SendMovementCommand(MovementMode.MoveToPosition, 50, 10, 100, true);
             WaitUntil(() => Math.Abs(position.Value - 50) < 0.01, "drive at the target");
+
+            // The course starts the record the page chose, wherever the library left the pointer.
+            program.ApproachPosition.Value = 3;
+            await service.SendMovementCommand(MovementMode.MoveToPosition, 60, 10, 100, true);
+            await service.SendMovementCommand(MovementMode.MoveToWaypoint, program.ApproachPosition.Value);
+            Assert.Equal(3 << 16 | 0x21, controller.Read(Enable, 1));
         }
 
         [Fact]

@@ -331,7 +331,8 @@ namespace item.FenriVo.Interop
                 ConnectionStatus = _connectionStatus,
                 ReferenceMethod = Bind<IntData>(T.REFERENZMETHODE),
                 EncoderStatus = Bind<BitmaskData>(T.RESOLVER_ENCODERSTATUS),
-                ReferenceSwitchType = Bind<BitmaskData>(T.HWREFSWITCH),
+                // The switch types are bits of IOHCONTROLBITS (the limit switch's in bit 2); bit 3 is the reference switch's.
+                ReferenceSwitchType = Bind<BitmaskData>(T.IOHCONTROLBITS),
                 // Error action of error 256 (threshold), selected through the error action index.
                 ThresholdActive = BindArray<UIntArrayData, uint>(
                     new UIntArrayWrapper(Bind<UIntData>(T.ERRORACTIONINDEX), Bind<UIntData>(T.ERRORACTION), 256), T.ERRORACTIONINDEX, 256),
@@ -343,11 +344,12 @@ namespace item.FenriVo.Interop
         {
             return Model(() => new CourseProgram
             {
-                // The position pointer: the record the controller is pointed at, which the page sets
-                // as ApproachPosition before it starts a record and shows as the active one.
+                // The position pointer: the record the controller is pointed at, shown as the active
+                // one. ApproachPosition is the record the page chose to start (the library moves the
+                // pointer for its own records, e.g. 261 and 264), so it is bound to nothing.
                 ActiveWaypoint = Bind<UIntData>(T.POSITIONPOINTER),
                 DigitalInputs = Bind<UIntData>(T.DIGITALINPUTS),
-                ApproachPosition = Bind<IntData>(T.POSITIONPOINTER),
+                ApproachPosition = new IntData(),
                 HomePosition = Bind<IntData>(T.HOMEPOSITIONDATA),
                 StartPosition = Bind<IntData>(T.STARTPOSITIONDATA),
                 Next1 = Bind<IntData>(T.DIGINNEXT1),
