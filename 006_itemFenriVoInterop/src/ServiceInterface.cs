@@ -151,23 +151,7 @@ namespace item.FenriVo.Interop
         /// </summary>
         private TData Bind<TData>(ComObjectType id) where TData : DataObject
         {
-            IDataWrapper wrapper;
-            lock (_wrapperLock)
-            {
-                List<IDataWrapper> list;
-                if (!_wrappers.TryGetValue(id, out list))
-                    _wrappers[id] = list = new List<IDataWrapper>();
-
-                var existing = list.OfType<TData>().FirstOrDefault(x => !_readOnly.Contains((IDataWrapper)x));
-                if (existing != null)
-                    return existing;
-
-                wrapper = CreateWrapper(typeof(TData), id);
-                list.Add(wrapper);
-                ((DataObject)wrapper).PropertyChanged += OnWrapperChanged;
-            }
-            Refresh(wrapper);
-            return (TData)wrapper;
+            return (TData)BindWrapper(typeof(TData), id, false);
         }
 
         /// <summary>
@@ -176,17 +160,31 @@ namespace item.FenriVo.Interop
         /// </summary>
         private TData BindReadOnly<TData>(ComObjectType id) where TData : DataObject
         {
-            var wrapper = CreateWrapper(typeof(TData), id);
+            return (TData)BindWrapper(typeof(TData), id, true);
+        }
+
+        private IDataWrapper BindWrapper(Type type, ComObjectType id, bool readOnly)
+        {
+            IDataWrapper wrapper;
             lock (_wrapperLock)
             {
                 List<IDataWrapper> list;
                 if (!_wrappers.TryGetValue(id, out list))
                     _wrappers[id] = list = new List<IDataWrapper>();
+
+                var existing = readOnly ? null : list.FirstOrDefault(x => type.IsInstanceOfType(x) && !_readOnly.Contains(x));
+                if (existing != null)
+                    return existing;
+
+                wrapper = CreateWrapper(type, id);
                 list.Add(wrapper);
-                _readOnly.Add(wrapper);
+                if (readOnly)
+                    _readOnly.Add(wrapper);
+                else
+                    ((DataObject)wrapper).PropertyChanged += OnWrapperChanged;
             }
             Refresh(wrapper);
-            return (TData)wrapper;
+            return wrapper;
         }
 
         /// <summary>
