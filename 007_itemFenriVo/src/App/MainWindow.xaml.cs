@@ -80,6 +80,8 @@ namespace item.FenriVo
             _lockStatus.PropertyChanged += OnLockStatusChanged;
 
             InitializeComponent();
+            // Restriction reads the options only when an entry is made: a changed option makes the entries again.
+            WpfApplication.Options.PropertyChanged += (sender, e) => Navigation.Items.Refresh();
             DataContext = this;
             SelectedArea = Areas[0];
         }
