@@ -37,14 +37,8 @@ namespace item.FenriVo.Services
             // replacing it.
             config.AppSettings.Settings.Remove(key);
             config.AppSettings.Settings.Add(key, Convert.ToString(value));
-            try
-            {
-                // A failed save is swallowed, so the value may live only until the process ends.
-                config.Save(ConfigurationSaveMode.Minimal);
-            }
-            catch
-            {
-            }
+            // A failed save is passed on to the caller, so the value is not reported as stored.
+            config.Save(ConfigurationSaveMode.Minimal);
 
             // Without this refresh, Get keeps returning the cached value read at startup.
             ConfigurationManager.RefreshSection("appSettings");
