@@ -60,12 +60,8 @@ namespace item.FenriVo.Wpf.Behaviors
 
                         if (element != targetElement)
                         {
-                            // Remove element border
-                            width -= element.Margin.Left;
-                            width -= element.Margin.Right;
-
                             // Remove element width
-                            width -= element.ActualWidth * 2;
+                            width -= element.ActualWidth;
                         }
                     }
                     // The 1 pixel slack keeps the element from wrapping through rounding; the
