@@ -116,8 +116,8 @@ namespace item.FenriVo.Wpf.Controls
 
             bool restart = false;
 
-            // ValueSource must not be null here; the graph reads it on every render.
-            foreach (int index in Enumerable.Range(0, ValueSource.Count))
+            // A null ValueSource yields an empty graph; otherwise it is read on every render.
+            foreach (int index in Enumerable.Range(0, ValueSource != null ? ValueSource.Count : 0))
             {
                 if (ValueSource[index].HasValue)
                 {
