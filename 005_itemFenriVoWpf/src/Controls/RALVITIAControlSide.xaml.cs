@@ -469,8 +469,8 @@ namespace item.FenriVo.Wpf.Controls
             Thickness margin = new Thickness(NullPosition_CurrentX, 0.0, 0.0, 43.0);
             RALVITIANullPosition.Margin = margin;
             // The text box is overwritten here only after an outside change or a rejected entry.
-            // The unconditional write further down sets it again on every redraw, so typed text
-            // that is not committed is replaced at the next update.
+            // The write further down sets it again only while the box has no keyboard focus, so
+            // typed text that is not committed is kept until it is committed.
             if (NullPointChanged)
             {
                 NullPositionText.Text = NullPosition.ToString("0.0", CultureInfo.InvariantCulture);
@@ -493,7 +493,10 @@ namespace item.FenriVo.Wpf.Controls
             // UsableText is used as a format string with the usable travel as argument {0}. A text
             // containing braces that do not form a valid placeholder makes string.Format throw.
             TotalLengthText.Content = string.Format(UsableText, (TotalDistance - SafetyLeft - SafetyRight).ToString("0.0", CultureInfo.InvariantCulture));
-            NullPositionText.Text = NullPosition.ToString("0.0", CultureInfo.InvariantCulture);
+            if (!NullPositionText.IsKeyboardFocusWithin)
+            {
+                NullPositionText.Text = NullPosition.ToString("0.0", CultureInfo.InvariantCulture);
+            }
             // The dimension blocks are sized from the zero-point fraction: the label width is 10
             // px plus its share of 340 or 300 px, and the line width is its share of 338 or 300
             // px, with a minimum of 1 px. Example: a fraction of 0.25 with forward to the left and
