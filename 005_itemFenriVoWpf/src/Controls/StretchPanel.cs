@@ -66,7 +66,7 @@ namespace item.FenriVo.Wpf.Controls
       
         /// <summary>
         /// Measures each child with unlimited space to get its natural width. If every child
-        /// reports zero the total is zero and proportions become NaN.
+        /// reports zero the total is zero and the width is shared equally.
         /// </summary>
         private void MeasureOriginalWidths()
         {
@@ -89,16 +89,25 @@ namespace item.FenriVo.Wpf.Controls
                 throw new System.Exception("Call \"MeasureOriginalWidths()\" before calculating proportional!");
             }   
                 
-            double proportion = originalWidths[element] / totalOriginalWidth;
+            double proportion = totalOriginalWidth > 0
+                ? originalWidths[element] / totalOriginalWidth
+                : 1.0 / this.Children.Count;
             // Example: natural widths 50 and 150 with 400 available give 100 and 300.
-            finalWidths.Add(element, proportion * availableWidth);
+            finalWidths.Add(element, double.IsInfinity(availableWidth)
+                ? originalWidths[element]
+                : proportion * availableWidth);
         }
         
         private void CalculateUnifiedWidth(UIElement element, double availableWidth)
         {
-            // With infinite available width every child gets infinity; ArrangeOverride then
-            // receives infinite widths.
-            finalWidths.Add(element, availableWidth / this.Children.Count);
+            // With infinite available width every child gets its natural width.
+            double width = availableWidth / this.Children.Count;
+            if (double.IsInfinity(width))
+            {
+                element.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                width = element.DesiredSize.Width;
+            }
+            finalWidths.Add(element, width);
         }
 
         protected override Size ArrangeOverride(Size finalSize)
