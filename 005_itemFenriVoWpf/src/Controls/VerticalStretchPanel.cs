@@ -65,7 +65,7 @@ namespace item.FenriVo.Wpf.Controls
         } 
       
         /// <summary>
-        /// Measures each child with unlimited space; a zero total makes every proportion NaN.
+        /// Measures each child with unlimited space; a zero total falls back to equal proportions.
         /// </summary>
         private void MeasureOriginalHeights()
         {
@@ -88,14 +88,24 @@ namespace item.FenriVo.Wpf.Controls
                 throw new System.Exception("Call \"MeasureOriginalWidths()\" before calculating proportional!");
             }   
                 
-            double proportion = originalHeights[element] / totalOriginalHeights;
+            double proportion = totalOriginalHeights > 0
+                ? originalHeights[element] / totalOriginalHeights
+                : 1.0 / this.Children.Count;
             // Example: natural heights 20 and 60 with 200 available give 50 and 150.
-            finalHeights.Add(element, proportion * availableHeight);
+            finalHeights.Add(element, double.IsPositiveInfinity(availableHeight)
+                ? originalHeights[element]
+                : proportion * availableHeight);
         }
         
         private void CalculateUnifiedHeight(UIElement element, double availableHeight)
         {
-            // An infinite available height hands every child an infinite share.
+            // An infinite available height gives every child its natural height.
+            if (double.IsPositiveInfinity(availableHeight))
+            {
+                element.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                finalHeights.Add(element, element.DesiredSize.Height);
+                return;
+            }
             finalHeights.Add(element, availableHeight / this.Children.Count);
         }
 
