@@ -145,6 +145,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
             if( Application.ShowMovementWarning() == MessageResult.Accept )
             {
                 HighlightedStep = ProcessSteps.None;
+                State = CalibrationState.Idle;
                 // Subscribes before writing Movement, so the first status change from the write is
                 // observed.
                 Model.MovementStatus.PropertyChanged += OnMovementStatusChanged;
