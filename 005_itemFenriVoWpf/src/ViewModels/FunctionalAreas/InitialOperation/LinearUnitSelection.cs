@@ -113,12 +113,17 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperation
             SelectedLinearUnit = System.Linq.Enumerable.SingleOrDefault(Model.AvailableLinearUnits,
                 x => x.ItemNumber == Model.SelectedLinearUnit.Value);
 
-            // A null match leaves IsLinearUnitDetermined and the highlighted step untouched, so an
-            // earlier determination stays in effect.
+            // A null match clears IsLinearUnitDetermined and returns the highlight to the
+            // determine step.
             if (SelectedLinearUnit != null)
             {
                 HighlightedStep = ProcessSteps.Next;
                 IsLinearUnitDetermined = true;
+            }
+            else
+            {
+                HighlightedStep = ProcessSteps.Determine;
+                IsLinearUnitDetermined = false;
             }
 
             // Makes WPF re-query command CanExecute so navigation buttons reflect the new
