@@ -130,6 +130,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             if( Application.ShowMovementWarning() == MessageResult.Accept )
             {
                 HighlightedStep = ProcessSteps.None;
+                State = CalibrationState.Idle;
                 // Subscribes before writing Movement, so the first status change caused by the
                 // write is not missed. OnMovementStatusChanged unsubscribes on any final status.
                 Model.MovementStatus.PropertyChanged += OnMovementStatusChanged;
@@ -163,6 +164,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             {
                 // Operation occurs right now.
                 State = CalibrationState.InProgress;
+                CommandManager.InvalidateRequerySuggested();
                 return;
             }
             else if( Model.MovementStatus.Value == 2 )
