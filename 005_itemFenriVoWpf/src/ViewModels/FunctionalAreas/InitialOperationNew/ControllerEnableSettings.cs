@@ -156,6 +156,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         {
             SwitchDropdownList();
             SetDefaultValue();
+            OnPropertyChanged(() => UnlockSelection);
         }
 
         /// <summary>
