@@ -160,6 +160,8 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             {
                 IsC3 = Model.ProductData.Controller?.Series == "C3";
                 IsBLSeries = Model.ProductData.Controller?.Series == "BL";
+                RefreshCheckState();
+                CommandManager.InvalidateRequerySuggested();
             }
         }
     }
