@@ -58,8 +58,11 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             set {
                 // Always notifies, even when the value is unchanged. While the page is active,
                 // every ReferenceMethod change therefore resets the page through
-                // OnPropertyChanged.
+                // OnPropertyChanged. Only a new direction recalculates the zero point.
+                bool directionChanged = this._isPositive != value;
                 this._isPositive = value;
+                if (directionChanged)
+                    CalculateNullPosition();
                 this.OnPropertyChanged(() => this.IsPositive);
             }
         }
@@ -187,8 +190,9 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             Model.SecurityDistance.PropertyChanged += SecurityDistance_PropertyChanged;
             Model.UsableDistance.PropertyChanged += UsableDistance_PropertyChanged;
 
-            // IsPositive is still false here unless ReferenceMethod has already raised a change,
-            // so the first NullPosition uses the negative formula.
+            // IsPositive is taken from the loaded ReferenceMethod, so the first NullPosition uses
+            // the matching formula.
+            IsPositive = CalculateIsPositive((ReferenceMethod)Model.ReferenceMethod.Value);
             SetCurrentLimitSwitch();
             CalculateNullPosition();
         }
