@@ -271,9 +271,9 @@ namespace item.FenriVo.Interop.DataDefinition
 
             // Analog Output 1 (0/20) : Output Maximum [* / lx / *x] FC48
             AddRangeDefinition(ComObjectType.AnalogOutput1Max) // 1069
-            .WithMinimum(() => analogOutputMinimum((int)GetValue(ComObjectType.AnalogOutput2Usage)))
-            .WithMaximum(() => analogOutputMaximum((int)GetValue(ComObjectType.AnalogOutput2Usage)))
-            .WithDependency(ComObjectType.AnalogOutput2Usage);
+            .WithMinimum(() => analogOutputMinimum((int)GetValue(ComObjectType.AnalogOutput1Usage)))
+            .WithMaximum(() => analogOutputMaximum((int)GetValue(ComObjectType.AnalogOutput1Usage)))
+            .WithDependency(ComObjectType.AnalogOutput1Usage);
 
             // Analog Output 1 (0/20) : Output Minimum Analog (0 - 10 V) FC48
             AddRangeDefinition(ComObjectType.AnalogOutput1MinAnalog)   // 1070
