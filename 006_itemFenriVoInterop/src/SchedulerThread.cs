@@ -21,7 +21,7 @@ namespace item.FenriVo.Interop
     {
       get
       {
-        return _schedulerThread.ThreadState == System.Threading.ThreadState.Suspended;
+        return (_schedulerThread.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0;
       }
 
       set
@@ -141,9 +141,9 @@ namespace item.FenriVo.Interop
    
     public async Task ExecuteAsync(Action action)
     {
-      // The description reads Type.Method(); action.Target is null for a static method, so GetType
-      // throws there.
-      var actionTask = new SchedulerTask(action, string.Format("{0}.{1}()", action.Target.GetType().Name, action.Method.Name));
+      // The description reads Type.Method(); action.Target is null for a static method, so the
+      // declaring type is used there.
+      var actionTask = new SchedulerTask(action, string.Format("{0}.{1}()", action.Target != null ? action.Target.GetType().Name : action.Method.DeclaringType.Name, action.Method.Name));
 
       lock (_syncRoot)
         _pendingActions.Enqueue(actionTask);
