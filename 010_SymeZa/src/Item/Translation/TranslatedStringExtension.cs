@@ -23,7 +23,7 @@ namespace item.Translation
 
 			DependencyObject dependencyObject = (DependencyObject)target.TargetObject;
 
-			while (!(dependencyObject is FrameworkElement))
+			while (dependencyObject != null && !(dependencyObject is FrameworkElement))
 				dependencyObject = LogicalTreeHelper.GetParent(dependencyObject);
 
 			FrameworkElement targetElement = (FrameworkElement)dependencyObject;
@@ -41,7 +41,8 @@ namespace item.Translation
 		TranslatedString CreateRessource(FrameworkElement target)
 		{
 			var createResource = new TranslatedString(Key);
-			target.Resources.Add($"{Key}TranslatedString", createResource);
+			if (target != null)
+				target.Resources[$"{Key}TranslatedString"] = createResource;
 			return createResource;
 		}
 	}
