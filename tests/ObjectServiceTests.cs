@@ -12,7 +12,7 @@ namespace item.FenriVo.Tests
     [Collection("ObjectService")]
     public class ObjectServiceTests
     {
-        const int DigitalOutputFunctions = 0x444;
+        const int DigitalOutputFunctions = 0x444, BrakeAutoTime = 0x23C;
 
         static void WaitFor(Func<bool> condition, int seconds = 20)
         {
@@ -74,6 +74,11 @@ namespace item.FenriVo.Tests
 
                 controller.Write(DigitalOutputFunctions, 0x66);
                 Assert.Equal(0x66, service.GetComObjectValue<int>(ComObjectType.DIGITALOUTFUNCTIONS));
+
+                // A converted value follows a new raw value read from the controller.
+                service.WriteComObject(ComObjectType.BREAKAUTOTIME, 0.1);
+                controller.Write(BrakeAutoTime, 2500);
+                Assert.Equal(0.25, service.GetComObjectValue<double>(ComObjectType.BREAKAUTOTIME), 4);
             }
         }
 

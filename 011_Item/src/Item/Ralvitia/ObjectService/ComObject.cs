@@ -106,6 +106,7 @@ namespace Item.Ralvitia.ObjectService
                         _Value = value;
                         // A value that has been stored is no longer treated as unreadable.
                         Flags &= ~ComStatusFlags.NOTREADABLE;
+                        Flags &= ~ComStatusFlags.DVALID;
                         Flags |= ComStatusFlags.CHANGED;
                         Flags |= ComStatusFlags.PARAMCHANGED;
                         Flags |= ComStatusFlags.HASVALUE;
