@@ -359,7 +359,6 @@ namespace Item.Ralvitia.ObjectService
             /// </summary>
             public void WriteXml(XmlWriter writer)
             {
-                writer.WriteStartElement("iMS");
                 writer.WriteStartElement("ApplicationParameters");
                 writer.WriteElementString("MotionType", this.ComObjects[ComObjectType.MOTIONTYPE].Value);
                 writer.WriteElementString("TotalFeedConstant", this.ComObjects[ComObjectType.TOTALFEEDCONSTANT].Value);
@@ -389,6 +388,11 @@ namespace Item.Ralvitia.ObjectService
                     writer.WriteElementString("PositionTorqueThreshold", posInfo.TorqueThreshold.ToString());
                     writer.WriteElementString("PositionToleranceTime", posInfo.ToleranceTime.ToString());
                     writer.WriteEndElement();
+                }
+                writer.WriteStartElement("ComObjects");
+                foreach (ComObjectInfo objInfo in this.ComObjects.Values)
+                {
+                    writer.WriteElementString(objInfo.Name, objInfo.Value);
                 }
                 writer.WriteEndElement();
             }
@@ -572,7 +576,7 @@ namespace Item.Ralvitia.ObjectService
                             }
                             catch
                             {
-                                
+                                if (reader.NodeType != XmlNodeType.Element && reader.NodeType != XmlNodeType.EndElement) reader.Read();
                             }
                         }
                         reader.ReadEndElement();
