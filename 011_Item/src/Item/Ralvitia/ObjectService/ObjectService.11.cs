@@ -41,6 +41,10 @@ namespace Item.Ralvitia.ObjectService
         /// when no linear unit data is available.
         /// </summary>
         private static double SECURITYDISTANCE_LIMITSWITCH = 10;
+        /// <summary>
+        /// Result of the last wait for referencing to start and finish.
+        /// </summary>
+        private LogErrorCodes LastReferencingResult = LogErrorCodes.OK;
 
         #region Couple
 
@@ -434,9 +438,11 @@ namespace Item.Ralvitia.ObjectService
             // The wait fails fast after 1 s if referencing never starts. Otherwise it allows up to
             // 120 s for referencing to finish.
             await this.WaitForReferencingOnAndThenOff(120000); // Load and wait a maximum of 2 minutes
-            // The position offset and save steps run after the wait returns, whatever result it
-            // reached.
+            // The controller is disabled after the wait returns. The position offset and save steps
+            // run only when referencing finished in time.
             this.SendDeviceCommandToController(RalvitiaCmd.DisableController);
+            if (this.LastReferencingResult != LogErrorCodes.OK)
+                return;
             this.SendResolverCommand(ResolverCommand.SET_POSITION_OFFSET_AND_SAVE_PARAMETERS);
             this.SendDeviceCommandToController(RalvitiaCmd.SaveData);
         }
@@ -529,7 +535,7 @@ namespace Item.Ralvitia.ObjectService
             DateTime Timeout = DateTime.UtcNow;
             bool ReferencingEnabledSeen = false;
 
-            await TaskConverter.ToTaskAsync<LogErrorCodes>(() => 
+            this.LastReferencingResult = await TaskConverter.ToTaskAsync<LogErrorCodes>(() => 
             {
                 double RunningTime;
                 StatusWord Status;
