@@ -483,7 +483,7 @@ namespace Item.Ralvitia.ObjectService
             this.AddComObject(ComObjectType.CAN_VENDORID, typeof(uint), typeof(uint), ComStatusFlags.READONLY, ComUnitType.NONE, 0x1018, 1, 0, XMLCategory.CANOPEN);
             // The raw types in this block are byte and sbyte, narrower than the 32-bit raw types
             // used elsewhere. The decimals entries are sbyte, so they can hold negative values.
-            // CANACCELDECIMALS is the exception and is declared as byte.
+            // CANACCELDECIMALS follows the same rule and is declared as sbyte.
             this.AddComObject(ComObjectType.CANPOLARITYFLAGS, typeof(byte), typeof(uint), 0, ComUnitType.NONE, 0x607E, 0, 0, XMLCategory.CANOPEN);
             this.AddComObject(ComObjectType.CANPOSDECIMALS, typeof(sbyte), typeof(int), 0, ComUnitType.NONE, 0x6089, 0, 0, XMLCategory.CANOPEN);
             // CANPOSUNITS defaults to 2, CANSPEEDUNITS to 208 and CANACCELUNITS to 224. All of
@@ -491,7 +491,7 @@ namespace Item.Ralvitia.ObjectService
             this.AddComObject(ComObjectType.CANPOSUNITS, typeof(byte), typeof(uint), 0, ComUnitType.NONE, 0x608A, 0, 2, XMLCategory.CANOPEN);
             this.AddComObject(ComObjectType.CANSPEEDDECIMALS, typeof(sbyte), typeof(int), 0, ComUnitType.NONE, 0x608B, 0, 0, XMLCategory.CANOPEN);
             this.AddComObject(ComObjectType.CANSPEEDUNITS, typeof(byte), typeof(int), 0, ComUnitType.NONE, 0x608C, 0, 208, XMLCategory.CANOPEN);
-            this.AddComObject(ComObjectType.CANACCELDECIMALS, typeof(byte), typeof(uint), 0, ComUnitType.NONE, 0x608D, 0, 0, XMLCategory.CANOPEN);
+            this.AddComObject(ComObjectType.CANACCELDECIMALS, typeof(sbyte), typeof(int), 0, ComUnitType.NONE, 0x608D, 0, 0, XMLCategory.CANOPEN);
             this.AddComObject(ComObjectType.CANACCELUNITS, typeof(byte), typeof(uint), 0, ComUnitType.NONE, 0x608E, 0, 224, XMLCategory.CANOPEN);
             // CANANTRIEB and CANABTRIEB share index 0x6091 and differ only by sub-index, 1 and 2.
             // Their defaults of 1 and 1 give a ratio of 1/1, so with the defaults no scaling is
