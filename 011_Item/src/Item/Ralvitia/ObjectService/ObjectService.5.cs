@@ -211,6 +211,7 @@ namespace Item.Ralvitia.ObjectService
         internal void GetPositionObjects(int PositionPointer)
         {
             ControllerPositionInfo position = new ControllerPositionInfo();
+            position.Index = PositionPointer;
             position.Controlword = ComObjects[ComObjectType.POSITIONCONTROLWORD].Value;
             position.Statusword = ComObjects[ComObjectType.STATUSWORD].Value;
             position.CurrentGain = ComObjects[ComObjectType.POSITIONCURRENTGAIN].Value;
