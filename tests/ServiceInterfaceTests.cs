@@ -284,12 +284,15 @@ namespace item.FenriVo.Tests
             // heartbeat reads the errors while the position cache is read, and neither waits for good.
             List<string> reported = null;
             service.ErrorsReported += errors => reported = errors;
+            // Error 32 is the mask's top bit.
+            controller.Write(SubErrorsIndex, 32);
+            controller.Write(SubErrors, 1);
             controller.Write(SubErrorsIndex, 1);
             controller.Write(SubErrors, 1);
             var keep = new CancellationTokenSource();
-            var keeper = Task.Run(() => { while (!keep.IsCancellationRequested) { controller.Write(Errors1, 1); Thread.Sleep(20); } });
+            var keeper = Task.Run(() => { while (!keep.IsCancellationRequested) { controller.Write(Errors1, unchecked((int)0x80000001)); Thread.Sleep(20); } });
             Connect();
-            WaitUntil(() => reported != null && reported.Contains("01-00"), "errors reported");
+            WaitUntil(() => reported != null && reported.Contains("01-00") && reported.Contains("32-00"), "errors reported");
 
             // An object the controller does not have: its error reply.
             var read = service.ReadVariableObject(0x800, 0);

@@ -425,7 +425,7 @@ namespace Item.Ralvitia.ObjectService
                             this.ConnectionAttempts++;
 
                             // After three failed attempts the service goes offline and reports the
-                            // failure. The Connect call just below still runs on this same tick.
+                            // failure. No further Connect call is made on this tick.
                             if (this.ConnectionAttempts > 3)
                             {
                                 this.ComStatus = ComStatus.OFFLINE;
@@ -434,6 +434,7 @@ namespace Item.Ralvitia.ObjectService
                                         (int)OSErrorCodes.ComConnectionFailed,
                                         true,
                                         Logger.LogType.Error);
+                                continue;
                             }
 
                             try
@@ -722,7 +723,7 @@ namespace Item.Ralvitia.ObjectService
             bool newRelevantError = false;
             List<string> errorList = null;
 
-            if (err1 > 0 || err2 > 0 || err3 > 0)
+            if (err1 != 0 || err2 != 0 || err3 != 0)
             {
                 errorList = new List<String>();
 
