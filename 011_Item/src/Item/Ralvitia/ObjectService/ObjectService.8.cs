@@ -671,6 +671,7 @@ namespace Item.Ralvitia.ObjectService
                     {
                         dValue = 1;
                     }
+                    Object.dValue = dValue;
                     UpdateTorqueObjects();
                     break;
 
