@@ -33,6 +33,7 @@ namespace Item.Ralvitia.ObjectService
             // returning.
             bool IsEmptyElement = reader.IsEmptyElement; reader.Read();
             if (IsEmptyElement) return;
+            reader.MoveToContent();
             while (reader.NodeType != XmlNodeType.EndElement)
             {
                 if (reader.HasAttributes)
