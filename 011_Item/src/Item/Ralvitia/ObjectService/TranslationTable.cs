@@ -47,6 +47,10 @@ namespace Item.Ralvitia.ObjectService
                     reader.Read();
                     reader.MoveToContent();
                 }
+                else
+                {
+                    reader.Read();
+                }
             }
 
             // Consumes the wrapper end tag so the caller continues with the next element.
