@@ -231,11 +231,12 @@ namespace Item.Ralvitia.ObjectService
                                             {
                                                 Obj = SGlobals.App.ComObjects[ComObjectType.VARIABLE];
                                                 SetObjectIndexfromString(Obj,reader.Value);
+                                                bool readok = Obj.ReadKObject();
                                                 // Example: index 0x6040 subindex 0, value 15 gives
                                                 // "6040 00 15".
                                                 ScriptResult = String.Format("{0:X4} {1:X2} {2}", Obj.Index,
                                                     Obj.SubIndex, Obj.Value);
-                                                if (!Obj.ReadKObject())
+                                                if (!readok)
                                                 {
                                                     ScriptResult = String.Format("{0} {1}", ScriptResult, "READ FAILED");
                                                 }
