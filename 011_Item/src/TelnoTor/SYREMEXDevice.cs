@@ -142,7 +142,11 @@ namespace TelnoTor
                 // The drive is told the new rate while the port still runs at the old one; only
                 // then is the local port switched. Reversing this order would send the command at
                 // a rate the drive is not listening on.
-                SendBaudrate(Baudrate);
+                if (!SendBaudrate(Baudrate))
+                {
+                    return false;
+                }
+
                 SerCom._serialPort.BaudRate = Baudrate;
                 return true;
             }
@@ -405,7 +409,7 @@ namespace TelnoTor
 
                 // A 12-character reply that is not "OK!" is read as an error report with the code
                 // from offset 3.
-                if (rdsz == 12)
+                if (buf.Length == 12)
                 {
                     byte[] buf1 = System.Text.Encoding.ASCII.GetBytes(buf.Substring(3));
                     ErrorValue = (int)htol(buf1);
