@@ -11,7 +11,9 @@ namespace TelnoTor {
 
         public SerCom () {
             //Create the serial port
-            _serialPort = new SerialPort();
+            if (_serialPort == null) {
+                _serialPort = new SerialPort();
+            }
         }
 
         public void Open(string portname) {
