@@ -160,7 +160,10 @@ namespace TelnoTor
 					else
 					{
 						//WSR0000     0036        0005
-						_SeqNumber = Convert.ToInt32(strData.Substring(0, 4));
+						if (strData.Length < 4 || !int.TryParse(strData.Substring(0, 4), out _SeqNumber))
+						{
+							_SeqNumber = -1;
+						}
 					}
 
                 } while (strData.Length >= length + 20 && _SeqNumber < SequenceNumber);   //After overflow we had to wait until there is a legit package and not return immediately.
