@@ -168,7 +168,10 @@ namespace Item.Ralvitia.ObjectService
                     }
                     else
                     {
-                        incsequencenumber = Convert.ToInt32(inbuf.Substring(0, 4));
+                        if (inbuf.Length < 4 || !int.TryParse(inbuf.Substring(0, 4), out incsequencenumber))
+                        {
+                            incsequencenumber = -1;
+                        }
                     }
                 } while (incsequencenumber < SequenceNumber);
 
