@@ -7,7 +7,7 @@ namespace Item.Ralvitia.ObjectService
     public class SerialCom
     {
         /// <summary>
-        /// Static, so every SerialCom instance shares one port, and each constructor replaces it.
+        /// Static, so every SerialCom instance shares one port; only the first constructor makes it.
         /// </summary>
         public static SerialPort _serialPort;
 
@@ -15,7 +15,8 @@ namespace Item.Ralvitia.ObjectService
 
         public SerialCom()
         {
-            _serialPort = new SerialPort();
+            if (_serialPort == null)
+                _serialPort = new SerialPort();
         }
 
         public void Open(string portname)
