@@ -426,7 +426,7 @@ namespace Item.Ralvitia.ObjectService
 
                             // After three failed attempts the service goes offline and reports the
                             // failure. No further Connect call is made on this tick.
-                            if (this.ConnectionAttempts > 3)
+                            if (this.ConnectionAttempts > MaxConnectionAttempts)
                             {
                                 this.ComStatus = ComStatus.OFFLINE;
                                 this.OnStopConnection(true);

@@ -190,7 +190,7 @@ namespace Item.Ralvitia.ObjectService
 
                                             // Positions from 268 on are ignored, matching the 268
                                             // blocks WriteFile emits.
-                                            if (levelname[reader.Depth] == "Positioning" && position < 268)
+                                            if (levelname[reader.Depth] == "Positioning" && position < ObjectService.MAXPOSITIONS)
                                             {
                                                 SGlobals.App.CalculatePositionObjects(position, autoscript);
                                                 SGlobals.App.GetPositionObjects(position);
@@ -387,7 +387,7 @@ namespace Item.Ralvitia.ObjectService
                 }
 
                 //Write positioning block
-                for (int pos = 0; pos < 268; pos++)
+                for (int pos = 0; pos < ObjectService.MAXPOSITIONS; pos++)
                 {
                     // Loads the data of position pos into the POSDATA objects before they are
                     // serialised.
