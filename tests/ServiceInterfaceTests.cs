@@ -46,7 +46,7 @@ namespace item.FenriVo.Tests
     [Collection("ObjectService")]
     public partial class ServiceInterfaceTests : IDisposable
     {
-        const int DiginRefStart = 1128, IdentControl = 2016, EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, SubErrorsIndex = 628, SubErrors = 629, HomingMethod = 0x23E;
+        const int DiginRefStart = 1128, IdentControl = 2016, EthernetConfig = 0x733, DigitalInputs = 0x44C, Enable = 16, Errors1 = 0x25C, SubErrorsIndex = 628, SubErrors = 629, HomingMethod = 0x23E, ResolverCommand = 490;
 
         readonly ControllerStandInProcess controller;
         readonly IServiceInterface service;
@@ -142,6 +142,10 @@ namespace item.FenriVo.Tests
             await service.StartReferencingNoMovement();
             Assert.Equal(34, controller.Read(HomingMethod));
             Assert.Equal(0x22, controller.Read(Enable, 1) & 0xFFFF);
+
+            // A zero point is stored (resolver command 0x10) once its referencing run has finished.
+            await service.SetZeroPoint(10, ReferenceMethod.LimitStopNeg);
+            WaitUntil(() => controller.Read(ResolverCommand) == 0x10, "zero point stored");
         }
 
         [Fact]
