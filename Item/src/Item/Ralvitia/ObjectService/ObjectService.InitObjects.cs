@@ -48,10 +48,8 @@ namespace Item.Ralvitia.ObjectService
             ComObjects[ComObjectType.STATUSWORD] =
                 new ComObject("Statusword", 0, ComUnitType.NONE, 15, 1, ComStatusFlags.READONLY | ComStatusFlags.NOREAD | ComStatusFlags.VOLATILE, CAT.NOCATEGORY); // 15
             
-            // This entry passes MAXCATEGORIES as its object number, where the other entries pass a
-            // literal. Its object number therefore follows whatever value that constant holds.
             ComObjects[ComObjectType.REGLERFREIGABE] =
-                new ComObject("ControllerEnable", 0, ComUnitType.NONE, MAXCATEGORIES, 1, ComStatusFlags.WRITEONLY | ComStatusFlags.NOREAD | ComStatusFlags.NOWRITE, CAT.NOCATEGORY); // 16
+                new ComObject("ControllerEnable", 0, ComUnitType.NONE, 16, 1, ComStatusFlags.WRITEONLY | ComStatusFlags.NOREAD | ComStatusFlags.NOWRITE, CAT.NOCATEGORY); // 16
             
             ComObjects[ComObjectType.SETCONFIGWORD] =
                 new ComObject("SetConfigword", 0, ComUnitType.NONE, 17, 1, ComStatusFlags.WRITEONLY | ComStatusFlags.NOREAD | ComStatusFlags.NOWRITE, CAT.NOCATEGORY); // 17

@@ -204,7 +204,7 @@ namespace Item.Ralvitia.ObjectService
                         // The speed matrix and torque matrix go back to the values DrehzahlStart
                         // and DrehmomentPrepare use when no limit is active.
                         WriteComObject(ComObjectType.SPEEDSELECTIONMATRIX, 1);
-                        ComObjects[ComObjectType.TORQUESELECTIONMATRIX].WriteKObject(MAXCATEGORIES);
+                        ComObjects[ComObjectType.TORQUESELECTIONMATRIX].WriteKObject(16);
                     }
                     else
                     {
@@ -255,7 +255,7 @@ namespace Item.Ralvitia.ObjectService
             {
                 ComObjects[ComObjectType.DREHZAHLSOLLWERT].WriteKObject(0);
 
-                ComObjects[ComObjectType.TORQUESELECTIONMATRIX].WriteKObject(MAXCATEGORIES);
+                ComObjects[ComObjectType.TORQUESELECTIONMATRIX].WriteKObject(16);
             }
 
             if ((ComObjects[ComObjectType.STATUSWORD].Value & 1 << 1) == 0)
@@ -353,7 +353,7 @@ namespace Item.Ralvitia.ObjectService
 
         private void JogForward()
         {
-            if (GetComObject(ComObjectType.BETRIEBSART).Value != MAXCATEGORIES)
+            if (GetComObject(ComObjectType.BETRIEBSART).Value != 16)
             {
                 WriteComObject(ComObjectType.BETRIEBSART, 16);
                 // The pause gives the controller time to accept the mode change before the jog
@@ -368,7 +368,7 @@ namespace Item.Ralvitia.ObjectService
 
         private void JogBackward()
         {
-            if (GetComObject(ComObjectType.BETRIEBSART).Value != MAXCATEGORIES)
+            if (GetComObject(ComObjectType.BETRIEBSART).Value != 16)
             {
                 WriteComObject(ComObjectType.BETRIEBSART, 16);
                 System.Threading.Thread.Sleep(100);
@@ -387,7 +387,7 @@ namespace Item.Ralvitia.ObjectService
         private void ReferenzfahrtStart()
         {
             //Ist der Op-Mode nicht korrekt setzen auf 16 (Waypoint Mode)
-            if (GetComObject(ComObjectType.BETRIEBSART).Value != MAXCATEGORIES)
+            if (GetComObject(ComObjectType.BETRIEBSART).Value != 16)
             {
                 WriteComObject(ComObjectType.BETRIEBSART, 16);
                 System.Threading.Thread.Sleep(500);
@@ -614,7 +614,7 @@ namespace Item.Ralvitia.ObjectService
                                     LogEvent("DoMessfahrt - Unable to enable controller, please do so manually.", 2, true, Logger.LogType.Error, null);
                                 }
                             }
-                            else if (GetComObjectValue<int>(ComObjectType.BETRIEBSART) != MAXCATEGORIES)
+                            else if (GetComObjectValue<int>(ComObjectType.BETRIEBSART) != 16)
                             {
                                 WriteComObject(ComObjectType.BETRIEBSART, 16);
                                 System.Threading.Thread.Sleep(500);

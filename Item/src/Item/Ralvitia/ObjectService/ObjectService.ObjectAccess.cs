@@ -306,7 +306,7 @@ namespace Item.Ralvitia.ObjectService
                 telegram.Reserved = Byte.Parse(data.Substring(2, 2), NumberStyles.HexNumber);
                 telegram.ControlWord1 = Int16.Parse(data.Substring(4, 4), NumberStyles.HexNumber);
                 telegram.TargetRPM = Int32.Parse(data.Substring(8, 8), NumberStyles.HexNumber);
-                telegram.Acceleration = Int32.Parse(data.Substring(MAXCATEGORIES, 8), NumberStyles.HexNumber);
+                telegram.Acceleration = Int32.Parse(data.Substring(16, 8), NumberStyles.HexNumber);
             }
             catch (Exception)
             {
@@ -329,7 +329,7 @@ namespace Item.Ralvitia.ObjectService
                 telegram.Mode = Byte.Parse(data.Substring(2, 2), NumberStyles.HexNumber);
                 telegram.StatusWord1 = Int16.Parse(data.Substring(4, 4), NumberStyles.HexNumber);
                 telegram.CurrentPosition = Int32.Parse(data.Substring(8, 8), NumberStyles.HexNumber);
-                telegram.CurrentRPM = Int32.Parse(data.Substring(MAXCATEGORIES, 8), NumberStyles.HexNumber);
+                telegram.CurrentRPM = Int32.Parse(data.Substring(16, 8), NumberStyles.HexNumber);
                 telegram.EffectiveCurrent = Int32.Parse(data.Substring(24, 8), NumberStyles.HexNumber);
                 telegram.DigitalIO = Int32.Parse(data.Substring(32, 8), NumberStyles.HexNumber);
             }

@@ -65,10 +65,8 @@ namespace Item.Ralvitia.ObjectService
             // STATUSWORD combines READONLY with NOREAD and VOLATILE, and uses sub-index 1 like the
             // three config-word entries that follow.
             this.AddComObject(ComObjectType.STATUSWORD, typeof(uint), typeof(uint), ComStatusFlags.READONLY | ComStatusFlags.NOREAD | ComStatusFlags.VOLATILE, ComUnitType.NONE, 0x0F, 0x01, 0, XMLCategory.NOCATEGORY); 
-            // The register address comes from the ObjectService.MAXCATEGORIES constant instead of
-            // a literal. Changing that constant also moves this entry. The entry uses sub-index 1
-            // and is flagged neither read nor write.
-            this.AddComObject(ComObjectType.REGLERFREIGABE, typeof(uint), typeof(uint), ComStatusFlags.NOREAD | ComStatusFlags.NOWRITE, ComUnitType.NONE, ObjectService.MAXCATEGORIES, 0x01, 0, XMLCategory.NOCATEGORY); 
+            // The entry uses sub-index 1 and is flagged neither read nor write.
+            this.AddComObject(ComObjectType.REGLERFREIGABE, typeof(uint), typeof(uint), ComStatusFlags.NOREAD | ComStatusFlags.NOWRITE, ComUnitType.NONE, 0x10, 0x01, 0, XMLCategory.NOCATEGORY); 
             // SETCONFIGWORD and RESETCONFIGWORD are WRITEONLY but also carry NOREAD and NOWRITE.
             // They live at 0x11 and 0x12, sub-index 1.
             this.AddComObject(ComObjectType.SETCONFIGWORD, typeof(int), typeof(int), ComStatusFlags.WRITEONLY | ComStatusFlags.NOREAD | ComStatusFlags.NOWRITE, ComUnitType.NONE, 0x11, 0x01, 0, XMLCategory.NOCATEGORY); 
