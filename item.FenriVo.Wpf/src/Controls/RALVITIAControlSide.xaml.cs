@@ -505,17 +505,17 @@ namespace item.FenriVo.Wpf.Controls
             {
                 if (Show_EndswitchView)
                 {
-                    RightAxisText.Width = 10.0 + 340.0 * NullPosition_Percentage;
-                    LeftAxisText.Width = 10.0 + 340.0 * (1.0 - NullPosition_Percentage);
-                    RightInbetweenLine.Width = Math.Max(1.0, 338.0 * NullPosition_Percentage);
-                    LeftInbetweenLine.Width = Math.Max(1.0, 338.0 * (1.0 - NullPosition_Percentage));
+                    RightAxisText.Width = 10.0 + Fahrweg_NullPoint_Endswitch * NullPosition_Percentage;
+                    LeftAxisText.Width = 10.0 + Fahrweg_NullPoint_Endswitch * (1.0 - NullPosition_Percentage);
+                    RightInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_Endswitch * NullPosition_Percentage);
+                    LeftInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_Endswitch * (1.0 - NullPosition_Percentage));
                 }
                 else
                 {
-                    RightAxisText.Width = 10.0 + 300.0 * NullPosition_Percentage;
-                    LeftAxisText.Width = 10.0 + 300.0 * (1.0 - NullPosition_Percentage);
-                    RightInbetweenLine.Width = Math.Max(1.0, 300.0 * NullPosition_Percentage);
-                    LeftInbetweenLine.Width = Math.Max(1.0, 300.0 * (1.0 - NullPosition_Percentage));
+                    RightAxisText.Width = 10.0 + Fahrweg_NullPoint_NoEndswitch * NullPosition_Percentage;
+                    LeftAxisText.Width = 10.0 + Fahrweg_NullPoint_NoEndswitch * (1.0 - NullPosition_Percentage);
+                    RightInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_NoEndswitch * NullPosition_Percentage);
+                    LeftInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_NoEndswitch * (1.0 - NullPosition_Percentage));
                 }
                 // Near either end the dimension on the short side is too narrow for its label, so
                 // the label is hidden beyond 90% and below 10%. The arrows are hidden only beyond
@@ -575,17 +575,17 @@ namespace item.FenriVo.Wpf.Controls
                 // towards the right, so left and right are swapped.
                 if (Show_EndswitchView)
                 {
-                    LeftAxisText.Width = 10.0 + 340.0 * NullPosition_Percentage;
-                    RightAxisText.Width = 10.0 + 340.0 * (1.0 - NullPosition_Percentage);
-                    LeftInbetweenLine.Width = Math.Max(1.0, 338.0 * NullPosition_Percentage);
-                    RightInbetweenLine.Width = Math.Max(1.0, 338.0 * (1.0 - NullPosition_Percentage));
+                    LeftAxisText.Width = 10.0 + Fahrweg_NullPoint_Endswitch * NullPosition_Percentage;
+                    RightAxisText.Width = 10.0 + Fahrweg_NullPoint_Endswitch * (1.0 - NullPosition_Percentage);
+                    LeftInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_Endswitch * NullPosition_Percentage);
+                    RightInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_Endswitch * (1.0 - NullPosition_Percentage));
                 }
                 else
                 {
-                    LeftAxisText.Width = 10.0 + 300.0 * NullPosition_Percentage;
-                    RightAxisText.Width = 10.0 + 300.0 * (1.0 - NullPosition_Percentage);
-                    LeftInbetweenLine.Width = Math.Max(1.0, 300.0 * NullPosition_Percentage);
-                    RightInbetweenLine.Width = Math.Max(1.0, 300.0 * (1.0 - NullPosition_Percentage));
+                    LeftAxisText.Width = 10.0 + Fahrweg_NullPoint_NoEndswitch * NullPosition_Percentage;
+                    RightAxisText.Width = 10.0 + Fahrweg_NullPoint_NoEndswitch * (1.0 - NullPosition_Percentage);
+                    LeftInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_NoEndswitch * NullPosition_Percentage);
+                    RightInbetweenLine.Width = Math.Max(1.0, MaxWidthLines_NoEndswitch * (1.0 - NullPosition_Percentage));
                 }
                 if (NullPosition_Percentage < 0.1 || !Show_NullPoint)
                 {
@@ -695,25 +695,25 @@ namespace item.FenriVo.Wpf.Controls
             {
                 if (Show_EndswitchView)
                 {
-                    NullPosition_CurrentX = Math.Min(340.0, Math.Max(-340.0, (-(NullPosition_Percentage * 680.0)) + 340.0));
+                    NullPosition_CurrentX = Math.Min(Fahrweg_NullPoint_Endswitch, Math.Max(-Fahrweg_NullPoint_Endswitch, (-(NullPosition_Percentage * Fahrweg_NullPoint_Endswitch * 2.0)) + Fahrweg_NullPoint_Endswitch));
                 }
                 else
                 {
-                    NullPosition_CurrentX = Math.Min(300.0, Math.Max(-300.0, (-(NullPosition_Percentage * 300.0 * 2.0)) + 300.0));
+                    NullPosition_CurrentX = Math.Min(Fahrweg_NullPoint_NoEndswitch, Math.Max(-Fahrweg_NullPoint_NoEndswitch, (-(NullPosition_Percentage * Fahrweg_NullPoint_NoEndswitch * 2.0)) + Fahrweg_NullPoint_NoEndswitch));
                 }
-                ActualPosition_CurrentX = Math.Min(300.0, Math.Max(-300.0, (-(ActualPosition_Percentage * 300.0 * 2.0)) + 300.0));
+                ActualPosition_CurrentX = Math.Min(Fahrweg_Schlitten, Math.Max(-Fahrweg_Schlitten, (-(ActualPosition_Percentage * Fahrweg_Schlitten * 2.0)) + Fahrweg_Schlitten));
             }
             else
             {
                 if (Show_EndswitchView)
                 {
-                    NullPosition_CurrentX = Math.Min(340.0, Math.Max(-340.0, (NullPosition_Percentage * 680.0) - 340.0));
+                    NullPosition_CurrentX = Math.Min(Fahrweg_NullPoint_Endswitch, Math.Max(-Fahrweg_NullPoint_Endswitch, (NullPosition_Percentage * Fahrweg_NullPoint_Endswitch * 2.0) - Fahrweg_NullPoint_Endswitch));
                 }
                 else
                 {
-                    NullPosition_CurrentX = Math.Min(300.0, Math.Max(-300.0, (NullPosition_Percentage * 300.0 * 2.0) - 300.0));
+                    NullPosition_CurrentX = Math.Min(Fahrweg_NullPoint_NoEndswitch, Math.Max(-Fahrweg_NullPoint_NoEndswitch, (NullPosition_Percentage * Fahrweg_NullPoint_NoEndswitch * 2.0) - Fahrweg_NullPoint_NoEndswitch));
                 }
-                ActualPosition_CurrentX = Math.Min(300.0, Math.Max(-300.0, (ActualPosition_Percentage * 300.0 * 2.0) - 300.0));
+                ActualPosition_CurrentX = Math.Min(Fahrweg_Schlitten, Math.Max(-Fahrweg_Schlitten, (ActualPosition_Percentage * Fahrweg_Schlitten * 2.0) - Fahrweg_Schlitten));
             }
         }
 
@@ -733,30 +733,30 @@ namespace item.FenriVo.Wpf.Controls
             // the zero point to 0 or to the full usable travel.
             if (Show_EndswitchView)
             {
-                NullPosition_CurrentX = Math.Min(340.0, Math.Max(-340.0, NullPosition_CurrentX + e.HorizontalChange));
+                NullPosition_CurrentX = Math.Min(Fahrweg_NullPoint_Endswitch, Math.Max(-Fahrweg_NullPoint_Endswitch, NullPosition_CurrentX + e.HorizontalChange));
             }
             else
             {
-                NullPosition_CurrentX = Math.Min(300.0, Math.Max(-300.0, NullPosition_CurrentX + e.HorizontalChange));
+                NullPosition_CurrentX = Math.Min(Fahrweg_NullPoint_NoEndswitch, Math.Max(-Fahrweg_NullPoint_NoEndswitch, NullPosition_CurrentX + e.HorizontalChange));
             }
             if (IsLeftForward)
             {
                 if (Show_EndswitchView)
                 {
-                    NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (340.0 - NullPosition_CurrentX) / 680.0));
+                    NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (Fahrweg_NullPoint_Endswitch - NullPosition_CurrentX) / (Fahrweg_NullPoint_Endswitch * 2.0)));
                 }
                 else
                 {
-                    NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (300.0 - NullPosition_CurrentX) / 600.0));
+                    NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (Fahrweg_NullPoint_NoEndswitch - NullPosition_CurrentX) / (Fahrweg_NullPoint_NoEndswitch * 2.0)));
                 }
             }
             else if (Show_EndswitchView)
             {
-                NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (NullPosition_CurrentX + 340.0) / 680.0));
+                NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (NullPosition_CurrentX + Fahrweg_NullPoint_Endswitch) / (Fahrweg_NullPoint_Endswitch * 2.0)));
             }
             else
             {
-                NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (NullPosition_CurrentX + 300.0) / 600.0));
+                NullPosition_Percentage = Math.Min(1.0, Math.Max(0.0, (NullPosition_CurrentX + Fahrweg_NullPoint_NoEndswitch) / (Fahrweg_NullPoint_NoEndswitch * 2.0)));
             }
             // Setting NullPosition raises OnNullPositionPropertyChanged, which redraws the control
             // and re-derives NullPosition_CurrentX from the new value.
