@@ -41,10 +41,6 @@ namespace Item.Ralvitia.ObjectService
         /// when no linear unit data is available.
         /// </summary>
         private static double SECURITYDISTANCE_LIMITSWITCH = 10;
-        /// <summary>
-        /// Result of the last wait for referencing to start and finish.
-        /// </summary>
-        private LogErrorCodes LastReferencingResult = LogErrorCodes.OK;
 
         #region Couple
 
@@ -437,11 +433,11 @@ namespace Item.Ralvitia.ObjectService
 
             // The wait fails fast after 1 s if referencing never starts. Otherwise it allows up to
             // 120 s for referencing to finish.
-            await this.WaitForReferencingOnAndThenOff(120000); // Load and wait a maximum of 2 minutes
+            LogErrorCodes referencingResult = await this.WaitForReferencingOnAndThenOff(120000); // Load and wait a maximum of 2 minutes
             // The controller is disabled after the wait returns. The position offset and save steps
             // run only when referencing finished in time.
             this.SendDeviceCommandToController(RalvitiaCmd.DisableController);
-            if (this.LastReferencingResult != LogErrorCodes.OK)
+            if (referencingResult != LogErrorCodes.OK)
                 return;
             this.SendResolverCommand(ResolverCommand.SET_POSITION_OFFSET_AND_SAVE_PARAMETERS);
             this.SendDeviceCommandToController(RalvitiaCmd.SaveData);
@@ -530,12 +526,12 @@ namespace Item.Ralvitia.ObjectService
         /// seen within 1000 ms, this returns CommandFailed. Once seen, it returns OK when the flag
         /// clears before TimeoutMS and CommandTimeout otherwise.
         /// </summary>
-        private async Task WaitForReferencingOnAndThenOff(int TimeoutMS)
+        private async Task<LogErrorCodes> WaitForReferencingOnAndThenOff(int TimeoutMS)
         {
             DateTime Timeout = DateTime.UtcNow;
             bool ReferencingEnabledSeen = false;
 
-            this.LastReferencingResult = await TaskConverter.ToTaskAsync<LogErrorCodes>(() => 
+            return await TaskConverter.ToTaskAsync<LogErrorCodes>(() => 
             {
                 double RunningTime;
                 StatusWord Status;
