@@ -392,11 +392,11 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
         /// <summary>
         /// Every property setter on this page ends up here. A change to one reversion input
         /// recalculates only the values that depend on it. The flag stops the setters called inside
-        /// from recursing.
+        /// from recursing; their changes are still announced.
         /// </summary>
         protected override void OnPropertyChanged(PropertyName property)
         {
-            if (_isRefreshing) return;
+            if (_isRefreshing) { base.OnPropertyChanged(property); return; }
 
             _isRefreshing = true;
 
