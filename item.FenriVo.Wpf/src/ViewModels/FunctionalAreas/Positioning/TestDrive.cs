@@ -70,9 +70,10 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
         #endregion
 
         /// <summary>
-        /// The model comes from the service and is cast back in the Model property. Event handlers
-        /// are hooked up here, so the derived reversion values are recalculated whenever the
-        /// model's reversion segment or distance changes.
+        /// The model comes from the service and is cast back in the Model property. The reversion
+        /// values start from the model, and event handlers are hooked up here, so the derived
+        /// reversion values are recalculated whenever the model's reversion segment or distance
+        /// changes.
         /// </summary>
         public TestDrive(IServiceInterface service)
             : base(service.GetTestDrive())
@@ -86,6 +87,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.Positioning
             Model.PositionSpeed.IndexChanged += OnValueIndexChanged;
             Model.PositionAcceleration.IndexChanged += OnValueIndexChanged;
             Model.PositionDeceleration.IndexChanged += OnValueIndexChanged;
+            RefreshValues();
         }
 
         #region Properties
