@@ -89,10 +89,11 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         private void MotorSettingsChanged(object sender, PropertyChangedEventArgs e)
         {
             // The names must match the MotorSettings property names exactly. Only these two
-            // changes drop the saved state.
+            // changes drop the saved state, and with it the page's validation.
             if(e.PropertyName == "SelectedMotorSpot" || e.PropertyName == "IsDirectionInverted")
             {
                 IsConfigurationSaved = false;
+                ValidateData();
             }
             if (e.PropertyName == "SelectedMotorSpot")
             {
