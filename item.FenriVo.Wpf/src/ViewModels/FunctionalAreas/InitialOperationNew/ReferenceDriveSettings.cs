@@ -35,7 +35,7 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         }
 
         /// <summary>
-        /// Null until SwitchDropdownList runs on the first ProductData change.
+        /// Set by SwitchDropdownList in the constructor and on every ProductData change.
         /// ReferenceTriggerChanged relies on it being set.
         /// </summary>
         public IEnumerable<ComboBoxEntry> Triggers { get; private set; }
@@ -82,12 +82,14 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
             Title = new TranslatedString("Title_Settings");
 
             CreateDropdownLists();
+            SwitchDropdownList();
 
             CommandHandler.Register(SaveCommand, SaveSettings);
 
             Model.ProductData.PropertyChanged += ProductDataChanged;
 
             Model.ReferenceTrigger.PropertyChanged += ReferenceTriggerChanged;
+            Model.ConfigWord224.PropertyChanged += ReferenceTriggerChanged;
             Model.ReferenceMethod.PropertyChanged += ReferenceMethodChanged;
         }
 
@@ -149,8 +151,8 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         {
             if (Trigger < 0) // Das dienst nun als Abfragecode für den Auto-Start
             {
-                // Auto-start is stored as trigger 0 plus ConfigWord224 entry 8. Reading it back, 0
-                // selects the empty entry, not auto-start.
+                // Auto-start is stored as trigger 0 plus ConfigWord224 entry 8; reading both back
+                // selects auto-start again.
                 Model.ReferenceTrigger.Value = 0;
                 Model.ConfigWord224.Values[8] = true;
             }
@@ -171,8 +173,13 @@ namespace item.FenriVo.Wpf.ViewModels.FunctionalAreas.InitialOperationNew
         {
             if (e.PropertyEquals(() => Model.ReferenceTrigger.Value))
             {
-                // A stored value missing from the current list falls back to the first entry, 0.
-                if (Triggers.Any(x => x.Value == Model.ReferenceTrigger.Value))
+                // Trigger 0 with ConfigWord224 entry 8 is auto-start. A stored value missing from
+                // the current list falls back to the first entry, 0.
+                if (Model.ReferenceTrigger.Value == 0 && Model.ConfigWord224.Values[8])
+                {
+                    Trigger = -1;
+                }
+                else if (Triggers.Any(x => x.Value == Model.ReferenceTrigger.Value))
                 {
                     Trigger = Model.ReferenceTrigger.Value;
                 }
