@@ -64,12 +64,35 @@ namespace item.FenriVo.Tests
         {
             Directory.CreateDirectory(Path.Combine(_dir, "TempFiles"));
             File.WriteAllText(Path.Combine(_dir, "TempFiles", "new.dll"), "x");
+            string sibling = _dir + "-other";                   // a folder whose path starts with the Loader's
+            using (var inside = StartSleep(_dir))
+            using (var outside = StartSleep(sibling))
+            {
+                try
+                {
+                    var started = RunLoader();
 
-            var started = RunLoader();
+                    Assert.Equal(new[] { "item.FenriVo.exe " }, started);
+                    Assert.True(File.Exists(Path.Combine(_dir, "new.dll")));
+                    Assert.False(Directory.Exists(Path.Combine(_dir, "TempFiles")));
+                    Assert.True(inside.HasExited);
+                    Assert.False(outside.HasExited);
+                }
+                finally
+                {
+                    if (!outside.HasExited)
+                        outside.Kill();
+                    outside.WaitForExit();
+                    Directory.Delete(sibling, true);
+                }
+            }
+        }
 
-            Assert.Equal(new[] { "item.FenriVo.exe " }, started);
-            Assert.True(File.Exists(Path.Combine(_dir, "new.dll")));
-            Assert.False(Directory.Exists(Path.Combine(_dir, "TempFiles")));
+        static Process StartSleep(string folder)
+        {
+            Directory.CreateDirectory(folder);
+            File.Copy("/bin/sleep", Path.Combine(folder, "sleep"));
+            return Process.Start(new ProcessStartInfo(Path.Combine(folder, "sleep"), "120") { UseShellExecute = false });
         }
     }
 }

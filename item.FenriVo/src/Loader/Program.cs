@@ -314,7 +314,7 @@ namespace item.FenriVo.Loader
                 {
                     continue; //no rights
                 }
-                if (processFileName.Contains(loaderFolder) && !processFileName.Contains("vshost") && !processFileName.Contains(loaderFileName))
+                if (processFileName.Contains(loaderFolder + Path.DirectorySeparatorChar) && !processFileName.Contains("vshost") && !processFileName.Contains(loaderFileName))
                 {
                     process.Kill();
                 }
