@@ -67,11 +67,13 @@ namespace item.FenriVo.Loader
         {
             string[] allFiles = Directory.GetFiles(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "*", SearchOption.AllDirectories);
             var writeProtectedFilesRel = new List<string>();
+            // The libraries the Loader itself has loaded are in use by it, as its own file is.
+            var loadedFiles = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).Select(a => a.Location).ToList();
             foreach (string filePath in allFiles)
             {
                 FileInfo fInfo = new FileInfo(filePath);
                 bool hasWriteAccess = true;
-                if (!filePath.Contains("item.FenriVo.Loader.exe") && !filePath.Contains(".vshost.exe") && !filePath.Contains(".pdb"))
+                if (!loadedFiles.Contains(filePath, StringComparer.OrdinalIgnoreCase) && !filePath.Contains("item.FenriVo.Loader.exe") && !filePath.Contains(".vshost.exe") && !filePath.Contains(".pdb"))
                 {
                     try
                     {
