@@ -153,6 +153,12 @@ namespace item.FenriVo.Tests
                 Assert.Equal(LogErrorCodes.OK, service.LoadiMSiMDFile(file));
                 Assert.Equal(19, controller.Read(0x454));               // IOPinsUsed
                 Assert.Equal(110001, controller.Read(0x5E0));           // motor product number
+
+                // The library's older reader of these files refuses a position value that is no
+                // number instead of loading it as 0.
+                File.WriteAllText(file, "<item_C_Series><FileType>iMSUnits</FileType><Version>1</Version><iMS>" +
+                    "<Position_007><PositionSpeed>fast</PositionSpeed></Position_007></iMS></item_C_Series>");
+                Assert.Equal(LogErrorCodes.IMD_IMS_Read_BadFormat, new XmlCom().ReadFile(file));
             }
             File.Delete(file);
         }

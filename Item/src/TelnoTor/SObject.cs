@@ -921,7 +921,7 @@ namespace TelnoTor
                             a3 = (byte)Convert.ToInt32(x[2]);
                             a4 = (byte)Convert.ToInt32(x[3]);
                             // Each part is cast to byte, so 256 wraps to 0. A string with fewer
-                            // than four parts throws inside the try and yields 0.
+                            // than four parts throws.
                             return (a1 << 24) + (a2 << 16) + (a3 << 8) + a4;
                         default:
                             return Convert.ToDouble(str, CultureInfo.InvariantCulture);
@@ -929,8 +929,8 @@ namespace TelnoTor
                 }
                 catch
                 {
-                    //Wandlungsfehler
-                    return 0;
+                    //Wandlungsfehler: passed on, so SetValue stores no value for it
+                    throw;
                 }
             }
         }

@@ -1116,8 +1116,8 @@ namespace Item.Ralvitia.ObjectService
                 }
                 catch
                 {
-                    // Unparsable text yields 0, which SetValue then stores as a real value.
-                    return 0;
+                    // Unparsable text is passed on to the caller, so SetValue stores no value for it.
+                    throw;
                 }
             }
         }
